@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no behaviour of its own beyond SkillBase.
+/// </summary>
+public class Confidencestrike : SkillBase
+{
+    // Use this for initialization
+    void Start()
+    {
+
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+
+}

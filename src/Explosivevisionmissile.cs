@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Skill with no behaviour of its own here; only SkillBase applies.
+/// </summary>
+public class Explosivevisionmissile : SkillBase
+{
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+}

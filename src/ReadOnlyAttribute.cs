@@ -1,0 +1,7 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Marks a serialized field for the read-only Inspector drawer.
+/// </summary>
+public class ReadOnlyAttribute : PropertyAttribute { }
