@@ -99,7 +99,8 @@ public enum MONSTERSTYLE
 {
     근접,
     원거리_논타겟,
-    원거리_타겟
+    원거리_타겟,
+    근거리_범위
 }
 public enum MONSTERATTACKTYPE
 {
@@ -126,10 +127,12 @@ public enum ACTIVEUI
     재구성주문서,
 }
 
-public enum DEFAULTPOPUPSTYLE
+public enum DEFAULTPOPUP_TYPE
 {
     버튼1개스타일,
     버튼2개스타일,
+    network_retry,
+    server_closed,
 }
 
 public enum EQUIPPARTS

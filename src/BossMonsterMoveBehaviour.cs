@@ -72,7 +72,7 @@ public class BossMoveBehaviour_고블린버키 : MonsterMoveColliderChecker
         // Melee hitbox is active only on animation frame 1 and switched off on other frames.
         if (mAnimation.mCurrentState == MONSTERSTATE.STATE_ATTACK)
         {
-            if (mMonsterInfo.MonsterStyle == MONSTERSTYLE.근거리)
+            if (mMonsterInfo.MonsterStyle == MONSTERSTYLE.근접)
             {
                 if (mAnimation.mCurrentAnimIndex == 1)
                 {
@@ -134,7 +134,7 @@ public class BossMoveBehaviour_고블린버키 : MonsterMoveColliderChecker
 
     public override void OnCollisionEnter2D(Collision2D collision)
     {
-        // While moving or stepping, touching the player's hitbox starts a grab instead of damage.
+        // While idle or moving, touching the player's hitbox starts a grab instead of damage.
         if (Pattern == MONSTERPATTERN.PATTERN_MOVE || Pattern == MONSTERPATTERN.PATTERN_STEP)
         {
             if (collision.otherCollider.name.CompareTo("Sprite") == 0

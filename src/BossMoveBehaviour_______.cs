@@ -49,7 +49,7 @@ public class BossMoveBehaviour_백발백중이인 : MonsterMoveColliderChecker
         // The missile volley has a 5 in 100 chance per attack decision.
         if (Random.Range(0, 100) < 5)
         {
-            AttackDelayTime = mMonsterInfo.CalcedMonsterStats.ATKSpeed;
+            AttackDelayTime = (float)mMonsterInfo.CalcedMonsterStats.ATKSpeed;
             mAnimation.SetState(MONSTERSTATE.STATE_SPECIALATTACK, false, false , true);
             AttackFirstDelayTime = 0.5f;
             //특수공격
@@ -63,7 +63,7 @@ public class BossMoveBehaviour_백발백중이인 : MonsterMoveColliderChecker
     {
         if (mAnimation.mCurrentState == MONSTERSTATE.STATE_ATTACK)
         {
-            if (mMonsterInfo.MonsterStyle == MONSTERSTYLE.근거리)
+            if (mMonsterInfo.MonsterStyle == MONSTERSTYLE.근접)
             {
                 switch (mAnimation.mCurrentAnimIndex)
                 {

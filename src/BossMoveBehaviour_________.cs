@@ -54,7 +54,7 @@ public class BossMoveBehaviour_고블린중대장더키 : MonsterMoveColliderChe
         {
             // The cooldown is reset from the calculated stats, not the base stats, so attack speed
             // modifiers also apply to the special attack.
-            AttackDelayTime = mMonsterInfo.CalcedMonsterStats.ATKSpeed;
+            AttackDelayTime = (float)mMonsterInfo.CalcedMonsterStats.ATKSpeed;
             mAnimation.SetState(MONSTERSTATE.STATE_SPECIALATTACK, false, false , true);
             // The wait before the first strike is fixed at half a second, whatever the attack
             // speed.
@@ -74,7 +74,7 @@ public class BossMoveBehaviour_고블린중대장더키 : MonsterMoveColliderChe
     {
         if (mAnimation.mCurrentState == MONSTERSTATE.STATE_ATTACK)
         {
-            if (mMonsterInfo.MonsterStyle == MONSTERSTYLE.근거리)
+            if (mMonsterInfo.MonsterStyle == MONSTERSTYLE.근접)
             {
                 switch (mAnimation.mCurrentAnimIndex)
                 {
@@ -180,7 +180,7 @@ public class BossMoveBehaviour_고블린중대장더키 : MonsterMoveColliderChe
 
     public override void OnCollisionEnter2D(Collision2D collision)
     {
-        // While moving or chasing, touching a Hitbox with the Sprite collider is the only event
+        // While idle or moving, touching a Hitbox with the Sprite collider is the only event
         // handled. It starts the catch.
         if (Pattern == MONSTERPATTERN.PATTERN_CHASE || Pattern == MONSTERPATTERN.PATTERN_MOVE)
         {//이동 패턴 중 일 때에만

@@ -84,7 +84,7 @@ public class BossMoveBehaviour_나가사령관브로울러 : MonsterMoveCollider
         if (Random.Range(0, 100) < 10)
         {
             Debug.Log("타입1 공격");
-            AttackDelayTime = mMonsterInfo.CalcedMonsterStats.ATKSpeed;
+            AttackDelayTime = (float)mMonsterInfo.CalcedMonsterStats.ATKSpeed;
             // The last two arguments differ between type 1 (0, 20) and type 2 (20, 0). They seem
             // to choose which frame range of the special animation plays. AttackTrigger matches
             // this: type 1 reads frames 1 to 17 and frames from 20 up, while type 2 only reads
@@ -98,7 +98,7 @@ public class BossMoveBehaviour_나가사령관브로울러 : MonsterMoveCollider
         else if (Random.Range(0, 100) < 10)
         {
             Debug.Log("타입2 공격");
-            AttackDelayTime = mMonsterInfo.CalcedMonsterStats.ATKSpeed;
+            AttackDelayTime = (float)mMonsterInfo.CalcedMonsterStats.ATKSpeed;
             mAnimation.SetState(MONSTERSTATE.STATE_SPECIALATTACK, false, false, true, 0f, 20, 0);
             AttackFirstDelayTime = 0.5f;
             type = 2; //공격 타입 고르기 
@@ -117,7 +117,7 @@ public class BossMoveBehaviour_나가사령관브로울러 : MonsterMoveCollider
     {
         if (mAnimation.mCurrentState == MONSTERSTATE.STATE_ATTACK)
         {
-            if (mMonsterInfo.MonsterStyle == MONSTERSTYLE.근거리)
+            if (mMonsterInfo.MonsterStyle == MONSTERSTYLE.근접)
             {
                 switch (mAnimation.mCurrentAnimIndex)
                 {
@@ -167,7 +167,7 @@ public class BossMoveBehaviour_나가사령관브로울러 : MonsterMoveCollider
         {
             // This cooldown reset runs on every poll while the special animation lasts, so the
             // next attack timer starts counting only after the special attack ends.
-            AttackDelayTime = mMonsterInfo.CalcedMonsterStats.ATKSpeed;
+            AttackDelayTime = (float)mMonsterInfo.CalcedMonsterStats.ATKSpeed;
             if (type == 1)
             {
                 switch (mAnimation.mCurrentAnimIndex)

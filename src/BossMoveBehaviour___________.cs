@@ -48,7 +48,7 @@ public class BossMoveBehaviour_돌연변이심해어발카스 : MonsterMoveColli
         // 99.
         if (Random.Range(0, 100) < 20)
         {
-            AttackDelayTime = mMonsterInfo.CalcedMonsterStats.ATKSpeed;
+            AttackDelayTime = (float)mMonsterInfo.CalcedMonsterStats.ATKSpeed;
             mAnimation.SetState(MONSTERSTATE.STATE_SPECIALATTACK, false, false , true);
             AttackFirstDelayTime = 0.5f;
             //특수공격
@@ -62,7 +62,7 @@ public class BossMoveBehaviour_돌연변이심해어발카스 : MonsterMoveColli
     {
         if (mAnimation.mCurrentState == MONSTERSTATE.STATE_ATTACK)
         {
-            if (mMonsterInfo.MonsterStyle == MONSTERSTYLE.근거리)
+            if (mMonsterInfo.MonsterStyle == MONSTERSTYLE.근접)
             {
                 switch (mAnimation.mCurrentAnimIndex)
                 {

@@ -44,7 +44,7 @@ public class DefaultPopupManager : MonoBehaviour
     {
         // Each child is looked up by name under "ResultPanel", so renaming "Text" or "Btn_0" in
         // the prefab breaks this at runtime.
-        int Idx = (int)DEFAULTPOPUP_TYPE.btn1;
+        int Idx = (int)DEFAULTPOPUP_TYPE.버튼1개스타일;
 
         // 버튼 1개짜리 팝업은 0번 인덱스에 있으니께
         PopupObjects[Idx].transform.Find("ResultPanel").Find("Text").GetComponent<Text>().text = _description;
@@ -90,7 +90,7 @@ public class DefaultPopupManager : MonoBehaviour
     {
         // The left button (Btn_0) is the yes action and the right button (Btn_1) is the no action;
         // both are reset on every call.
-        int Idx = (int)DEFAULTPOPUP_TYPE.btn2;
+        int Idx = (int)DEFAULTPOPUP_TYPE.버튼2개스타일;
         PopupObjects[Idx].transform.Find("ResultPanel").Find("Text").GetComponent<Text>().text = _description;
         if (btnYesAction != null)
         {

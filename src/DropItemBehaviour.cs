@@ -89,7 +89,7 @@ public class DropItemBehaviour : MonoBehaviour
     {
         Dan = dan;
         DropItem = item;
-        if (type == DROPITEMTYPE.일반템)
+        if (type == DROPITEMTYPE.공용아이템)
         {
             mySprite = Torus.AssetsLoader.getInstance().LoadAsset<Sprite>("DropItem/일반템");
         }

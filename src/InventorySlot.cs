@@ -156,8 +156,8 @@ public class InventorySlot
         if (GetisEmpty())
             return;
 
-        // Only ordinary items can be used; any other type does nothing here.
-        if (m_ItemList.Peek().BaseItemType == BASEITEMTYPE.일반아이템)
+        // Only 소비성_버프_아이템 (potions) can be used; any other type does nothing here.
+        if (m_ItemList.Peek().BaseItemType == BASEITEMTYPE.소비성_버프_아이템)
         {
             BaseItem t_Item = m_ItemList.Peek();
             m_ItemCount--;

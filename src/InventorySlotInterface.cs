@@ -78,7 +78,7 @@ public class InventorySlotInterface : MonoBehaviour, IPointerEnterHandler, IPoin
     private void ItemClick()
     {
         // 인벤토리 모드
-        if (InventorySystemManager.instance.mCurrentActiveUI == ACTIVEUI.INVENTORY)
+        if (InventorySystemManager.instance.mCurrentActiveUI == ACTIVEUI.INVENTORYUIMANAGER)
         {
             InventoryUIManager.instance.SetSelectBox(this.m_IconImage.rectTransform);
             InventoryUIManager.instance.OpenDetailPanel(LinkSlot);
@@ -142,8 +142,8 @@ public class InventorySlotInterface : MonoBehaviour, IPointerEnterHandler, IPoin
             {
                 // 반지나 아바타가 아닌 경우면
                 EquipItemInfo t_Info = (EquipItemInfo)LinkSlot.GetItem();
-                // Only items whose type is above 없음 qualify for the special option reroll.
-                if (t_Info.ItemParts != EQUIPPARTS.반지 && t_Info.ItemParts != EQUIPPARTS.아바타 && t_Info.ExpiredDate.Year == 1 && t_Info.ItemType > ITEMTYPE.없음)
+                // Only items whose type is above 일반아이템 qualify for the special option reroll.
+                if (t_Info.ItemParts != EQUIPPARTS.반지 && t_Info.ItemParts != EQUIPPARTS.아바타 && t_Info.ExpiredDate.Year == 1 && t_Info.ItemType > EQUIPITEMTYPE.일반아이템)
                 {
                     Inventory_특수옵션재부여기.instance.SetItem(LinkSlot);
                     Inventory_특수옵션재부여기.instance.SetSelectBox(this.m_IconImage.rectTransform);
@@ -174,8 +174,8 @@ public class InventorySlotInterface : MonoBehaviour, IPointerEnterHandler, IPoin
             {
                 // 반지나 아바타가 아닌 경우면
                 EquipItemInfo t_Info = (EquipItemInfo)LinkSlot.GetItem();
-                // Rebuild accepts only types at or above 성배 in the ITEMTYPE order.
-                if (t_Info.ItemParts != EQUIPPARTS.반지 && t_Info.ItemParts != EQUIPPARTS.아바타 && t_Info.ExpiredDate.Year == 1 && t_Info.ItemType >= ITEMTYPE.성배)
+                // Rebuild accepts only types at or above 유니크아이템 in the EQUIPITEMTYPE order.
+                if (t_Info.ItemParts != EQUIPPARTS.반지 && t_Info.ItemParts != EQUIPPARTS.아바타 && t_Info.ExpiredDate.Year == 1 && t_Info.ItemType >= EQUIPITEMTYPE.유니크아이템)
                 {
                     Inventory_재구성주문서.instance.SetItem(LinkSlot);
                     Inventory_재구성주문서.instance.SetSelectBox(this.m_IconImage.rectTransform);

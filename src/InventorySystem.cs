@@ -339,7 +339,7 @@ public class InventorySystem : MonoBehaviour
                (m_SlotsList[i].GetItem().BaseItemType == BASEITEMTYPE.장비아이템) )
             {       
                 EquipItemInfo item = (EquipItemInfo)m_SlotsList[i].GetItem();
-                if( item.UpdateExpiredDate() )
+                if( item.UpdateExpiredDate(false) )
                 {
                     InventoryUIManager.instance.ThrowItem(m_SlotsList[i]);
                 }          

@@ -507,7 +507,7 @@ public class InventoryUIManager : MonoBehaviour
             Detail_Action.transform.Find("Text").GetComponent<Text>().text = "장착하기";
             Detail_Action.onClick.AddListener(ActionItem_Equip);
         }
-        else if (mCurrentSlot.GetItem().BaseItemType == BASEITEMTYPE.소모품)
+        else if (mCurrentSlot.GetItem().BaseItemType == BASEITEMTYPE.소비성_버프_아이템)
         {
             ExpendabilityItemInfo info = (ExpendabilityItemInfo)mCurrentSlot.GetItem();
 

@@ -353,10 +353,10 @@ public class Inventory_재구성주문서 : MonoBehaviour
             // skips " - ". "A - Sword" becomes "Sword".
             if (info.ItemName.IndexOf(" - ") != -1)
             {
-                string temp = info.ItemName.Substring(info.ItemName.IndexOf(" - ") + 3);
+                string tempName = info.ItemName.Substring(info.ItemName.IndexOf(" - ") + 3);
                 ItemName = string.Format("{0}{1}{2}{3}",
                     strTitle,
-                    temp,
+                    tempName,
                     reinStr,
                     endColor);
             }

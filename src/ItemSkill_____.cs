@@ -1,4 +1,5 @@
 using UnityEngine;
+using Torus;
 
 public class ItemSkill_힘의구현 : MonoBehaviour
 {

@@ -16,8 +16,8 @@ public class LinkPoint : MonoBehaviour
     /// isLockedCondition holds the conditions still pending as bit flags. mLockCondition is the
     /// configured set and is copied in Start.
     /// </summary>
-    public LOCKCONDITION isLockedCondition = LOCKCONDITION.NONE;
-    public LOCKCONDITION mLockCondition = LOCKCONDITION.NONE;
+    public LOCKCONDITION isLockedCondition = LOCKCONDITION.없음;
+    public LOCKCONDITION mLockCondition = LOCKCONDITION.없음;
     private float mCheckDataTime = 0.0f;
     public bool isLocked = false;
 
@@ -35,7 +35,7 @@ public class LinkPoint : MonoBehaviour
     void Start()
     {
         isLockedCondition = mLockCondition;
-        if (isLockedCondition != LOCKCONDITION.NONE)
+        if (isLockedCondition != LOCKCONDITION.없음)
         {
             isLocked = true;
         }
@@ -57,7 +57,7 @@ public class LinkPoint : MonoBehaviour
     {
         bool value = false;
         
-        value = ((isLockedCondition & condition) != LOCKCONDITION.NONE) ? true : false;
+        value = ((isLockedCondition & condition) != LOCKCONDITION.없음) ? true : false;
 
         return value;
     }
@@ -107,7 +107,7 @@ public class LinkPoint : MonoBehaviour
         }
 
         // isLocked is only ever cleared, never set again, once all conditions are gone.
-        if (isLockedCondition == LOCKCONDITION.NONE)
+        if (isLockedCondition == LOCKCONDITION.없음)
         {
             isLocked = false;
         }

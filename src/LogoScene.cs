@@ -61,7 +61,7 @@ public class LogoScene : MonoBehaviour
         // Awake; setting state 6 stops it loading twice.
         if (CheckState == 5 && mLogoElapsedTime >= 1.5f)
         {
-            SceneManager.LoadScene(1);
+            UnityEngine.SceneManagement.SceneManager.LoadScene(1);
             CheckState = 6;
         }
     }

@@ -33,7 +33,9 @@ public class MonsterMoveColliderChecker : MonoBehaviour
         PATTERN_CATCH,
         PATTERN_ATTACK,
         PATTERN_STUMBLED,
-        PATTERN_FORCESTOP
+        PATTERN_FORCESTOP,
+        // Older names the boss scripts pair with PATTERN_MOVE for the idle slot (the base tests PATTERN_NONE there).
+        PATTERN_IDLE = PATTERN_NONE, PATTERN_CHASE = PATTERN_NONE, PATTERN_STEP = PATTERN_NONE
     }
     public MONSTERPATTERN Pattern;
     protected float PatternElapsedTime;
@@ -789,7 +791,7 @@ public class MonsterMoveColliderChecker : MonoBehaviour
     {
         if (mAnimation.mCurrentState == MONSTERSTATE.STATE_ATTACK)
         {
-            if (mMonsterInfo.MonsterStyle == MONSTERSTYLE.근거리)
+            if (mMonsterInfo.MonsterStyle == MONSTERSTYLE.근접)
             {
                 // Melee hitboxes are live only during animation frame 1. Turning them on only when
                 // inactive plays the swing sound once per activation.

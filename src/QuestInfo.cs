@@ -69,7 +69,7 @@ public class QuestInfo : MonoBehaviour
         // Slot is zero-based; the shown quest number starts at 1.
         mQuestIndex.text = string.Format("퀘스트 {0}", slot + 1);
 
-        if (mQuestType == QUESTTYPE.일일출석체크)
+        if (mQuestType == QUESTTYPE.출석체크)
         {
             //일일 출석체크 퀘스트, 고유 ID가 없음
             mQuestDescription.text = string.Format("일일 출석체크 임무\r\n매일매일 출석체크를 하십시오.");
@@ -137,7 +137,7 @@ public class QuestInfo : MonoBehaviour
         {
             return false;
         }
-        if (mQuestType == QUESTTYPE.일일출석체크)
+        if (mQuestType == QUESTTYPE.출석체크)
         {
             if (CurrentGoalCount >= MaxGoalCount)
             {

@@ -76,13 +76,14 @@ public class Rushattack : SkillBase {
     {
         if (collision.gameObject.layer == 10)
         {
+            collision.gameObject.GetComponent<MonsterInfo>().SetCondition(MONSTERCONTIDION.강제스텀블);
             collision.gameObject.GetComponent<MonsterMoveColliderChecker>().Hit((int)PlayerManager.getInstance().GetLevel(),
                             (double)PlayerManager.getInstance().TotalATK * AtkAdd,
                             0,
                             (double)PlayerManager.getInstance().TotalStumblePower,
                             (double)PlayerManager.getInstance().TotalACC,
                             true,
-                            ConditionType.StumbleImmediately,
+                            1,
                             0);
         }
     }

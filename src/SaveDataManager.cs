@@ -338,10 +338,10 @@ public class SaveDataManager : MonoBehaviour
                 jobectitem.Add("BaseStatsRandomRate.RecoverySPPerDan_Rate", equip.BaseStatsRandomRate.RecoverySPPerDan_Rate);
                 jobectitem.Add("BaseStatsRandomRate.RecoveryHPPerDan_Rate", equip.BaseStatsRandomRate.RecoveryHPPerDan_Rate);
 
-                // Special stat rates are written only from the Blue tier up, and legend stat rates
-                // only from the Legend tier up. This relies on the tiers being declared in rising
-                // order within ITEMTYPE.
-                if (equip.ItemType >= ITEMTYPE.Blue)
+                // Special stat rates are written only from the 고급 tier up, and legend stat rates
+                // only from the 레전드 tier up. This relies on the tiers being declared in rising
+                // order within EQUIPITEMTYPE.
+                if (equip.ItemType >= EQUIPITEMTYPE.고급아이템)
                 {
                     jobectitem.Add("SpecialStatsRandomRate.STR", equip.SpecialStatsRandomRate.STR);
                     jobectitem.Add("SpecialStatsRandomRate.VIT", equip.SpecialStatsRandomRate.VIT);
@@ -362,7 +362,7 @@ public class SaveDataManager : MonoBehaviour
                     jobectitem.Add("SpecialStatsRandomRate.MoveSpeedRate", equip.SpecialStatsRandomRate.MoveSpeedRate);
                     jobectitem.Add("SpecialStatsRandomRate.ATKSpeedRate", equip.SpecialStatsRandomRate.ATKSpeedRate);
                 }
-                if (equip.ItemType >= ITEMTYPE.Legend)
+                if (equip.ItemType >= EQUIPITEMTYPE.레전드아이템)
                 {
                     jobectitem.Add("LegendStatsRandomRate.STR", equip.LegendStatsRandomRate.STR);
                     jobectitem.Add("LegendStatsRandomRate.VIT", equip.LegendStatsRandomRate.VIT);
@@ -528,7 +528,7 @@ public class SaveDataManager : MonoBehaviour
                         savedata.Add("BaseStatsRandomRate.RecoverySPPerDan_Rate", equip.BaseStatsRandomRate.RecoverySPPerDan_Rate);
                         savedata.Add("BaseStatsRandomRate.RecoveryHPPerDan_Rate", equip.BaseStatsRandomRate.RecoveryHPPerDan_Rate);
 
-                        if(equip.ItemType >= ITEMTYPE.Blue)
+                        if(equip.ItemType >= EQUIPITEMTYPE.고급아이템)
                         {
                             savedata.Add("SpecialStatsRandomRate.STR", equip.SpecialStatsRandomRate.STR);
                             savedata.Add("SpecialStatsRandomRate.VIT", equip.SpecialStatsRandomRate.VIT);
@@ -549,7 +549,7 @@ public class SaveDataManager : MonoBehaviour
                             savedata.Add("SpecialStatsRandomRate.MoveSpeedRate", equip.SpecialStatsRandomRate.MoveSpeedRate);
                             savedata.Add("SpecialStatsRandomRate.ATKSpeedRate", equip.SpecialStatsRandomRate.ATKSpeedRate);
                         }
-                        if (equip.ItemType >= ITEMTYPE.Legend)
+                        if (equip.ItemType >= EQUIPITEMTYPE.레전드아이템)
                         {
                             savedata.Add("LegendStatsRandomRate.STR", equip.LegendStatsRandomRate.STR);
                             savedata.Add("LegendStatsRandomRate.VIT", equip.LegendStatsRandomRate.VIT);

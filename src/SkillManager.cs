@@ -134,7 +134,7 @@ public class SkillManager {
 		if (Level > 0) {
 			// Category rings raise every skill in that category; the checks after this match one
 			// skill by exact, case-sensitive name.
-			if (LegendOptionManager.instance.isLegendOption("#마법사의 반지") && SkillInfoList[skillName].Category == SKILLCATEGORY.마법)
+			if (LegendOptionManager.instance.isLegendOption("#마법사의 반지") && SkillInfoList[skillName].Category == SKILLCATEGORY.비전)
 				Level += 2;
 			if (LegendOptionManager.instance.isLegendOption("#긍지의 반지") && SkillInfoList[skillName].Category == SKILLCATEGORY.긍지)
 				Level += 2;

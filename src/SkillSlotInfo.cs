@@ -1,6 +1,6 @@
 using UnityEngine;
 
-
+#if false // older copies of SKILLCATEGORY/SKILLTYPE/RETAINTYPE; the callers use those in AssetSacrificesInfo.cs
 public enum SKILLCATEGORY
 {
     패시브,
@@ -29,6 +29,7 @@ public enum RETAINTYPE
     이미사용중일때_중복사용,
     이미사용중일때_초기화후사용,
 }
+#endif
 
 [System.Serializable]
 public class SkillInfo

@@ -50,7 +50,7 @@ public class SlotIconClickHandler : MonoBehaviour, IPointerDownHandler, IPointer
                 }
                 break;
             case 1:
-                if (InventorySystemManager.instance.mCurrentActiveUI == InventorySystemManager.UI_ACTIVE.인벤토리 && PointerEventState == 1)
+                if (InventorySystemManager.instance.mCurrentActiveUI == ACTIVEUI.INVENTORYUIMANAGER && PointerEventState == 1)
                 {
                     if (InventoryUIManager.instance.isScrollChanged == false)
                     {

@@ -67,7 +67,7 @@ public class TutorialManager : MonoBehaviour
                 MainSystem.instance.GamePaused = true;
             }
 
-            if (Tutorialindex == TUTORIALLIST.Intro)
+            if (Tutorialindex == TUTORIALLIST.기본UI설명)
             {
                 if (Input.GetMouseButtonDown(0))
                 {
