@@ -75,4 +75,56 @@ public class BootTests
         World.Until(() => EngineHost.CurrentScene == GameScenes.Title, what: "title after signing in");
         Assert.Equal("player-7", TorusGoogleManager.instance.GetUserGUID());
     }
+
+    [Fact]
+    public void Title_plays_the_opening_once_warns_once_and_a_tap_loads_the_main_scene_through_the_loading_bar()
+    {
+        var data = System.IO.Directory.CreateTempSubdirectory("gamedata").FullName;
+        World.Start(GameScenes.Title, dataDir: data);
+        var opening = EngineHost.Find("OpeningText").transform;
+        EngineHost.Step(10);
+        Assert.True(opening.localPosition.y > 0 && EngineHost.Find("Opening").activeSelf);
+        Input.SetMouseButton(0, true);                       // holding speeds the scroll up
+        World.Until(() => !EngineHost.Find("Opening").activeSelf, 15f, "end of the opening");
+        Input.SetMouseButton(0, false);
+        World.Until(() => Shown("WarningPopup"), 1f, "data-loss warning");
+        Input.Tap(Vector3.zero);
+        EngineHost.RunSeconds(2f);
+        Assert.Equal(GameScenes.Title, EngineHost.CurrentScene);   // no start before the warning is dismissed
+        Click("Btn_WarningOk");
+        Input.Tap(Vector3.zero);
+        World.Until(() => EngineHost.CurrentScene == GameScenes.Loading, 5f, "loading scene");
+        var bar = EngineHost.Find("ProgressBar").GetComponent<Image>();
+        World.Until(() => bar.fillAmount == 1f, 10f, "full loading bar");
+        Assert.Equal(GameScenes.Loading, EngineHost.CurrentScene);
+        World.Until(() => EngineHost.CurrentScene == GameScenes.Main, 5f, "main scene");
+        Assert.Equal(0, (int)SaveDataManager.instance.mSelectSlot);
+
+        World.Start(GameScenes.Title, dataDir: data);
+        EngineHost.Step(2);
+        Assert.False(EngineHost.Find("Opening").activeSelf);
+        Assert.True(EngineHost.Find("TitleImage").activeSelf);
+        EngineHost.Step(2);
+        Assert.False(Shown("WarningPopup"));
+    }
+
+    [Fact]
+    public void Slot_select_loads_the_main_scene_on_the_chosen_slot_and_remove_all_clears_every_save()
+    {
+        World.Start(GameScenes.SlotSelect);
+        SaveDataManager.instance.mSelectSlot = 2;
+        SaveDataManager.instance.SetTutorial("오프닝");
+        SaveDataManager.instance.mSelectSlot = 0;
+        Assert.False(SaveDataManager.instance.GetTutorial("오프닝"));   // slots don't share keys
+        SaveDataManager.instance.SetTutorial("오프닝");
+        EngineHost.Step();
+        Click("RemoveAllBtn");
+        Assert.False(SaveDataManager.instance.GetTutorial("오프닝"));
+        SaveDataManager.instance.mSelectSlot = 2;
+        Assert.False(SaveDataManager.instance.GetTutorial("오프닝"));
+        Click("Slot_1");
+        Assert.Equal(1, (int)SaveDataManager.instance.mSelectSlot);
+        World.Until(() => EngineHost.CurrentScene == GameScenes.Main, 10f, "main scene");
+        Assert.Equal(1, (int)SaveDataManager.instance.mSelectSlot);
+    }
 }
