@@ -79,7 +79,7 @@ public class MainSystem : MonoBehaviour
 		string sDate = result["time"].Value<string>();
 		TorusTimeManager.instance.mCurrentTime = DateTime.ParseExact(sDate, "yyyy-MM-dd HH:mm:ss", null);
 		// When SetLastConnectTime returns true, quests are flagged for refresh.
-		if (SaveDataManager.instance.SetLastConnectTime(TorusTimeManager.instance.mCurrentTime))
+		if (SaveDataManager.instance.SetLastConnectTime(TorusTimeManager.instance.mCurrentTime, true))
 		{
 			QuestManager.instance.isNeedRefresh = true;
 		}
@@ -137,7 +137,7 @@ public class MainSystem : MonoBehaviour
 		{
 			TorusTimeManager.instance.mCurrentTime = TorusTimeManager.instance.mCurrentTime.AddSeconds(1);
 
-			if (SaveDataManager.instance.SetLastConnectTime(TorusTimeManager.instance.mCurrentTime))
+			if (SaveDataManager.instance.SetLastConnectTime(TorusTimeManager.instance.mCurrentTime, true))
 			{
 				QuestManager.instance.isNeedRefresh = true;
 			}

@@ -135,7 +135,7 @@ public class MonsterMoveColliderChecker : MonoBehaviour
                 // Defence is scaled by half the attacker's level and taken as a percentage. With
                 // damage 100, DEF 20 and level 40, the cut is 100 * (20 / 20) * 0.01 = 1, leaving
                 // 99. The roll on the next line then keeps 90% to 100% of that.
-                realdamage = _damage - (_damage * ((double)mMonsterInfo.MonsterStats.DEF / (_level * 0.5))) * 0.01;
+                realdamage = _damage - (_damage * ((double)mMonsterInfo.CalcedMonsterStats.DEF / (_level * 0.5))) * 0.01;
                 realdamage *= Random.Range(0.9f, 1.0f);
 
                 // A subclass may override the physical result. When it does, its value in
