@@ -1,0 +1,144 @@
+// MainSystem: the screens MainSystem opens — pause menu, recall, skill tree, inventory (with the
+// shared InventorySystem object and the four item-tool windows), status, cash shop, settings, story
+// book, tutorial and the death panel. Buttons and texts not made here are the stand-in's placeholders,
+// named after their fields.
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class GameScenes
+{
+    static void BuildMenus(MainSystem main)
+    {
+        main.PauseUI = Cnv("PauseUI", false);
+        main.PauseUI.gameObject.AddComponent<PauseUIManager>();
+
+        main.RecallUI = Cnv("RecallUI");
+        var recall = Screen<RecallUIManager>(main.RecallUI.gameObject);
+        recall.mGameObjects = Obj("RecallPanel", recall.transform);
+        recall.mTownList = new[] { Resources.Load<MapData>("MapPrefab/브라이튼 마을") };
+        recall.Btn_RecallBtn = new Button[recall.mTownList.Length];
+        for (int i = 0; i < recall.mTownList.Length; i++) recall.Btn_RecallBtn[i] = Btn("Btn_RecallBtn_" + i, recall.mGameObjects.transform);
+
+        main.SkillTreeUI = Cnv("SkillTreeUI");
+        main.SkillTreeUI.enabled = false;
+        var skills = Obj("SkillUI", main.SkillTreeUI.transform, false);
+        var slots = Obj("SkillSlots", skills.transform).transform;
+        for (int i = 0; i < 5; i++)
+        {
+            var slot = Btn("SkillSlot_" + i, slots).transform;
+            Add<Image>("Snap", slot, false);
+            Obj("Lock", slot);
+            Obj("Choice", slot, false);
+        }
+        skills.AddComponent<SkillUIManager>().MainUISkillBtn = s_SkillButtons;
+        s_PlayerDependent.Add(skills);
+
+        BuildInventoryUI(main);
+
+        main.StatusUI = Cnv("StatusUI", false);
+        main.StatusUI.gameObject.AddComponent<StatusUIManager>();
+        main.CashShopUI = Cnv("CashShopUI", false);
+        var shop = Screen<CashShopUIManager>(main.CashShopUI.gameObject);
+        shop.mProductScrollView_Event = Add<ScrollRect>("ProductScrollView_Event", shop.transform).transform;
+        Obj("InAppPurchaser").AddComponent<InAppPurchaser>().mProductTransform = Obj("Products", shop.transform).transform;
+        main.SettingUI = Cnv("SettingUI", false);
+        var setting = main.SettingUI.gameObject.AddComponent<SettingUIManager>();
+        setting.BGMToggles = Toggles("BGM", setting.transform);
+        setting.SFXToggles = Toggles("SFX", setting.transform);
+        setting.VoiceToggles = Toggles("Voice", setting.transform);
+        main.StoryBookUI = Cnv("StoryBookUI", false);
+        Screen<StoryBookUIManager>(main.StoryBookUI.gameObject).mBookPanelSprites = Art("ui_storybook_", 4);
+
+        main.TutorialCanvas = BuildTutorial();
+        main.mGrayCameras = s_GrayCameras;
+        main.mYouDiedCanvas = Cnv("YouDiedCanvas", false).gameObject.AddComponent<YouDiedPanel>();
+        main.mYouDiedCanvas.MainPanel = Obj("MainPanel", main.mYouDiedCanvas.transform, false);
+    }
+
+    /// <summary>The on/off pair of a setting (index 0 = on, 1 = off).</summary>
+    static Toggle[] Toggles(string name, Transform parent) { return new[] { Add<Toggle>(name + "_On", parent), Add<Toggle>(name + "_Off", parent) }; }
+
+    /// <summary>The inventory screen: slot list (InventoryParents[0], holding the InventorySystem object),
+    /// equipment panel (one slot per EQUIPPARTS, rings from 반지 on) and the item-tool windows.</summary>
+    static void BuildInventoryUI(MainSystem main)
+    {
+        main.InventoryUI = Cnv("InventoryUI");
+        main.InventoryUI.enabled = false;
+        var ui = Screen<InventoryUIManager>(Obj("InventoryUIManager", main.InventoryUI.transform));
+        ui.itCanvas = main.InventoryUI;
+        ui.mScrollRect = Add<ScrollRect>("InventoryScroll", ui.transform);
+        var content = Obj("Content", ui.mScrollRect.transform).transform;
+        ui.mScrollRect.content = (RectTransform)content;
+        s_Inventories.InventoryParents[0] = content;
+        main.InventorySystem = Obj("InventorySystem", content, false);
+        ui.Inventory = main.InventorySystem.AddComponent<InventorySystem>();
+        ui.PotionUI = s_PotionUI;
+
+        ui.EquipPanel = Obj("EquipPanel", ui.transform, false);
+        var equip = ui.EquipPanel.AddComponent<InventoryEquipments>();
+        equip.EquipSlots = new Transform[(int)EQUIPPARTS.반지 + 4];
+        for (int i = 0; i < equip.EquipSlots.Length; i++)
+        {
+            var slot = equip.EquipSlots[i] = Obj("EquipSlot_" + (i < (int)EQUIPPARTS.반지 ? ((EQUIPPARTS)i).ToString() : "반지_" + (i - (int)EQUIPPARTS.반지)), ui.EquipPanel.transform).transform;
+            Add<Image>("Panel", slot);
+            var icon = ImgBtn("Icon", slot).transform;
+            Txt("Dan", icon);
+            Add<Image>("Reinforce", icon);
+        }
+        s_PlayerDependent.Add(ui.EquipPanel);
+
+        var tools = Cnv("ItemToolCanvas").transform;
+        ItemTool(Screen<Inventory_기본옵션재부여기>(Obj("Inventory_기본옵션재부여기", tools)));
+        ItemTool(Screen<Inventory_특수옵션재부여기>(Obj("Inventory_특수옵션재부여기", tools)));
+        ItemTool(Screen<Inventory_왕의인장>(Obj("Inventory_왕의인장", tools)));
+        ItemTool(Screen<Inventory_재구성주문서>(Obj("Inventory_재구성주문서", tools)));
+    }
+
+    /// <summary>An item-tool window: always active (its Awake registers it), its panel mChild hidden.</summary>
+    static void ItemTool(MonoBehaviour tool)
+    {
+        var child = Obj("Panel", tool.transform, false);
+        tool.GetType().GetField("mChild").SetValue(tool, child);
+        tool.GetType().GetField("mItemListParent").SetValue(tool, Obj("ItemList", child.transform).transform);
+    }
+
+    /// <summary>The tutorial canvas: one panel per TUTORIALLIST entry; the basic-UI tutorial opens 2.8 s after a first boot.</summary>
+    static TutorialManager BuildTutorial()
+    {
+        var canvas = Cnv("TutorialCanvas", false);
+        var tutorial = canvas.gameObject.AddComponent<TutorialManager>();
+        var names = System.Enum.GetNames(typeof(TUTORIALLIST));
+        tutorial.TutorialObjects = new GameObject[names.Length];
+        for (int i = 0; i < names.Length; i++) tutorial.TutorialObjects[i] = Obj(names[i], canvas.transform, false);
+        var villagers = tutorial.TutorialObjects[(int)TUTORIALLIST.마을사람들설명].transform;
+        tutorial.m_마을사람Image = Add<Image>("VillagerImage", villagers);
+        tutorial.m_마을사람설명Text = Txt("VillagerText", villagers);
+        tutorial.Tutorial_마을사람설명_Text = new[]
+        {
+            "포션 상점에서는 체력과 마나 물약을 살 수 있습니다.",
+            "대장간에서는 장비를 사고 단 업그레이드와 강화를 할 수 있습니다.",
+            "잡화점에서는 여러 가지 물건을 살 수 있습니다.",
+            "퀘스트 보드에서는 매일 새로운 퀘스트를 받을 수 있습니다.",
+            "광산 입구에서는 광산에 들어갈 수 있습니다.",
+            "훈련소에서는 훈련을 할 수 있습니다.",
+        };
+        tutorial.Tutorial_마을사람설명_Sprites = Art("tutorial_villager_", tutorial.Tutorial_마을사람설명_Text.Length);
+        var pause = tutorial.TutorialObjects[(int)TUTORIALLIST.일시정지설명].transform;
+        tutorial.m_일시정지설명Arrow = Add<Image>("Arrow", pause);
+        tutorial.m_일시정지설명Text = Txt("PauseText", pause);
+        tutorial.Tutorial_일시정지설명_ArrowSprites = Art("tutorial_arrow_", 4);
+        tutorial.Tutorial_일시정지설명_Text = new[]
+        {
+            "스토리북에서 지금까지의 이야기를 볼 수 있습니다.",
+            "귀환으로 등록된 마을로 돌아갈 수 있습니다.",
+            "상태창에서 능력치를 볼 수 있습니다.",
+            "인벤토리에서 아이템을 관리할 수 있습니다.",
+            "스킬트리에서 스킬을 배우고 슬롯에 등록할 수 있습니다.",
+            "상점에서 상품을 살 수 있습니다.",
+            "설정에서 소리와 쿠폰을 관리할 수 있습니다.",
+        };
+        tutorial.Tutorial_일시정지설명_ArrowPos = new Vector2[tutorial.Tutorial_일시정지설명_Text.Length];
+        for (int i = 0; i < tutorial.Tutorial_일시정지설명_ArrowPos.Length; i++) tutorial.Tutorial_일시정지설명_ArrowPos[i] = new Vector2(-300, 200 - 60 * i);
+        return tutorial;
+    }
+}
