@@ -28,8 +28,11 @@ public static class HostInput
                 var button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == name && b.interactable);
                 if (button != null) button.onClick.Invoke(); else Console.WriteLine("No active button named " + name);
                 break;
+            case "buttons":
+                Console.WriteLine(string.Join(", ", UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.interactable).Select(b => b.name).Distinct()));
+                break;
             default:
-                Console.WriteLine("Inputs: tap [x y] | key <KeyCode> [frames] | click <button name>");
+                Console.WriteLine("Inputs: tap [x y] | key <KeyCode> [frames] | click <button name> | buttons");
                 break;
         }
     }

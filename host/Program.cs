@@ -17,10 +17,12 @@ public static class Program
         if (args.Length > 0) EngineHost.LoadScene(args[0]); else EngineHost.LoadScene(0);
         var clock = Stopwatch.StartNew();
         long frame = 0;
+        string scene = null;
         while (!EngineHost.QuitRequested)
         {
             while (lines.TryDequeue(out var line)) HostInput.Apply(line);
             EngineHost.Step();
+            if (scene != EngineHost.CurrentScene) Console.WriteLine("scene: " + (scene = EngineHost.CurrentScene));
             frame++;
             long wait = frame * 1000 / 60 - clock.ElapsedMilliseconds;
             if (wait > 0) Thread.Sleep((int)wait);
