@@ -38,9 +38,7 @@ public static partial class GameScenes
         main.StatusUI = Cnv("StatusUI", false);
         main.StatusUI.gameObject.AddComponent<StatusUIManager>();
         main.CashShopUI = Cnv("CashShopUI", false);
-        var shop = Screen<CashShopUIManager>(main.CashShopUI.gameObject);
-        shop.mProductScrollView_Event = Add<ScrollRect>("ProductScrollView_Event", shop.transform).transform;
-        Obj("InAppPurchaser").AddComponent<InAppPurchaser>().mProductTransform = Obj("Products", shop.transform).transform;
+        BuildCashShop(Screen<CashShopUIManager>(main.CashShopUI.gameObject));
         main.SettingUI = Cnv("SettingUI", false);
         var setting = main.SettingUI.gameObject.AddComponent<SettingUIManager>();
         setting.BGMToggles = Toggles("BGM", setting.transform);
@@ -140,5 +138,51 @@ public static partial class GameScenes
         tutorial.Tutorial_일시정지설명_ArrowPos = new Vector2[tutorial.Tutorial_일시정지설명_Text.Length];
         for (int i = 0; i < tutorial.Tutorial_일시정지설명_ArrowPos.Length; i++) tutorial.Tutorial_일시정지설명_ArrowPos[i] = new Vector2(-300, 200 - 60 * i);
         return tutorial;
+    }
+
+    /// <summary>The cash shop's products: category, store product id, name, description, price (won), gold, ';'-separated triggers.
+    /// Category 0 (equipment) and the chests' items wait for the item catalogue.</summary>
+    static readonly (int cat, string id, string name, string desc, int cost, double gold, string trigger)[] s_CashProducts =
+    {
+        (1, "gold_10000", "골드 10,000", "골드 10,000을 지급합니다.", 1200, 10000, ""),
+        (1, "gold_60000", "골드 60,000", "골드 60,000을 지급합니다.", 5900, 60000, ""),
+        (2, "inventory_10", "인벤토리 확장 10칸", "인벤토리를 10칸 늘립니다. (최대 200칸)", 2500, 0, "#inventory$10"),
+        (2, "skillreset", "스킬 초기화", "배운 스킬을 모두 지우고 스킬 포인트를 돌려받습니다.", 3300, 0, "#skillreset"),
+        (3, "chest_visionmage", "지배자의 보물상자 - 비전술사", "비전술사 장비와 인벤토리 50칸 (최대 200칸)", 33000, 0, "#지배자의 보물상자 - 비전술사"),
+        (3, "chest_berserker", "지배자의 보물상자 - 광전사", "광전사 장비와 인벤토리 50칸 (최대 200칸)", 33000, 0, "#지배자의 보물상자 - 광전사"),
+        (3, "chest_guardian", "지배자의 보물상자 - 수호자", "수호자 장비와 인벤토리 50칸 (최대 200칸)", 33000, 0, "#지배자의 보물상자 - 수호자"),
+    };
+
+    /// <summary>The cash shop: category buttons (0 = equipment), the equipment and normal views holding one product scroll
+    /// view per category (the event view sits in the normal one), the product tiles (InAppPurchaser registers every
+    /// CashProduct under Products) and the purchasing popup.</summary>
+    static void BuildCashShop(CashShopUIManager shop)
+    {
+        var products = Obj("Products", shop.transform).transform;
+        Obj("InAppPurchaser").AddComponent<InAppPurchaser>().mProductTransform = products;
+        shop.mScrollView_Equipments = Obj("ScrollView_Equipments", products, false);
+        shop.mScrollView_Normal = Obj("ScrollView_Normal", products);
+        shop.mProductScrollView_Event = Add<ScrollRect>("ProductScrollView_Event", shop.mScrollView_Normal.transform).transform;
+        shop.mCategoryButtons = new Button[4];
+        shop.mProductScrollViews = new Transform[4];
+        for (int i = 0; i < 4; i++)
+        {
+            shop.mCategoryButtons[i] = Btn("Btn_Category_" + i, shop.transform);
+            shop.mProductScrollViews[i] = Add<ScrollRect>("ProductScrollView_" + i, (i == 0 ? shop.mScrollView_Equipments : shop.mScrollView_Normal).transform, false).transform;
+        }
+        var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+        foreach (var p in s_CashProducts)
+        {
+            var tile = Obj(p.id, shop.mProductScrollViews[p.cat]).AddComponent<CashProduct>();
+            tile.ProductID = p.id;
+            tile.ProductName = p.name;
+            tile.ProductDescription = p.desc;
+            typeof(CashProduct).GetField("ProductCost", flags).SetValue(tile, (CodeStage.AntiCheat.ObscuredTypes.ObscuredInt)p.cost);
+            tile.mGiveGold = p.gold;
+            tile.mExtraTrigger = p.trigger;
+        }
+        shop.mPurchasingPopupObject = Obj("PurchasingPopup", shop.transform, false);
+        shop.mPurchasingPopupObject.AddComponent<PurchasingPopup>();
+        shop.GetComponent<SoundClipBehaviour>().SFX_List = new[] { new AudioClip { name = "purchase" } };
     }
 }
