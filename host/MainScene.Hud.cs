@@ -34,6 +34,8 @@ public static partial class GameScenes
 
         var potions = Obj("PotionUI", t, false);
         var potion = s_PotionUI = potions.AddComponent<PotionUIBehaviour>();
+        potion.HPPotionData = Potions("HP");
+        potion.MPPotionData = Potions("MP");
         potion.HPPotionImage = ImgBtn("HPPotion", potions.transform);
         potion.HPPotionImage_BlackMask = Add<Image>("BlackMask", potion.HPPotionImage.transform, false);
         potion.HPPotionImage_CoolText = Txt("CoolText", potion.HPPotionImage.transform);

@@ -2,6 +2,7 @@
 // shared InventorySystem object and the four item-tool windows), status, cash shop, settings, story
 // book, tutorial and the death panel. Buttons and texts not made here are the stand-in's placeholders,
 // named after their fields.
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -72,6 +73,11 @@ public static partial class GameScenes
         s_Inventories.InventoryParents[0] = content;
         main.InventorySystem = Obj("InventorySystem", content, false);
         ui.Inventory = main.InventorySystem.AddComponent<InventorySystem>();
+        ui.Inventory.mRings = new List<EquipItemInfo>(Resources.LoadAll<EquipItemInfo>("EquipItemsPrefab/Unique/Drop_Ring"));
+        ui.Inventory.물약들 = new List<BaseItem>(Resources.LoadAll<BaseItem>("ExpendabilityItem"));
+        ui.Inventory.크리스탈들 = new List<UpgradeDanCrystalItemInfo>(Resources.LoadAll<UpgradeDanCrystalItemInfo>("Crystal"));
+        ui.Inventory.소울스톤들 = new List<ReinforceSoulStoneItemInfo>(Resources.LoadAll<ReinforceSoulStoneItemInfo>("SoulStone"));
+        ui.Inventory.아바타들 = new List<EquipItemInfo>(Resources.LoadAll<EquipItemInfo>("EquipItemsPrefab/Avatar"));
         ui.PotionUI = s_PotionUI;
 
         ui.EquipPanel = Obj("EquipPanel", ui.transform, false);

@@ -41,12 +41,18 @@ public static partial class GameScenes
         drop.PlayerItemsParent = Obj("PlayerItems", drop.transform).transform;
         Obj("LegendOptionManager").AddComponent<LegendOptionManager>();
         Obj("MonsterDataManager").AddComponent<MonsterDataManager>();
-        Obj("QuestManager").AddComponent<QuestManager>();
+        var quests = Obj("QuestManager").AddComponent<QuestManager>();
+        quests.HPPotionData = Potions("HP");
+        quests.MPPotionData = Potions("MP");
+        quests.EquipItemData = Resources.LoadAll<EquipItemInfo>("EquipItemsPrefab/Unique/SpecifyDrop");
         var inv = s_Inventories = Obj("InventorySystemManager").AddComponent<InventorySystemManager>();
         inv.m_ItemPanelSprites = Art("ui_itempanel_", System.Enum.GetValues(typeof(EQUIPITEMTYPE)).Length);
         inv.m_ItemReinforceSprites = Art("ui_reinforce_", 10);
         inv.InventoryParents = new Transform[3];
     }
+
+    /// <summary>The four potions of a kind ("HP"/"MP") in tier order 소, 중, 대, 특대.</summary>
+    static BaseItem[] Potions(string kind) { return System.Array.ConvertAll(new[] { "소", "중", "대", "특대" }, t => Resources.Load<BaseItem>("ExpendabilityItem/" + kind + " 물약(" + t + ")")); }
 
     /// <summary>A canvas object; screens the code opens by SetActive start inactive.</summary>
     static Canvas Cnv(string name, bool active = true, Transform parent = null) { return Add<Canvas>(name, parent, active); }

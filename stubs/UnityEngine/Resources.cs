@@ -2,8 +2,9 @@
 // program from src/Resources/). A prefab or data asset is a JSON file <path>.json: its name, tag, layer,
 // active flag, local position/rotation/scale, components (type name and the serialized values the code
 // reads; enums by name; Obscured fields as plain values; references: "./child/path" inside the prefab, else a
-// Resources path) and children. Art is a blank placeholder: <path>.png is a Sprite (or Texture), .txt a
-// TextAsset, .wav an AudioClip. A path with no file gives null, as in Unity. One loaded object per path.
+// Resources path; "@type" for a field named type) and children. Art is a blank placeholder: <path>.png is a
+// Sprite (or Texture), .txt a TextAsset, .wav an AudioClip. A path with no file gives null, as in Unity.
+// One loaded object per path.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -198,8 +199,8 @@ namespace UnityEngine
         {
             foreach (var p in j.Properties())
             {
-                if (p.Name == "type") continue;
-                var member = FindMember(target.GetType(), p.Name);
+                if (p.Name == "type" && target is Component) continue;   // the component's type; "@type" sets a field named type
+                var member = FindMember(target.GetType(), p.Name.TrimStart('@'));
                 if (member == null) throw new InvalidDataException("No field '" + p.Name + "' on " + target.GetType().Name);
                 Type mt = member is FieldInfo fi ? fi.FieldType : ((PropertyInfo)member).PropertyType;
                 Action<object> set = v => { if (member is FieldInfo f) f.SetValue(target, v); else ((PropertyInfo)member).SetValue(target, v); };
