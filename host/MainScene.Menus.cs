@@ -79,6 +79,7 @@ public static partial class GameScenes
         ui.Inventory.소울스톤들 = new List<ReinforceSoulStoneItemInfo>(Resources.LoadAll<ReinforceSoulStoneItemInfo>("SoulStone"));
         ui.Inventory.아바타들 = new List<EquipItemInfo>(Resources.LoadAll<EquipItemInfo>("EquipItemsPrefab/Avatar"));
         ui.PotionUI = s_PotionUI;
+        Txt("Text", (ui.Detail_Action = Btn("Detail_Action", ui.transform)).transform);   // the detail panel's action button and its label
 
         ui.EquipPanel = Obj("EquipPanel", ui.transform, false);
         var equip = ui.EquipPanel.AddComponent<InventoryEquipments>();

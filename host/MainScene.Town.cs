@@ -1,6 +1,8 @@
 // MainSystem: the town's NPC canvases that TownManager opens (mine entrance, potion shop, general
-// store, blacksmith, quest board, training school). They start hidden; the blacksmith holds the
-// upgrade (단) and reinforce screens, whose inventory holders are InventoryParents[1] and [2].
+// store, blacksmith, quest board, training school). They start hidden; the blacksmith canvas is the
+// smithy (SmithCanvasUI): its menu buttons open the shop, the reinforce (강화) and the upgrade (단)
+// screens, whose inventory holders are InventoryParents[2] and [1].
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -19,13 +21,58 @@ public static partial class GameScenes
         Screen<PotionShopUICanvas>(town.mPotionShopUI.gameObject);
 
         var smith = town.mBlacksmithUI.transform;
+        var smithy = smith.gameObject.AddComponent<SmithCanvasUI>();
+        smithy.Buttons = Obj("Buttons", smith);
+        Btn("Btn_Shop", smithy.Buttons.transform).onClick.AddListener(smithy.OpenShop);
+        Btn("Btn_Enchant", smithy.Buttons.transform).onClick.AddListener(smithy.OpenEnchant);
+        Btn("Btn_Upgrade", smithy.Buttons.transform).onClick.AddListener(smithy.OpenUpgrade);
+        Btn("Btn_Close", smithy.Buttons.transform).onClick.AddListener(smithy.CloseCanvas);
+        Obj("TownCanvas").AddComponent<TownCanavasUI>().mSmithCanvas = smith.gameObject;
+
+        var shop = Screen<BlackSmithShopUI>(Obj("BlackSmithShopUI", smith, false));
+        smithy.ShopPanelObj = shop.gameObject;
+        shop.mContent = Obj("Content", shop.transform).transform;
+        shop.ProductPrefab = Obj("Product", shop.mContent, false).AddComponent<NormalProduct>();
+        shop.ProductPrefab.Panel = Add<Image>("Panel", shop.ProductPrefab.transform);
+        shop.ProductPrefab.Icon = ImgBtn("Icon", shop.ProductPrefab.transform);
+
         var dan = Screen<UpgradeDanUI>(Obj("UpgradeDanUI", smith, false));
+        smithy.UpgradePanelObj = dan.gameObject;
+        dan.mCrystalDatas = new List<UpgradeDanCrystalItemInfo>(Resources.LoadAll<UpgradeDanCrystalItemInfo>("Crystal"));
         dan.mHelpItemImage = ImgBtn("HelpItem", dan.transform);
-        dan.mEnchantAnimation = Obj("EnchantAnimation", dan.transform).AddComponent<EnchantAnimation>();
+        dan.mEnchantAnimation = Enchant(dan.transform);
+        dan.mAntiClick = Obj("AntiClick", dan.transform, false);
+        Voices(dan.gameObject, "BlackSmithUpgradeDan");
         s_Inventories.InventoryParents[1] = Obj("InventoryParent", dan.transform).transform;
         var reinforce = Screen<ReinforceUI>(Obj("ReinforceUI", smith, false));
+        smithy.EnchantPanelObj = reinforce.gameObject;
+        reinforce.mSoulStoneDatas = new List<ReinforceSoulStoneItemInfo>(Resources.LoadAll<ReinforceSoulStoneItemInfo>("SoulStone"));
         reinforce.mHelpItemImage = ImgBtn("HelpItem", reinforce.transform);
-        reinforce.mEnchantAnimation = Obj("EnchantAnimation", reinforce.transform).AddComponent<EnchantAnimation>();
+        reinforce.mEnchantAnimation = Enchant(reinforce.transform);
+        reinforce.mAntiClick = Obj("AntiClick", reinforce.transform, false);
+        Voices(reinforce.gameObject, "BlackSmithReinforce");
         s_Inventories.InventoryParents[2] = Obj("InventoryParent", reinforce.transform).transform;
+    }
+
+    /// <summary>The smith's glow-and-fill effect (three glows, one fill) that rolls the outcome at its end.</summary>
+    static EnchantAnimation Enchant(Transform parent)
+    {
+        var effect = Obj("EnchantAnimation", parent).AddComponent<EnchantAnimation>();
+        effect.BrighterImage = new[] { Add<Image>("Brighter_0", effect.transform), Add<Image>("Brighter_1", effect.transform), Add<Image>("Brighter_2", effect.transform) };
+        effect.FullImage = Add<Image>("Full", effect.transform);
+        effect.Duration = 0.5f;
+        return effect;
+    }
+
+    /// <summary>The smith's success and fail lines ("{name}_Success", "{name}_Fail"), played by the screen.</summary>
+    static void Voices(GameObject screen, string name)
+    {
+        foreach (var result in new[] { "_Success", "_Fail" })
+        {
+            var voice = screen.AddComponent<VoiceTrigger>();
+            voice.mTriggerName = name + result;
+            voice.mType = VOICETRIGGERTYPE.외부트리거;
+            voice.mRepeatAudioClips = new[] { new AudioClip { name = name + result } };
+        }
     }
 }
