@@ -354,7 +354,7 @@ public class ReinforceUI : MonoBehaviour
         else
         {
             UpgradeButton.interactable = false;
-            mItemDescription.text = "해당 소울스톤으로 더이상 승단할 수 없습니다";
+            mItemDescription.text = "해당 소울스톤으로 더이상 강화할 수 없습니다";
         }
     }
 
