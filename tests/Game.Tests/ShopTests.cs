@@ -59,6 +59,15 @@ public class ShopTests
         Assert.Equal(136d, player.GetCurrentExp(), 3);
         Assert.Equal("", World.Find<SettingUIManager>().mCouponField.text);
         Assert.StartsWith("Client ID : coupon-", World.Find<SettingUIManager>().mClientID.text);
+
+        // A coupon with an item: the item from the catalogue lands in the inventory, limited to the coupon's 7 days.
+        EngineHost.Find("Popup_" + DEFAULTPOPUP_TYPE.버튼1개스타일).SetActive(false);
+        SendCoupon("ITEMGIFT2025");
+        World.Until(() => PopupShows(Delivered), 10f, "item coupon delivered");
+        var slot = Assert.Single(InventorySystemManager.instance.mPlayerInventory.FindItem("00d6bfb8-3f03-58db-b89e-6e3a80d72094"));
+        Assert.Equal("롱소드", slot.GetItem().ItemName);
+        Assert.Equal(7, (slot.GetItem().ExpiredDate - TorusTimeManager.instance.mCurrentTime).TotalDays, 0);
+        Assert.Equal(50d + 11000d, (double)player.Gold);
         Assert.Empty(EngineHost.Errors);
     }
 
