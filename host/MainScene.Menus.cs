@@ -15,7 +15,7 @@ public static partial class GameScenes
         main.RecallUI = Cnv("RecallUI");
         var recall = Screen<RecallUIManager>(main.RecallUI.gameObject);
         recall.mGameObjects = Obj("RecallPanel", recall.transform);
-        recall.mTownList = new[] { Resources.Load<MapData>("MapPrefab/브라이튼 마을") };
+        recall.mTownList = new[] { Resources.Load<MapData>("MapPrefab/브라이튼 마을"), Resources.Load<MapData>("MapPrefab/엘리블루 마을") };
         recall.Btn_RecallBtn = new Button[recall.mTownList.Length];
         for (int i = 0; i < recall.mTownList.Length; i++) recall.Btn_RecallBtn[i] = Btn("Btn_RecallBtn_" + i, recall.mGameObjects.transform);
 

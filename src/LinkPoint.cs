@@ -119,6 +119,9 @@ public class LinkPoint : MonoBehaviour
 
     public void OnCollisionEnter2D(Collision2D collision)
     {
+        // Only the player's Hitbox counts, as in the other scripts: the body and attack colliders share layer 8, and
+        // a second entry in the same frame started a second map change that destroyed the new map.
+        if (collision.collider.name.CompareTo("Hitbox") != 0) return;
         if (isLocked == true)
         {
             if (ConditionCheck(LOCKCONDITION.레벨제한))

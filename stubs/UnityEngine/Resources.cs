@@ -2,7 +2,7 @@
 // program from src/Resources/). A prefab or data asset is a JSON file <path>.json: its name, tag, layer,
 // active flag, local position/rotation/scale, components (type name and the serialized values the code
 // reads; enums by name; Obscured fields as plain values; references: "./child/path" inside the prefab, else a
-// Resources path) and children. Art is a blank placeholder: <path>.png is a Sprite (or Texture), .txt a
+// Resources path, or "Prefab/Path/child/path" for an object inside another prefab) and children. Art is a blank placeholder: <path>.png is a Sprite (or Texture), .txt a
 // TextAsset, .wav an AudioClip. A path with no file gives null, as in Unity. One loaded object per path.
 using System;
 using System.Collections;
@@ -72,7 +72,7 @@ namespace UnityEngine
 
         static bool IsAsset(string f) { var e = Path.GetExtension(f); return e == ".json" || e == ".png" || e == ".txt" || e == ".wav" || e == ".bytes"; }
 
-        static string FindFile(string path)
+        internal static string FindFile(string path)
         {
             string full = Path.Combine(Root, path.Trim('/'));
             string dir = Path.GetDirectoryName(full);
@@ -106,6 +106,7 @@ namespace UnityEngine
                     break;
             }
             s_Cache[file] = o;
+            if (!s_Loading) PrefabLoader.RunDeferred();
             return o;
         }
 
@@ -143,6 +144,15 @@ namespace UnityEngine
     {
         const BindingFlags Inst = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
+        /// <summary>References into other prefabs, set once every prefab being loaded is built (prefabs may refer to each other).</summary>
+        static readonly List<Action> s_Deferred = new List<Action>();
+
+        internal static void RunDeferred()
+        {
+            var todo = s_Deferred.ToArray();
+            s_Deferred.Clear();
+            foreach (var a in todo) a();
+        }
 
         internal static GameObject Load(JObject json, string name)
         {
@@ -273,6 +283,19 @@ namespace UnityEngine
                 return null;
             }
             var o = Resources.Load(path, t);
+            int cut = path.Length;
+            while (o == null && (cut = path.LastIndexOf('/', cut - 1)) > 0)
+                if (Resources.FindFile(path.Substring(0, cut)) != null)
+                {
+                    string prefab = path.Substring(0, cut), child = path.Substring(cut + 1);
+                    s_Deferred.Add(() =>
+                    {
+                        var tr = Resources.Load<GameObject>(prefab)?.transform.Find(child);
+                        if (tr == null) throw new InvalidDataException("Missing resource '" + path + "' (" + t.Name + ")");
+                        set(t == typeof(GameObject) ? tr.gameObject : typeof(Transform).IsAssignableFrom(t) ? tr : (object)tr.gameObject.GetComponent(t));
+                    });
+                    return null;
+                }
             if (o == null) throw new InvalidDataException("Missing resource '" + path + "' (" + t.Name + ")");
             return o;
         }
