@@ -15,9 +15,10 @@ public static partial class GameScenes
         main.RecallUI = Cnv("RecallUI");
         var recall = Screen<RecallUIManager>(main.RecallUI.gameObject);
         recall.mGameObjects = Obj("RecallPanel", recall.transform);
+        recall.GetComponent<SoundClipBehaviour>().SFX_List = new[] { Resources.Load<AudioClip>("Sounds/UI/recall") };
         recall.mTownList = new[] { Resources.Load<MapData>("MapPrefab/브라이튼 마을"), Resources.Load<MapData>("MapPrefab/엘리블루 마을") };
         recall.Btn_RecallBtn = new Button[recall.mTownList.Length];
-        for (int i = 0; i < recall.mTownList.Length; i++) recall.Btn_RecallBtn[i] = Btn("Btn_RecallBtn_" + i, recall.mGameObjects.transform);
+        for (int i = 0; i < recall.mTownList.Length; i++) { recall.Btn_RecallBtn[i] = Btn("Btn_RecallBtn_" + i, recall.mGameObjects.transform); recall.Btn_RecallBtn[i].gameObject.SetActive(false); }
 
         main.SkillTreeUI = Cnv("SkillTreeUI");
         main.SkillTreeUI.enabled = false;
@@ -53,6 +54,8 @@ public static partial class GameScenes
         main.mGrayCameras = s_GrayCameras;
         main.mYouDiedCanvas = Cnv("YouDiedCanvas", false).gameObject.AddComponent<YouDiedPanel>();
         main.mYouDiedCanvas.MainPanel = Obj("MainPanel", main.mYouDiedCanvas.transform, false);
+        main.mYouDiedCanvas.RetryBtn = Btn("RetryBtn", main.mYouDiedCanvas.MainPanel.transform);
+        main.mYouDiedCanvas.mPanelText = Txt("PanelText", main.mYouDiedCanvas.transform);
     }
 
     /// <summary>The on/off pair of a setting (index 0 = on, 1 = off).</summary>

@@ -894,6 +894,7 @@ public class PlayerManager : MonoBehaviour
 				{
 					mPlayerStat.EXP = 0;
 				}
+				SaveDataManager.instance.SetCurrentEXP();
 
 				MainSystem.instance.OnYouDied();
 				MainSystem.instance.SetGrayScaleCamera(0f);

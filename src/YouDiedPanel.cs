@@ -53,7 +53,8 @@ public class YouDiedPanel : MonoBehaviour
         recallpos = transform.position;
         // Saving here means quitting on this screen still resumes in town.
         SaveDataManager.instance.SetLastMap(recallmap, recallpos, PlayerManager.getInstance().transform.localScale.x);
-        PlayerManager.getInstance().AddHP(PlayerManager.getInstance().TotalHP, false);
+        // Set directly: AddHP ignores every change while isDead, which stays set until Retry.
+        PlayerManager.getInstance().CurrentHP = PlayerManager.getInstance().TotalHP;
         PlayerManager.getInstance().AddMP(PlayerManager.getInstance().TotalMP, false);
         PlayerManager.getInstance().AddSP(PlayerManager.getInstance().TotalSP, false);
         SaveDataManager.instance.SetLastHPMPSP(false);
