@@ -2,8 +2,9 @@
 // program from src/Resources/). A prefab or data asset is a JSON file <path>.json: its name, tag, layer,
 // active flag, local position/rotation/scale, components (type name and the serialized values the code
 // reads; enums by name; Obscured fields as plain values; references: "./child/path" inside the prefab, else a
-// Resources path, or "Prefab/Path/child/path" for an object inside another prefab) and children. Art is a blank placeholder: <path>.png is a Sprite (or Texture), .txt a
-// TextAsset, .wav an AudioClip. A path with no file gives null, as in Unity. One loaded object per path.
+// Resources path, or "Prefab/Path/child/path" for an object inside another prefab) and children. Art is a
+// blank placeholder: <path>.png is a Sprite (or Texture), .txt a TextAsset, .wav an AudioClip. A path with
+// no file gives null, as in Unity. One loaded object per path.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -291,8 +292,9 @@ namespace UnityEngine
                     s_Deferred.Add(() =>
                     {
                         var tr = Resources.Load<GameObject>(prefab)?.transform.Find(child);
-                        if (tr == null) throw new InvalidDataException("Missing resource '" + path + "' (" + t.Name + ")");
-                        set(t == typeof(GameObject) ? tr.gameObject : typeof(Transform).IsAssignableFrom(t) ? tr : (object)tr.gameObject.GetComponent(t));
+                        object v = tr == null ? null : t == typeof(GameObject) ? tr.gameObject : typeof(Transform).IsAssignableFrom(t) ? tr : (object)tr.gameObject.GetComponent(t);
+                        if (v == null) throw new InvalidDataException("Missing resource '" + path + "' (" + t.Name + ")");
+                        set(v);
                     });
                     return null;
                 }
