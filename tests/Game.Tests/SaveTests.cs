@@ -10,7 +10,7 @@ public class SaveTests
     static string NewDataDir() { return Directory.CreateTempSubdirectory("gamedata").FullName; }
 
     [Fact]
-    public void Gold_level_experience_a_skill_level_and_the_map_come_back_on_the_next_run()
+    public void Gold_level_experience_a_skill_level_an_item_and_the_map_come_back_on_the_next_run()
     {
         string data = NewDataDir();
         var player = MapTests.Boot(data);
@@ -22,6 +22,9 @@ public class SaveTests
         skills.AddSkillLevel("Vitality", 1);                              // what the skill tree's plus button does
         skills.SkillPoint -= 1;
         SaveDataManager.instance.SetSkillPoint();
+        var inventory = InventorySystemManager.instance.mPlayerInventory;
+        inventory.ObtainEquipItem(Resources.Load<BaseItem>("EquipItemsPrefab/Normal/무기/롱소드"), EQUIPITEMTYPE.레전드아이템, 3);   // as a drop is picked up
+        var dropped = inventory.m_SlotsList[0].GetItem() as EquipItemInfo;
         EngineHost.RunSeconds(1.1f);                                      // the periodic flush, then the app is killed
 
         player = MapTests.Boot(data, MapTests.Field);
@@ -30,6 +33,9 @@ public class SaveTests
         Assert.Equal(30d, player.GetCurrentExp(), 6);
         Assert.Equal(1, player.mSkillManager.GetSkillLevel("Vitality", true));
         Assert.Equal(0, (int)player.mSkillManager.SkillPoint);
+        var item = InventorySystemManager.instance.mPlayerInventory.m_SlotsList[0].GetItem() as EquipItemInfo;
+        Assert.Equal(("롱소드", EQUIPITEMTYPE.레전드아이템, 3, (double)dropped.BaseStatsResult.ATK), (item.ItemName, item.ItemType, (int)item.Dan, (double)item.BaseStatsResult.ATK));
+        Assert.Equal(dropped.LegendStatSelectList, item.LegendStatSelectList);
         Assert.Equal(new Vector2(1f, 3.2f), (Vector2)player.transform.position);
         Assert.Empty(EngineHost.Errors);
     }
