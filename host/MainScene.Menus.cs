@@ -47,7 +47,11 @@ public static partial class GameScenes
         setting.SFXToggles = Toggles("SFX", setting.transform);
         setting.VoiceToggles = Toggles("Voice", setting.transform);
         main.StoryBookUI = Cnv("StoryBookUI", false);
-        Screen<StoryBookUIManager>(main.StoryBookUI.gameObject).mBookPanelSprites = Art("ui_storybook_", 4);
+        var book = Screen<StoryBookUIManager>(main.StoryBookUI.gameObject);
+        book.mBookPanelSprites = Art("ui_storybook_", 5);
+        book.GetComponent<SoundClipBehaviour>().SFX_List = new[] { Resources.Load<AudioClip>("Sounds/UI/page") };
+        book.mLeftText = BookPage("LeftText", book.transform);
+        book.mRightText = BookPage("RightText", book.transform);
 
         main.TutorialCanvas = BuildTutorial();
         main.mGrayCameras = s_GrayCameras;
@@ -55,8 +59,23 @@ public static partial class GameScenes
         main.mYouDiedCanvas.MainPanel = Obj("MainPanel", main.mYouDiedCanvas.transform, false);
     }
 
-    /// <summary>The on/off pair of a setting (index 0 = on, 1 = off).</summary>
-    static Toggle[] Toggles(string name, Transform parent) { return new[] { Add<Toggle>(name + "_On", parent), Add<Toggle>(name + "_Off", parent) }; }
+    /// <summary>The on/off pair of a setting (index 0 = on, 1 = off) in one ToggleGroup: turning one on turns the other off.</summary>
+    static Toggle[] Toggles(string name, Transform parent)
+    {
+        var group = Add<ToggleGroup>(name, parent);
+        var pair = new[] { Add<Toggle>(name + "_On", group.transform), Add<Toggle>(name + "_Off", group.transform) };
+        foreach (var t in pair) t.group = group;
+        return pair;
+    }
+
+    /// <summary>A story book page side: TextSplitCheck fills the left one up to 500 high, the rest goes right.</summary>
+    static Text BookPage(string name, Transform parent)
+    {
+        var text = Txt(name, parent);
+        text.rectTransform.sizeDelta = new Vector2(400, 500);
+        text.fontSize = 36;
+        return text;
+    }
 
     /// <summary>The inventory screen: slot list (InventoryParents[0], holding the InventorySystem object),
     /// equipment panel (one slot per EQUIPPARTS, rings from 반지 on) and the item-tool windows.</summary>

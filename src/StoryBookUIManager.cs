@@ -126,9 +126,8 @@ public class StoryBookUIManager : MonoBehaviour
             //페이지 시작하는 부분
             if (lineData[i].IndexOf("#") == 0)
             {
-                // The previous page is stored only when the next "#" header arrives, so the last
-                // page in the file is never added to either dictionary; index numbers follow file
-                // order of completed pages.
+                // The previous page is stored when the next "#" header arrives (the last page
+                // after the loop); index numbers follow file order of pages.
                 if (name.Length > 0)
                 {
                     mStoryBookDic.Add(name, sb.ToString());
@@ -156,6 +155,11 @@ public class StoryBookUIManager : MonoBehaviour
                 sb.Append(lineData[i]);
                 sb.Append("\r\n");
             }
+        }
+        if (name.Length > 0)
+        {
+            mStoryBookDic.Add(name, sb.ToString());
+            mStoryBookPageIndexDic.Add(pageCount, name);
         }
 
         //페이지를 순회한다
