@@ -17,6 +17,8 @@ public class BtnPause : MonoBehaviour {
     /// </summary>
     private void PauseBtnAction()
     {
+        // Off while a map loads or a tutorial shows (MainSystem.PauseButtonActive).
+        if (!MainSystem.instance.PauseButtonActive) return;
         SoundManager.instance.PlayDefaultBtnSound();
         MainSystem.instance.GamePaused = true;
         MainSystem.instance.OnPauseUI();

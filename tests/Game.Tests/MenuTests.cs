@@ -376,6 +376,22 @@ public class MenuTests
     }
 
     [Fact]
+    public void The_pause_button_is_off_while_a_map_loads_and_while_a_tutorial_shows()
+    {
+        World.Start(GameScenes.Main);
+        World.Until(() => MainSystem.instance.ChangingMap, 2f, "the first map load");
+        OpenPause();
+        Assert.False(MainSystem.instance.PauseUI.gameObject.activeSelf);
+        World.Until(() => MainSystem.instance.TutorialCanvas.gameObject.activeSelf, 4f, "basic UI tutorial");
+        Click(EngineHost.Find("Btn_Pause").GetComponent<Button>());
+        Assert.False(MainSystem.instance.PauseUI.gameObject.activeSelf);
+        for (int i = 0; i < 10 && MainSystem.instance.TutorialCanvas.gameObject.activeSelf; i++) Tap(Vector3.zero);
+        OpenPause();
+        Assert.True(MainSystem.instance.PauseUI.gameObject.activeSelf);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
     public void Sound_settings_are_saved_and_applied_on_the_next_run()
     {
         string data = NewData();
