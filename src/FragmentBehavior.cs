@@ -18,13 +18,13 @@ public class FragmentBehavior : MonoBehaviour
     private void Awake()
     {
         mRenderer = GetComponent<SpriteRenderer>();
-        // Awake runs before SetSprite can be called, so this assigns whatever sprite is held then,
-        // usually null.
+        // The Fragment prefab is stored inactive, so Awake runs at SetActive(true), after the
+        // spawner's SetSprite.
         mRenderer.sprite = mySprite;
 
         mElapsedTime = 3f;
         Alpha = 1f;
-        // Also runs before SetArrow, so normal is still zero here; rotating zero gives zero force.
+        // Also after SetArrow: the flight direction is turned by up to 90 degrees either way.
         normal = Vector2Rotate(normal, Random.Range(-90f, 90f));
         rndMove = normal * Random.Range(250f, 350f);
     }

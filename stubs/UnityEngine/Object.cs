@@ -160,7 +160,7 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return m_GameObject; } }
         public Transform transform { get { return m_GameObject?.transform; } }
-        public override string name { get { return m_GameObject != null ? m_GameObject.name : base.name; } set { if (m_GameObject != null) m_GameObject.name = value; else base.name = value; } }
+        public override string name { get { return !ReferenceEquals(m_GameObject, null) ? m_GameObject.name : base.name; } set { if (m_GameObject != null) m_GameObject.name = value; else base.name = value; } }
         public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
         public bool CompareTag(string t) { return m_GameObject.tag == t; }
 
