@@ -462,4 +462,29 @@ public class CombatTests
         Assert.Equal("money_6", Others<DropMoneyBehaviour>().Single().mRenderer.sprite.name);   // over 150 gold
         Assert.Empty(EngineHost.Errors);
     }
+
+    [Fact]
+    public void A_jump_attack_hits_from_the_air_and_the_landing_ends_it()
+    {
+        var player = InField(20f);
+        EquipSword(player);
+        var goblin = Monster("고블린");
+        goblin.MonsterStats.EVA = 1;
+        Face(player, goblin);
+        var anim = player.GetComponent<PlayerAnimation>();
+        var move = player.GetComponent<MoveColliderChecker>();
+        Pad("Btn_Jump", true);
+        EngineHost.Step();
+        Pad("Btn_Jump", false);
+        Input.Press(KeyCode.C);
+        EngineHost.Step(2);
+        Assert.Equal(PLAYERSTATE.STATE_JUMPATTACK, anim.mCurrentState);
+        World.Until(() => goblin.MonsterStats.HP < goblin.MaxHP, 1f, "hit in the air");
+        Assert.True(player.transform.position.y > 3.2f);
+        World.Until(() => move.mJumpState == MoveColliderChecker.JUMPSTATE.JUMP_NONE, 2f, "landing");
+        EngineHost.Step();
+        Assert.Equal(PLAYERSTATE.STATE_IDLE, anim.mCurrentState);
+        Assert.False(move.AttackCollider.gameObject.activeSelf);
+        Assert.Empty(EngineHost.Errors);
+    }
 }
