@@ -520,7 +520,7 @@ public class PlayerManager : MonoBehaviour
 		CalcedCriticalChance += mPlayerEquipments.LegendStatsResult.CriticalChance;
 		// DEX is rounded to a whole number first. Example: DEX 12.3 becomes 12, which adds 0.2 *
 		// 11 = 2.2.
-		CalcedCriticalChance += (0.2 * (double.Parse((CalcedDEX - 0.5).ToString("N0")) - 1));
+		CalcedCriticalChance += (0.2 * (Math.Round(CalcedDEX - 0.5, MidpointRounding.AwayFromZero) - 1));
 
 		if (LegendOptionManager.instance.isLegendOption("#성장의 돌 - 치명타 확률"))
 		{
@@ -546,7 +546,7 @@ public class PlayerManager : MonoBehaviour
 		CalcedRecoveryHP += mPlayerEquipments.LegendStatsResult.RecoveryHP;
 		// This percent is applied to the recovery summed so far, before the flat option bonus.
 		// Example: VIT 20.4 rounds to 20, which gives +20%.
-		CalcedRecoveryHP += CalcedRecoveryHP * (double.Parse((CalcedVIT - 0.5).ToString("N0")) * 0.01);
+		CalcedRecoveryHP += CalcedRecoveryHP * (Math.Round(CalcedVIT - 0.5, MidpointRounding.AwayFromZero) * 0.01);
 
 		if (LegendOptionManager.instance.isLegendOption("#성장의 돌 - 체력 회복량"))
 		{
@@ -994,7 +994,7 @@ public class PlayerManager : MonoBehaviour
 
 		// Each rounded VIT point above 1 adds 1% HP. Example: VIT 30.2 rounds to 30, so 1000 HP
 		// becomes 1290.
-		TotalHP = CalcedHP + (CalcedHP * ((double.Parse((TotalVIT - 0.5).ToString("N0")) - 1) * 0.01));
+		TotalHP = CalcedHP + (CalcedHP * ((Math.Round(TotalVIT - 0.5, MidpointRounding.AwayFromZero) - 1) * 0.01));
 
 		if (LegendOptionManager.instance.isLegendOption("#바스타드 소드 - 캐슬가더"))
 		{
@@ -1096,7 +1096,7 @@ public class PlayerManager : MonoBehaviour
 			}
 		}
 
-		TotalRecoverySP = (CalcedRecoverySP + (CalcedRecoverySP * (double.Parse((CalcedVIT - 0.5).ToString("N0")) - 1) * 0.01)) * (1 + ((double)mSkillManager.SkillBuffRecoverySP_Rate * 0.01)) + mExpendabilityItemBuff.Buff_RecoverySP;
+		TotalRecoverySP = (CalcedRecoverySP + (CalcedRecoverySP * (Math.Round(CalcedVIT - 0.5, MidpointRounding.AwayFromZero) - 1) * 0.01)) * (1 + ((double)mSkillManager.SkillBuffRecoverySP_Rate * 0.01)) + mExpendabilityItemBuff.Buff_RecoverySP;
 
 		TotalMoveSpeedRate = CalcedMoveSpeedRate + mSkillManager.SkillBuffMoveSpeedRate;
 		TotalDEF = CalcedDEF + (CalcedDEF * (((double)mSkillManager.SkillBuffDEF_Rate + mExpendabilityItemBuff.Buff_DEF_Rate) * 0.01));

@@ -74,8 +74,9 @@ namespace UnityEngine
     {
         public Collider2D collider { get; internal set; }
         public Collider2D otherCollider { get; internal set; }
-        public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
+        /// <summary>As in Unity: the other side's rigidbody object when it has one, else its collider's.</summary>
+        public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider.gameObject;
+        public Transform transform => gameObject.transform;
         public Rigidbody2D rigidbody => collider.attachedRigidbody;
         public ContactPoint2D[] contacts { get; internal set; }
     }
