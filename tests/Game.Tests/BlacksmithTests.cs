@@ -17,6 +17,8 @@ public class BlacksmithTests
         World.Start(GameScenes.Main);
         SaveDataManager.instance.SetTutorial("기본UI설명과마을사람");
         World.Until(() => PlayerManager.getInstance() != null && SceneManager.instance.GetCurrentMap() != null && !MainSystem.instance.ChangingMap, 10f, "player in the town");
+        // The villagers' idle chatter draws random numbers on its own clock; the seeded rolls here keep it out.
+        foreach (var chatter in Object.FindObjectsOfType<NPCtextbox>()) chatter.gameObject.SetActive(false);
         return PlayerManager.getInstance();
     }
 
@@ -72,10 +74,10 @@ public class BlacksmithTests
     /// <summary>Presses the screen's upgrade button and steps until the effect has rolled and the screen is free again.</summary>
     static void Roll(Button upgrade, GameObject antiClick, int? seed = null)
     {
-        if (seed.HasValue) Random.InitState(seed.Value);
         Click(upgrade);
         Assert.True(antiClick.activeSelf, "input is blocked while the effect plays");
-        World.Until(() => !antiClick.activeSelf, 10f, "the roll");
+        // Reseeded each frame until the roll, so the town's other random draws during the effect don't move it.
+        World.Until(() => { if (seed.HasValue) Random.InitState(seed.Value); return !antiClick.activeSelf; }, 10f, "the roll");
     }
 
     [Fact]

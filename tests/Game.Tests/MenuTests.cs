@@ -539,7 +539,7 @@ public class MenuTests
         Assert.False(Popup(DEFAULTPOPUP_TYPE.network_retry).activeSelf);
         World.Until(() => !MainSystem.instance.GamePaused && !MainSystem.instance.ChangingMap, 5f, "the game going on after a retry");
 
-        GameServer.Shared.Edit(d => d["server"]["state"] = 0);
+        GameServer.Shared.Edit(d => { d["server"]["state"] = 0; d["server"]["title"] = "[점검 안내]"; d["server"]["description"] = "서버 점검중에 있습니다.\\r\\n추후에 접속해주시기 바랍니다."; d["server"]["expectedTime"] = "점검 종료 예정: 2025-01-01 12:00"; });
         try
         {
             SceneManager.instance.ChangeNextScene(Resources.Load<MapData>("MapPrefab/브라이튼 마을"));   // as a recall does
