@@ -50,7 +50,9 @@ public static partial class GameScenes
         var anim = button.gameObject.AddComponent<UI_SkillBtnAnim>();
         var cool = Add<Image>("Cool", button.transform);
         Txt("Number", cool.transform);
-        Add<Image>("PassiveEffect", button.transform, false).gameObject.AddComponent<SkillPassiveEffect>();
+        var glow = Add<Image>("PassiveEffect", button.transform, false).gameObject.AddComponent<SkillPassiveEffect>();
+        glow.mSprites = Art("ui_skillpassive_", 4);
+        glow.Delay = 0.1f;
         return anim;
     }
 }

@@ -26,10 +26,13 @@ public static partial class GameScenes
         for (int i = 0; i < 5; i++)
         {
             var slot = Btn("SkillSlot_" + i, slots).transform;
+            slot.localPosition = new Vector3(120 * i, 0, 0);
             Add<Image>("Snap", slot, false);
             Obj("Lock", slot);
             Obj("Choice", slot, false);
         }
+        var tree = Obj("SkillTree", skills.transform).transform;
+        foreach (var skill in Resources.LoadAll<SkillBase>("Skills/")) if (!skill.isExtentionSkill) SkillNode(skill.name, tree);
         skills.AddComponent<SkillUIManager>().MainUISkillBtn = s_SkillButtons;
         s_PlayerDependent.Add(skills);
 
@@ -53,6 +56,17 @@ public static partial class GameScenes
         main.mGrayCameras = s_GrayCameras;
         main.mYouDiedCanvas = Cnv("YouDiedCanvas", false).gameObject.AddComponent<YouDiedPanel>();
         main.mYouDiedCanvas.MainPanel = Obj("MainPanel", main.mYouDiedCanvas.transform, false);
+    }
+
+    /// <summary>A skill-tree node named after its skill prefab: the frame with the level-up button, the icon and the level.</summary>
+    static void SkillNode(string name, Transform parent)
+    {
+        var node = Obj(name, parent);
+        node.AddComponent<SkillTreeInfo>().SkillName = name;
+        var frame = Obj("SkillIconFrame", node.transform).transform;
+        Btn("Btn_Plus", frame).gameObject.AddComponent<UI_SkillLevelupBtnAnim>();
+        Btn("Icon", frame);
+        Txt("NumberText", frame);
     }
 
     /// <summary>The on/off pair of a setting (index 0 = on, 1 = off).</summary>
