@@ -1,0 +1,254 @@
+// J22–J29 through the MainSystem scene host/ builds: the pause menu opens the skill tree, whose nodes'
+// plus buttons spend the points level-ups give; a slot click then an icon click equips a HUD button;
+// a touch on that button casts; each skill family runs on the training dummy ObjectManager spawns.
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+public class SkillTests
+{
+    static PlayerManager Boot(string data = null)
+    {
+        World.Start(GameScenes.Main, dataDir: data);
+        SaveDataManager.instance.SetTutorial("기본UI설명과마을사람");
+        SaveDataManager.instance.SetTutorial("일시정지메뉴설명");
+        World.Until(() => PlayerManager.getInstance() != null && SceneManager.instance.GetCurrentMap() != null && !MainSystem.instance.ChangingMap, 10f, "player in a map");
+        EngineHost.RunSeconds(0.5f);
+        return PlayerManager.getInstance();
+    }
+
+    /// <summary>Experience up to the level; each level-up gives one skill point.</summary>
+    static void LevelTo(PlayerManager player, int level)
+    {
+        while ((int)player.GetLevel() < level) player.AddExp(player.GetNextExp() - player.GetCurrentExp());
+    }
+
+    /// <summary>A plain sword in the weapon slot (skills need one): ATK 30, DEF 40, magic DEF 20, ACC +20.</summary>
+    static void Arm(PlayerManager player)
+    {
+        EquipItemInfo sword = null;
+        EngineHost.Build(() => { sword = new GameObject("검").AddComponent<EquipItemInfo>(); sword.ItemParts = EQUIPPARTS.무기; });
+        sword.BaseStatsResult.ATK = 30;
+        sword.BaseStatsResult.DEF = 40;
+        sword.BaseStatsResult.MagicDEF = 20;
+        sword.BaseStatsResult.WeaponATKSpeed = 1;
+        sword.BaseStatsResult.Weight = 5;
+        sword.BaseStatsResult.StumblePower = 5;
+        sword.SpecialStatsResult.ACC = 20;
+        player.mPlayerEquipments.EquipItem(EQUIPPARTS.무기, sword);
+        player.mPlayerEquipments.CalcedAllEquipItemStats();
+        player.CalcedPlayerBase();
+        player.GetComponent<PlayerAnimation>().InitAnimation();
+    }
+
+    static SkillUIManager OpenTree()
+    {
+        EngineHost.Find("Btn_Pause").GetComponent<Button>().onClick.Invoke();
+        EngineHost.Step(1);
+        Object.FindObjectOfType<PauseUIManager>().Btn_SkillTree.onClick.Invoke();
+        EngineHost.Step(1);
+        return SkillUIManager.instance;
+    }
+
+    static void CloseTree()
+    {
+        SkillUIManager.instance.mSkillUI_Btn_Close.onClick.Invoke();
+        Object.FindObjectOfType<PauseUIManager>().Btn_ResumeGame.onClick.Invoke();
+        EngineHost.Step(1);
+    }
+
+    static Transform Node(string skill) { return SkillUIManager.instance.transform.Find("SkillTree/" + skill + "/SkillIconFrame"); }
+
+    static bool PlusShown(string skill) { return Node(skill).Find("Btn_Plus").gameObject.activeInHierarchy; }
+
+    /// <summary>Presses a node's plus button (down, then up) as often as asked; it must be showing each time.</summary>
+    static void Learn(string skill, int times = 1)
+    {
+        for (int i = 0; i < times; i++)
+        {
+            Assert.True(PlusShown(skill), skill + " plus shown");
+            var plus = Node(skill).Find("Btn_Plus").GetComponent<EventTrigger>();
+            plus.OnPointerDown(new PointerEventData(EventSystem.current));
+            plus.OnPointerUp(new PointerEventData(EventSystem.current));
+            EngineHost.Step(1);
+        }
+    }
+
+    /// <summary>Equips by clicks: the tree's slot, then the skill's icon.</summary>
+    static void Equip(int slot, string skill)
+    {
+        SkillUIManager.instance.mSkillSlots[slot].onClick.Invoke();
+        Node(skill).Find("Icon").GetComponent<Button>().onClick.Invoke();
+        EngineHost.Step(1);
+    }
+
+    static UI_SkillBtnAnim Hud(int slot) { return JoyStickManager.instance.Btn_Skills[slot]; }
+
+    /// <summary>A touch on a HUD skill button; like the event system it reaches the button only while its image
+    /// takes touches. Returns whether it did.</summary>
+    static bool Touch(int slot)
+    {
+        if (!Hud(slot).GetComponent<Image>().raycastTarget) return false;
+        var trigger = Hud(slot).GetComponent<EventTrigger>();
+        trigger.OnPointerDown(new PointerEventData(EventSystem.current));
+        EngineHost.Step(2);
+        trigger.OnPointerUp(new PointerEventData(EventSystem.current));
+        return true;
+    }
+
+    static T[] Cast<T>() where T : SkillBase { return Object.FindObjectsOfType<T>(); }
+
+    [Fact]
+    public void J22_the_tree_spends_points_on_a_skill_shows_its_detail_and_keeps_the_level()
+    {
+        string data = Directory.CreateTempSubdirectory("gamedata").FullName;
+        var player = Boot(data);
+        LevelTo(player, 3);
+        var tree = OpenTree();
+        Assert.True(EngineHost.Find("SkillTreeUI").GetComponent<Canvas>().enabled);
+        Assert.Equal("2", tree.mSkillPointText.text);
+        Assert.True(PlusShown("Visionmissile"));
+        Assert.False(PlusShown("Visionheavyrain"), "needs level 15 and Visionmissile 5");
+
+        Learn("Visionmissile", 2);
+        Assert.Equal(2, player.mSkillManager.GetSkillLevel("Visionmissile", true));
+        Assert.Equal(0, (int)player.mSkillManager.SkillPoint);
+        Assert.Equal("0", tree.mSkillPointText.text);
+        Assert.Equal("2", Node("Visionmissile").Find("NumberText").GetComponent<Text>().text);
+        Assert.Null(Node("Visionmissile").Find("Icon").GetComponent<Image>().material);
+        Assert.False(PlusShown("Visionmissile"), "no points left");
+        Assert.False(PlusShown("Rush"));
+
+        Node("Visionmissile").Find("Icon").GetComponent<Button>().onClick.Invoke();
+        Assert.True(tree.mSkillDetail_Frame.activeSelf);
+        Assert.Equal("2", tree.mSkillDetail_Level.text);
+        Assert.StartsWith("비전탄", tree.mSkillDetail_Description.text);
+        Assert.Contains("MP의 104%", tree.mSkillDetail_Description.text);
+        CloseTree();
+        Assert.False(EngineHost.Find("SkillTreeUI").GetComponent<Canvas>().enabled);
+        EngineHost.SendApplicationPause(true);
+
+        player = Boot(data);
+        Assert.Equal(2, player.mSkillManager.GetSkillLevel("Visionmissile", true));
+        Assert.Equal(0, (int)player.mSkillManager.SkillPoint);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void J23_a_slot_click_then_an_icon_click_puts_the_skill_on_the_HUD_button_and_it_is_kept()
+    {
+        string data = Directory.CreateTempSubdirectory("gamedata").FullName;
+        var player = Boot(data);
+        LevelTo(player, 2);
+        var tree = OpenTree();
+        Learn("Rush");
+        tree.mSkillSlots[2].onClick.Invoke();
+        Assert.True(tree.mSkillSlots[2].transform.Find("Choice").gameObject.activeSelf);
+        Node("Rush").Find("Icon").GetComponent<Button>().onClick.Invoke();
+
+        var icon = player.mSkillManager.SkillInfoList["Rush"].Icon;
+        Assert.Equal("Rush", Hud(2).GetCurrentSkillName());
+        Assert.Same(icon, Hud(2).GetComponent<Image>().sprite);
+        Assert.Same(icon, tree.mSkillSlots[2].transform.Find("Snap").GetComponent<Image>().sprite);
+        Assert.False(tree.mSkillSlots[2].transform.Find("Choice").gameObject.activeSelf);
+        Assert.Equal(2, (int)player.mSkillManager.SkillSlots["Rush"]);
+        Assert.Equal(-1, tree.mSkillAddByClick);
+        CloseTree();
+        EngineHost.SendApplicationPause(true);
+
+        player = Boot(data);
+        Assert.Equal("Rush", Hud(2).GetCurrentSkillName());
+        Assert.Equal("#blank", Hud(0).GetCurrentSkillName());
+        Assert.Equal(2, (int)player.mSkillManager.SkillSlots["Rush"]);
+        Assert.True(SkillUIManager.instance.mSkillSlots[2].transform.Find("Snap").gameObject.activeSelf);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void J24_a_touch_on_the_HUD_button_casts_spends_MP_and_starts_the_cooldown()
+    {
+        var player = Boot();
+        Arm(player);
+        LevelTo(player, 2);
+        OpenTree();
+        Learn("Visionmissile");
+        Equip(0, "Visionmissile");
+        CloseTree();
+        double mp = player.CurrentMP;
+
+        Assert.True(Touch(0));
+        var missile = Cast<Visionmissile>().Single();
+        Assert.Equal(ObjectManager.instance.SkillObjects_Destroy, missile.transform.parent);
+        Assert.Equal(PLAYERSTATE.STATE_MAGICSHOT, player.GetComponent<PlayerAnimation>().mCurrentState);
+        Assert.Equal(mp - 5, player.CurrentMP, 3);
+        Assert.Equal(1f, player.mSkillManager.SkillMaxCoolTime["Visionmissile"]);
+        Assert.InRange(player.mSkillManager.SkillCoolTime["Visionmissile"], 0.9f, 1f);
+        EngineHost.Step(1);
+        Assert.False(Hud(0).GetComponent<Image>().raycastTarget, "grey while cooling down");
+        Assert.True(Hud(0).transform.Find("Cool").GetComponent<Image>().fillAmount > 0.8f);
+        Assert.Equal("1", Hud(0).transform.Find("Cool/Number").GetComponent<Text>().text);
+        Assert.False(Touch(0));
+        Assert.True(missile.transform.position.x > player.transform.position.x, "flies ahead of the player");
+
+        EngineHost.RunSeconds(1.1f);
+        Assert.Equal(0f, player.mSkillManager.SkillCoolTime["Visionmissile"]);
+        Assert.True(Hud(0).GetComponent<Image>().raycastTarget);
+        Assert.Equal(0f, Hud(0).transform.Find("Cool").GetComponent<Image>().fillAmount);
+        Assert.Empty(EngineHost.Errors);
+    }
+    [Fact]
+    public void J29_passives_raise_the_totals_when_the_tree_closes_and_the_slotted_ones_while_slotted()
+    {
+        var player = Boot();
+        Arm(player);
+        LevelTo(player, 25);
+        OpenTree();
+        foreach (var skill in new[] { "Vitality", "Magician", "Improvisation", "Persistent", "Rockskin", "Visionresistance", "Endurance" }) Learn(skill);
+        Learn("Weaknesswatch", 3);
+        Learn("Confidencestrike");
+        double vit = player.TotalVIT, mp = player.TotalMP, eva = player.TotalEVA, acc = player.TotalACC, def = player.TotalDEF, mdef = player.TotalMagicDEF;
+        double crit = player.TotalCriticalChance, critDmg = player.TotalCriticalDamage, move = player.TotalMoveSpeedRate, sp = player.TotalRecoverySP;
+        Assert.False(Node("Vitality").Find("Icon").GetComponent<Image>().material != null, "learned icons lose the grey");
+        CloseTree();
+
+        Assert.Equal(vit * 1.02, player.TotalVIT, 6);
+        Assert.Equal(mp * 1.02, player.TotalMP, 6);
+        Assert.Equal(eva * 1.02, player.TotalEVA, 6);
+        Assert.Equal(acc * 1.02, player.TotalACC, 6);
+        Assert.Equal(def * 1.01, player.TotalDEF, 6);
+        Assert.Equal(mdef * 1.02, player.TotalMagicDEF, 6);
+        Assert.Equal(crit + 6, player.TotalCriticalChance, 6);
+        Assert.Equal(critDmg + 4, player.TotalCriticalDamage, 6);
+        Assert.Equal(move + 10, player.TotalMoveSpeedRate, 6);
+        Assert.True(player.TotalRecoverySP > sp);
+
+        // Slotted-only passives: Visualizationofvision (MP +10, MP cost -2 %) and Lastwarrior.
+        OpenTree();
+        Learn("Magician", 2);
+        Learn("Visualizationofvision");
+        Learn("Roarofberserker");
+        Learn("Assaultpoise", 3);
+        Learn("Danceofdeath");
+        Learn("Lastwarrior");
+        CloseTree();
+        mp = player.TotalMP;
+        double atkSpeed = player.TotalATKSpeed;
+        crit = player.TotalCriticalChance;
+        Assert.Equal(0, (double)player.TotalReduceUseMP_Rate);
+        OpenTree();
+        Equip(3, "Visualizationofvision");
+        Equip(4, "Lastwarrior");
+        CloseTree();
+        Assert.True(Hud(3).transform.Find("PassiveEffect").gameObject.activeSelf, "a slotted passive glows");
+        Assert.Equal(mp + 10, player.TotalMP, 6);
+        Assert.Equal(2, (double)player.TotalReduceUseMP_Rate, 6);
+        Assert.Equal(atkSpeed * 1.1, player.TotalATKSpeed, 6);
+        Assert.Equal(crit + 10 + 5 * 0.2, player.TotalCriticalChance, 6);   // crit +10, DEX +5 (0.2 crit each)
+        Assert.True(Touch(3));
+        Assert.Equal(0, ObjectManager.instance.SkillObjects_Retain.childCount + ObjectManager.instance.SkillObjects_Destroy.childCount);
+        Assert.Empty(EngineHost.Errors);
+    }
+}
