@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's player loop: the frame runner that host/ and the tests drive
 // (EngineHost), MonoBehaviour messages found by reflection and called in Unity's order, coroutines,
-// Invoke, Destroy at the end of the frame, and scene loading through builders that host/ registers.
+// Invoke, Destroy after the fixed step or at the end of the frame, and scene loading through builders that host/ registers.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -196,6 +196,7 @@ namespace UnityEngine
                 Time.s_InFixed = false;
                 RunRoutines(Routine.Wait.FixedUpdate);
                 Physics2D.Simulate();
+                DestroyDue();   // as in Unity, a Destroy from the fixed step lands before Update
                 RunStarts();
             }
             Input.MouseEvents();
@@ -204,12 +205,17 @@ namespace UnityEngine
             RunRoutines(Routine.Wait.Frame);
             ForEach("LateUpdate");
             RunRoutines(Routine.Wait.EndOfFrame);
+            DestroyDue();
+            if (s_PendingScene != null) { var s = s_PendingScene; s_PendingScene = null; LoadSceneNow(s); }
+        }
+
+        static void DestroyDue()
+        {
             foreach (var d in s_DestroyQueue.Where(d => d.Value <= Time.time).ToArray())
             {
                 s_DestroyQueue.Remove(d);
                 DestroyNow(d.Key);
             }
-            if (s_PendingScene != null) { var s = s_PendingScene; s_PendingScene = null; LoadSceneNow(s); }
         }
 
         static void RunStarts()
