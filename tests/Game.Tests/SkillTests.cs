@@ -101,6 +101,40 @@ public class SkillTests
 
     static T[] Cast<T>() where T : SkillBase { return Object.FindObjectsOfType<T>(); }
 
+    /// <summary>The training dummy spawned as the game spawns monsters, a few units ahead of the player; it does
+    /// not move, and its HP is made large so no test kills it.</summary>
+    static MonsterInfo Dummy(float ahead)
+    {
+        var at = PlayerManager.getInstance().transform.position + new Vector3(ahead, 0, 0);
+        ObjectManager.instance.AddMonster(Resources.Load<MonsterInfo>("MonsterPrefab/허수아비"), at);
+        var enemies = ObjectManager.instance.EnemyObjects;
+        var dummy = enemies.GetChild(enemies.childCount - 1).GetComponent<MonsterInfo>();
+        dummy.MonsterStats.HP = 100000;
+        EngineHost.Step(1);
+        return dummy;
+    }
+
+    /// <summary>Steps until the player is back in idle (a skill's animation over), so the next touch casts.</summary>
+    static void UntilIdle()
+    {
+        World.Until(() => PlayerManager.getInstance().GetComponent<PlayerAnimation>().mCurrentState == PLAYERSTATE.STATE_IDLE, 5f, "player idle");
+    }
+
+    /// <summary>HP the dummy loses while the steps run; the hit must land within the limit.</summary>
+    static double Loss(MonsterInfo dummy, System.Action act, float seconds = 3f)
+    {
+        double hp = dummy.MonsterStats.HP;
+        act();
+        EngineHost.RunSeconds(seconds);
+        return hp - dummy.MonsterStats.HP;
+    }
+
+    /// <summary>Magic damage on the level-1 dummy (magic DEF 10) from a level-20 player: -1 %, then a 90–100 % roll.</summary>
+    static void AssertMagic(double raw, double loss, int hits = 1)
+    {
+        Assert.InRange(loss, raw * hits * 0.99 * 0.9 - 1e-6, raw * hits * 0.99 + 1e-6);
+    }
+
     [Fact]
     public void J22_the_tree_spends_points_on_a_skill_shows_its_detail_and_keeps_the_level()
     {
@@ -249,6 +283,131 @@ public class SkillTests
         Assert.Equal(crit + 10 + 5 * 0.2, player.TotalCriticalChance, 6);   // crit +10, DEX +5 (0.2 crit each)
         Assert.True(Touch(3));
         Assert.Equal(0, ObjectManager.instance.SkillObjects_Retain.childCount + ObjectManager.instance.SkillObjects_Destroy.childCount);
+        Assert.Empty(EngineHost.Errors);
+    }
+    [Fact]
+    public void J25_vision_missile_bow_heavy_rain_and_extinction_hit_the_dummy_by_total_MP()
+    {
+        var player = Boot();
+        Arm(player);
+        LevelTo(player, 20);
+        OpenTree();
+        Learn("Visionmissile", 5);
+        Learn("Visionheavyrain", 3);
+        Learn("Extinctionexplosion");
+        Learn("Explosivevisionmissile");
+        Equip(0, "Visionmissile");
+        Equip(1, "Visionheavyrain");
+        Equip(2, "Extinctionexplosion");
+        CloseTree();
+        var dummy = Dummy(4f);
+        double vm = player.TotalMP * (1 + 0.04 * 4);
+
+        AssertMagic(vm, Loss(dummy, () => Assert.True(Touch(0)), 1f));
+        Assert.Empty(Cast<Visionmissile>());
+        UntilIdle();
+
+        // Slotting Explosivevisionmissile turns the missile button into the bow: arrows hit for 3x.
+        OpenTree();
+        Equip(3, "Explosivevisionmissile");
+        Assert.Equal("Visionbow", Hud(0).GetCurrentSkillName());
+        CloseTree();
+        EngineHost.RunSeconds(1f);
+        double mp = player.CurrentMP;
+        AssertMagic(vm * 3, Loss(dummy, () => { Assert.True(Touch(0)); Assert.Single(Cast<Visionbow>()); }, 1.5f));
+        Assert.Equal(mp - 12, player.CurrentMP, 0);
+        Assert.Empty(Cast<Visionbow>());
+        Assert.Empty(Object.FindObjectsOfType<Visionbow_arrow>());
+        UntilIdle();
+
+        // Heavy rain: three bolts (level 3) on each monster on screen.
+        AssertMagic(vm * (1 + 0.07 * 2) * (0.8 + 0.05 * 2), Loss(dummy, () => Assert.True(Touch(1)), 3f), 3);
+        Assert.Empty(Object.FindObjectsOfType<Visionheavyrain_missilemaker>());
+        UntilIdle();
+
+        // Extinction: 2x the missile's damage, six hits.
+        AssertMagic(vm * 2, Loss(dummy, () => Assert.True(Touch(2)), 1f), 6);
+        Assert.Empty(Cast<Extinctionexplosion>());
+        Assert.Empty(EngineHost.Errors);
+    }
+    /// <summary>A physical hit on the level-1 dummy (DEF 20) from a level-20 player: -2 %, a 90–100 % roll, maybe a crit.</summary>
+    static void AssertPhysical(double raw, double loss, int hits = 1)
+    {
+        var player = PlayerManager.getInstance();
+        Assert.InRange(loss, raw * hits * 0.98 * 0.9 - 1e-6, raw * hits * 0.98 * (1 + player.TotalCriticalDamage * 0.01) + 1e-6);
+    }
+
+    [Fact]
+    public void J26_rush_drags_the_dummy_and_strikes_chain_pulls_it_in_and_the_dance_adds_a_hit_to_each_attack()
+    {
+        var player = Boot();
+        Arm(player);
+        LevelTo(player, 20);
+        OpenTree();
+        Learn("Rush");
+        Learn("Rushattack");
+        Learn("Guardian");
+        Learn("Chainofjustice");
+        Learn("Roarofberserker");
+        Learn("Assaultpoise", 3);
+        Learn("Danceofdeath");
+        Equip(0, "Rush");
+        Equip(1, "Chainofjustice");
+        Equip(2, "Danceofdeath");
+        CloseTree();
+        var dummy = Dummy(3f);
+        float start = player.transform.position.x;
+
+        // Rush: a 0.6 s dash that carries the dummy along, then the follow-up strike (Rushattack level 1: 0.8 ATK).
+        double hp = dummy.MonsterStats.HP;
+        Assert.True(Touch(0));
+        Assert.Equal(PLAYERSTATE.STATE_RUSH, player.GetComponent<PlayerAnimation>().mCurrentState);
+        EngineHost.RunSeconds(0.5f);
+        Assert.True(player.transform.position.x > start + 4f, "dashed forward");
+        Assert.InRange(dummy.transform.position.x - player.transform.position.x, 0.5f, 1.3f);
+        Assert.Equal(hp, (double)dummy.MonsterStats.HP);
+        EngineHost.RunSeconds(0.5f);
+        Assert.Empty(Cast<Rush>());
+        Assert.Empty(Cast<Rushattack>());
+        AssertPhysical(player.TotalATK * 0.8, hp - dummy.MonsterStats.HP);
+        UntilIdle();
+
+        // Chain: thrown 5.75 ahead, hits three times for 0.15 DEF, lowers the dummy's DEF for 5 s and pulls it in.
+        EngineHost.RunSeconds(2f);
+        player.transform.position = dummy.transform.position - new Vector3(4f, 0, 0);
+        EngineHost.Step(1);
+        hp = dummy.MonsterStats.HP;
+        Assert.True(Touch(1));
+        World.Until(() => dummy.ConditionCheck(MONSTERCONTIDION.정의의사슬방어력감소), 1f, "the chain reaches the dummy");
+        EngineHost.RunSeconds(0.6f);
+        Assert.InRange(dummy.transform.position.x - player.transform.position.x, 0.5f, 1.5f);
+        AssertPhysical(player.TotalDEF * 0.15, hp - dummy.MonsterStats.HP, 3);
+        EngineHost.RunSeconds(5.5f);
+        Assert.Empty(Cast<Chainofjustice>());
+        Assert.False(dummy.ConditionCheck(MONSTERCONTIDION.정의의사슬방어력감소));
+        UntilIdle();
+
+        // Dance of death: after its 15 frames a buff icon, afterimages, and each basic hit lands again 0.2 s later.
+        Assert.True(Touch(2));
+        Assert.Equal(PLAYERSTATE.STATE_BUFF, player.GetComponent<PlayerAnimation>().mCurrentState);
+        EngineHost.RunSeconds(0.8f);
+        Assert.True(player.mSkillManager.ActPassiveList.ContainsKey("Danceofdeath"));
+        Assert.Equal(1, MainSystem.instance.ActPassiveIcons.childCount);
+        Assert.NotEmpty(Object.FindObjectsOfType<Danceofdeath_afterimage>());
+        UntilIdle();
+        player.transform.position = dummy.transform.position - new Vector3(1.2f, 0, 0);
+        EngineHost.Step(1);
+        var attack = EngineHost.Find("Btn_Attack").GetComponent<EventTrigger>();
+        hp = dummy.MonsterStats.HP;
+        attack.OnPointerDown(new PointerEventData(EventSystem.current));
+        World.Until(() => dummy.MonsterStats.HP < hp, 1f, "the basic attack lands");
+        attack.OnPointerUp(new PointerEventData(EventSystem.current));
+        hp = dummy.MonsterStats.HP;
+        EngineHost.RunSeconds(0.25f);
+        Assert.True(dummy.MonsterStats.HP < hp, "the dance's delayed hit");
+        EngineHost.RunSeconds(20f);
+        Assert.Empty(Cast<Danceofdeath>());
+        Assert.Equal(0, MainSystem.instance.ActPassiveIcons.childCount);
         Assert.Empty(EngineHost.Errors);
     }
 }
