@@ -410,4 +410,162 @@ public class SkillTests
         Assert.Equal(0, MainSystem.instance.ActPassiveIcons.childCount);
         Assert.Empty(EngineHost.Errors);
     }
+    [Fact]
+    public void J27_shouts_stun_and_strike_the_dummy_and_their_buffs_raise_the_totals_while_they_last()
+    {
+        var player = Boot();
+        Arm(player);
+        LevelTo(player, 20);
+        OpenTree();
+        Learn("Cryofdetermination");
+        Learn("Roarofberserker");
+        Learn("Assaultpoise");
+        Learn("Guardian", 3);
+        Learn("Areaofprotection", 3);
+        Learn("Cleansingzone");
+        Learn("Greatsacrifice");
+        Equip(0, "Cryofdetermination");
+        Equip(1, "Roarofberserker");
+        Equip(2, "Assaultpoise");
+        Equip(3, "Greatsacrifice");
+        CloseTree();
+        var dummy = Dummy(3f);
+        var checker = dummy.GetComponent<MonsterMoveColliderChecker>();
+        var icons = MainSystem.instance.ActPassiveIcons;
+
+        // Cry of determination: a 2 s stun on screen, then SP +50 %, EVA and ACC +20 % for 30 s.
+        double eva = player.TotalEVA, acc = player.TotalACC, sp = player.TotalSP;
+        Assert.True(Touch(0));
+        Assert.Equal(PLAYERSTATE.STATE_CRY, player.GetComponent<PlayerAnimation>().mCurrentState);
+        EngineHost.RunSeconds(0.5f);
+        Assert.Equal(MonsterMoveColliderChecker.MONSTERPATTERN.PATTERN_STUMBLED, checker.Pattern);
+        Assert.Equal(eva * 1.2, player.TotalEVA, 6);
+        Assert.Equal(acc * 1.2, player.TotalACC, 6);
+        Assert.Equal(sp * 1.5, player.TotalSP, 6);
+        Assert.Equal(1, icons.childCount);
+        EngineHost.RunSeconds(1.2f);
+        Assert.Equal(MonsterMoveColliderChecker.MONSTERPATTERN.PATTERN_STUMBLED, checker.Pattern);
+        EngineHost.RunSeconds(1.5f);
+        Assert.NotEqual(MonsterMoveColliderChecker.MONSTERPATTERN.PATTERN_STUMBLED, checker.Pattern);
+        UntilIdle();
+
+        // Roar of the berserker: 3x ATK on screen, then ATK +20 % for 30 s.
+        double atk = player.TotalATK, hp = dummy.MonsterStats.HP;
+        Assert.True(Touch(1));
+        EngineHost.RunSeconds(0.5f);
+        AssertPhysical(atk * 3, hp - dummy.MonsterStats.HP);
+        Assert.Equal(atk * 1.2, player.TotalATK, 6);
+        Assert.Equal(2, icons.childCount);
+        UntilIdle();
+
+        // Assault poise: SP refilled, attack speed +40 % for 30 s.
+        double speed = player.TotalATKSpeed;
+        player.AddSP(-player.CurrentSP);
+        Assert.True(Touch(2));
+        EngineHost.RunSeconds(0.5f);
+        Assert.Equal((double)player.TotalSP, player.CurrentSP, 3);
+        Assert.Equal(speed * 1.4, player.TotalATKSpeed, 6);
+        Assert.Equal(3, icons.childCount);
+        UntilIdle();
+
+        // Great sacrifice: 2x DEF as magic on screen and DEF +5 %; cast again while it lasts it stacks.
+        double def = player.TotalDEF;
+        hp = dummy.MonsterStats.HP;
+        Assert.True(Touch(3));
+        EngineHost.RunSeconds(0.6f);
+        AssertMagic(def * 2, hp - dummy.MonsterStats.HP);
+        Assert.Equal(def * 1.05, player.TotalDEF, 6);
+        Assert.Equal(4, icons.childCount);
+        var sacrifice = Cast<Greatsacrifice>().Single();
+        Assert.Equal("1", sacrifice.mBuffIcon.mNumber.text);
+        World.Until(() => player.mSkillManager.SkillCoolTime["Greatsacrifice"] == 0f, 21f, "sacrifice cooldown");
+        EngineHost.Step(1);
+        Assert.True(Touch(3));
+        EngineHost.RunSeconds(0.6f);
+        Assert.Same(sacrifice, Cast<Greatsacrifice>().Single());
+        Assert.Equal(def * 1.10, player.TotalDEF, 6);
+        Assert.Equal("2", sacrifice.mBuffIcon.mNumber.text);
+
+        // The other three end after their 30 s; their icons go.
+        EngineHost.RunSeconds(10f);
+        Assert.Empty(Cast<Cryofdetermination>());
+        Assert.Empty(Cast<Roarofberserker>());
+        Assert.Empty(Cast<Assaultpoise>());
+        Assert.Equal(1, icons.childCount);
+        Assert.Equal(eva, player.TotalEVA, 6);
+        Assert.Empty(EngineHost.Errors);
+    }
+    [Fact]
+    public void J28_the_guard_halves_blows_and_strikes_back_and_the_zones_buff_heal_and_burn_while_inside()
+    {
+        var player = Boot();
+        Arm(player);
+        LevelTo(player, 15);
+        OpenTree();
+        Learn("Guardian", 3);
+        Learn("Areaofprotection", 3);
+        Learn("Cleansingzone");
+        Equip(0, "Guardian");
+        Equip(1, "Areaofprotection");
+        Equip(2, "Cleansingzone");
+        CloseTree();
+        var dummy = Dummy(1.5f);
+        var checker = dummy.GetComponent<MonsterMoveColliderChecker>();
+        var anim = player.GetComponent<PlayerAnimation>();
+
+        // Guardian (level 3): no evasion, a blow cut by 54 %, a shockwave of 0.12 DEF back, SP drained by the weight each second.
+        Assert.True(Touch(0));
+        EngineHost.RunSeconds(0.5f);
+        var guardian = Cast<Guardian>().Single();
+        Assert.Equal(PLAYERSTATE.STATE_GUARD, anim.mCurrentState);
+        Assert.Equal(0, (double)player.TotalEVA);
+        double hp = player.CurrentHP, dummyHp = dummy.MonsterStats.HP, sp = player.CurrentSP;
+        player.GetComponent<MoveColliderChecker>().Hit(10, 100, 0, 100, checker);   // a level-10 monster's blow of 100
+        double blow = 100 - 100 * (player.TotalDEF / 5) * 0.01;
+        Assert.InRange(hp - player.CurrentHP, blow * 0.9 * 0.46 - 1e-6, blow * 0.46 + 1e-6);
+        EngineHost.RunSeconds(0.4f);
+        AssertMagic(player.TotalDEF * 0.12, dummyHp - dummy.MonsterStats.HP);
+        Assert.Empty(Object.FindObjectsOfType<Guardian_AttackEffect>());
+        EngineHost.RunSeconds(0.7f);
+        Assert.True(player.CurrentSP <= sp - player.TotalWeight + 1e-6, "SP drained while guarding");
+        player.AddSP(-player.CurrentSP);
+        EngineHost.RunSeconds(0.1f);
+        Assert.Empty(Cast<Guardian>());
+        Assert.NotEqual(PLAYERSTATE.STATE_GUARD, anim.mCurrentState);
+        Assert.False(player.mSkillManager.SkillExternalAction.ContainsKey("Guardian"));
+        UntilIdle();
+        player.AddSP(player.TotalSP);
+
+        // Area of protection (level 3): DEF and magic DEF +16 % while the player's hitbox is inside.
+        double def = player.TotalDEF, mdef = player.TotalMagicDEF;
+        Assert.True(Touch(1));
+        EngineHost.RunSeconds(0.2f);
+        Assert.Equal(def * 1.16, player.TotalDEF, 6);
+        Assert.Equal(mdef * 1.16, player.TotalMagicDEF, 6);
+        var area = Cast<Areaofprotection>().Single();
+        player.transform.position += new Vector3(5f, 0, 0);
+        EngineHost.RunSeconds(0.1f);
+        Assert.Equal(def, player.TotalDEF, 6);
+        player.transform.position -= new Vector3(5f, 0, 0);
+        EngineHost.RunSeconds(0.1f);
+        Assert.Equal(def * 1.16, player.TotalDEF, 6);
+        UntilIdle();
+
+        // Cleansing zone (level 1): 1 % of HP back each second inside, 0.08 DEF as magic to the dummy every 0.5 s.
+        player.AddHP(-60);
+        hp = player.CurrentHP;
+        dummyHp = dummy.MonsterStats.HP;
+        double burn = player.TotalDEF * 0.08;
+        Assert.True(Touch(2));
+        var heals = new System.Collections.Generic.List<double>();
+        for (int i = 0; i < 125; i++, hp = player.CurrentHP) { EngineHost.Step(1); if (player.CurrentHP > hp) heals.Add(player.CurrentHP - hp); }
+        Assert.Equal(2, heals.Count(h => System.Math.Abs(h - player.TotalHP * 0.01) < 1e-6));   // town regen ticks aside
+        AssertMagic(burn, dummyHp - dummy.MonsterStats.HP, 4);
+        EngineHost.RunSeconds(20f);
+        Assert.Empty(Cast<Areaofprotection>());
+        Assert.Empty(Cast<Cleansingzone>());
+        Assert.Equal(def, player.TotalDEF, 6);
+        Assert.Equal(0, MainSystem.instance.ActPassiveIcons.childCount);
+        Assert.Empty(EngineHost.Errors);
+    }
 }
