@@ -85,7 +85,9 @@ public class SkillBase : MonoBehaviour
 
     public virtual bool isMPAvailable()
     {
+        // The check takes off the buff reduction that AddMP applies when Start spends NeedMp().
         double needmp = NeedMp();
+        needmp -=  needmp * ((double)PlayerManager.getInstance().mSkillManager.SkillBuffReduceUseMP_Rate * .01);
 
         //MP 조건 확인
         if (PlayerManager.getInstance().CurrentMP >= needmp)
@@ -107,14 +109,12 @@ public class SkillBase : MonoBehaviour
     public virtual double NeedMp()
     {
         // The cost grows linearly with level: UseMP plus MpPerLevel for each level above 1. Item
-        // modifiers apply next, then the buff reduction as a percentage.
+        // modifiers apply next. The buff reduction (a percentage) is taken off by AddMP when a skill
+        // spends this; taking it off here too charged it twice.
         double needmp = mSkillInfo.UseMP + (PlayerManager.getInstance().mSkillManager.GetSkillLevel(mSkillInfo.SkillName) - 1) * mSkillInfo.MpPerLevel;
 
         needmp = AdditionalUseMPCheck(needmp);
 
-        // The rate is a percentage, so 20 cuts the cost by a fifth. A rate over 100 makes the cost
-        // negative.
-        needmp -=  needmp * ((double)PlayerManager.getInstance().mSkillManager.SkillBuffReduceUseMP_Rate * .01);
         return needmp;
     }
 

@@ -72,13 +72,13 @@ public class Visionbow : SkillBase {
         return false;
     }
     /// <summary>
-    /// Must stay in step with the cost formula in isMPAvailable, since Start deducts this value.
+    /// Must stay in step with the cost formula in isMPAvailable, since Start deducts this value;
+    /// AddMP takes the buff reduction off as it spends it.
     /// </summary>
     public override double NeedMp()
     {
         double needMP = mSkillInfo.UseMP + (PlayerManager.getInstance().mSkillManager.GetSkillLevel("Explosivevisionmissile") - 1) * mSkillInfo.MpPerLevel;
         needMP = AdditionalUseMPCheck(needMP);
-        needMP -= needMP * (PlayerManager.getInstance().mSkillManager.SkillBuffReduceUseMP_Rate * 0.01);
         return needMP;
     }
     void Awake()
