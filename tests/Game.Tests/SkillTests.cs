@@ -568,4 +568,213 @@ public class SkillTests
         Assert.Equal(0, MainSystem.instance.ActPassiveIcons.childCount);
         Assert.Empty(EngineHost.Errors);
     }
+    [Fact]
+    public void Points_are_refused_without_any_below_the_level_before_the_prerequisite_at_the_max_and_from_a_stale_plus()
+    {
+        var player = Boot();
+        var tree = OpenTree();
+        Assert.Empty(tree.GetComponentsInChildren<UI_SkillLevelupBtnAnim>());   // no points, no plus anywhere
+        CloseTree();
+
+        LevelTo(player, 9);
+        tree = OpenTree();
+        Assert.Equal(8, (int)player.mSkillManager.SkillPoint);
+        Assert.False(PlusShown("Cryofdetermination"), "needs level 10");
+        Node("Cryofdetermination").Find("Icon").GetComponent<Button>().onClick.Invoke();
+        Assert.Contains("플레이어 레벨 10이상 필요.", tree.mSkillDetail_Description.text);
+        Assert.False(tree.mSkillDetail_Btn_Plus.gameObject.activeSelf);
+        Assert.False(PlusShown("Confidencestrike"), "needs Weaknesswatch 3");
+        Node("Confidencestrike").Find("Icon").GetComponent<Button>().onClick.Invoke();
+        Assert.Contains("약점 간파 3레벨 이상 필요.", tree.mSkillDetail_Description.text);
+        Learn("Weaknesswatch", 3);
+        Assert.True(PlusShown("Confidencestrike"));
+        CloseTree();
+        LevelTo(player, 16);
+        tree = OpenTree();
+        Assert.True(PlusShown("Cryofdetermination"));
+
+        Learn("Magician", 10);
+        Assert.False(PlusShown("Magician"), "at its max level");
+        Assert.Equal(2, (int)player.mSkillManager.SkillPoint);
+        Node("Magician").Find("Icon").GetComponent<Button>().onClick.Invoke();
+        Assert.False(tree.mSkillDetail_Btn_Plus.gameObject.activeSelf);
+
+        // A detail plus still showing after the last point went elsewhere does nothing.
+        Learn("Endurance");
+        Node("Rush").Find("Icon").GetComponent<Button>().onClick.Invoke();
+        Assert.True(tree.mSkillDetail_Btn_Plus.gameObject.activeSelf);
+        Learn("Endurance");
+        tree.mSkillDetail_Btn_Plus.onClick.Invoke();
+        Assert.Equal(0, player.mSkillManager.GetSkillLevel("Rush", true));
+        Assert.Equal(0, (int)player.mSkillManager.SkillPoint);
+        Assert.Equal(10, player.mSkillManager.GetSkillLevel("Magician", true));
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void Slots_replace_move_by_click_and_drag_unequip_by_dragging_out_refuse_passives_and_the_bow_follows_its_modifier()
+    {
+        var player = Boot();
+        LevelTo(player, 12);
+        var tree = OpenTree();
+        Learn("Rush");
+        Learn("Guardian");
+        Learn("Vitality");
+        Learn("Visionmissile", 3);
+        Learn("Explosivevisionmissile");
+        var slots = player.mSkillManager.SkillSlots;
+
+        Equip(0, "Rush");
+        Equip(0, "Guardian");
+        Assert.Equal("Guardian", Hud(0).GetCurrentSkillName());
+        Assert.False(slots.ContainsKey("Rush"), "replaced");
+        Equip(1, "Guardian");
+        Assert.Equal("#blank", Hud(0).GetCurrentSkillName());
+        Assert.Equal("Guardian", Hud(1).GetCurrentSkillName());
+        Assert.False(tree.mSkillSlots[0].transform.Find("Snap").gameObject.activeSelf);
+
+        Equip(2, "Vitality");     // always-passive: not equipped
+        Equip(2, "Cleansingzone");   // not learned
+        Assert.Equal("#blank", Hud(2).GetCurrentSkillName());
+        Assert.Single(slots);
+        tree.mSkillSlots[2].onClick.Invoke();   // clear the pending choice
+
+        // Drag from slot 1 onto slot 3 moves it; dragged off every slot, it comes off.
+        var drag = tree.mSkillSlots[1].GetComponent<EventTrigger>();
+        drag.OnPointerDown(new PointerEventData(EventSystem.current) { position = new Vector2(120, 0) });
+        drag.OnDrag(new PointerEventData(EventSystem.current) { position = new Vector2(360, 10) });
+        EngineHost.Step(1);
+        Assert.Equal(3, tree.mSnapIndex);
+        drag.OnPointerUp(new PointerEventData(EventSystem.current));
+        Assert.Equal("Guardian", Hud(3).GetCurrentSkillName());
+        Assert.Equal("#blank", Hud(1).GetCurrentSkillName());
+        Assert.Equal(3, (int)slots["Guardian"]);
+        drag = tree.mSkillSlots[3].GetComponent<EventTrigger>();
+        drag.OnPointerDown(new PointerEventData(EventSystem.current) { position = new Vector2(360, 0) });
+        drag.OnDrag(new PointerEventData(EventSystem.current) { position = new Vector2(900, 600) });
+        EngineHost.Step(1);
+        drag.OnPointerUp(new PointerEventData(EventSystem.current));
+        Assert.Equal("#blank", Hud(3).GetCurrentSkillName());
+        Assert.Empty(slots);
+        Assert.Equal("#blank", SaveDataManager.instance.GetSkillSlot(3));
+
+        // The explosive missile turns the missile's button into the bow, and back when it comes off.
+        Equip(0, "Visionmissile");
+        Equip(4, "Explosivevisionmissile");
+        Assert.Equal("Visionbow", Hud(0).GetCurrentSkillName());
+        Assert.Equal("Visionmissile", Hud(0).mSkillPrefab.mSkillInfo.SkillName);
+        drag = tree.mSkillSlots[4].GetComponent<EventTrigger>();
+        drag.OnPointerDown(new PointerEventData(EventSystem.current) { position = new Vector2(480, 0) });
+        drag.OnDrag(new PointerEventData(EventSystem.current) { position = new Vector2(900, 600) });
+        EngineHost.Step(1);
+        drag.OnPointerUp(new PointerEventData(EventSystem.current));
+        Assert.Equal("Visionmissile", Hud(0).GetCurrentSkillName());
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void MP_cost_grows_with_the_level_a_short_purse_greys_the_button_and_the_vision_shaping_cuts_the_cost_once()
+    {
+        var player = Boot();
+        Arm(player);
+        LevelTo(player, 12);
+        OpenTree();
+        Learn("Visionmissile", 3);
+        Learn("Magician", 3);
+        Learn("Visualizationofvision");
+        Equip(0, "Visionmissile");
+        CloseTree();
+
+        double mp = player.CurrentMP;
+        Assert.True(Touch(0));
+        Assert.Equal(mp - 7, player.CurrentMP, 6);   // 5 + 1 per level above 1
+        EngineHost.RunSeconds(1.5f);
+
+        void Purse(double left)
+        {
+            player.AddMP(player.TotalMP);   // full first, so the 5 s regeneration clock starts over
+            EngineHost.Step(1);
+            player.AddMP(left - player.CurrentMP, true);
+            EngineHost.Step(1);
+        }
+        Purse(6.9);
+        Assert.False(Hud(0).GetComponent<Image>().raycastTarget, "6.9 MP is short of 7");
+        Assert.False(Touch(0));
+        int flying = Cast<Visionmissile>().Length;
+
+        // Slotted, the vision shaping (level 1) takes 2 % off: 6.86, checked and spent.
+        OpenTree();
+        Equip(1, "Visualizationofvision");
+        CloseTree();
+        Purse(6.9);
+        Assert.True(Touch(0));
+        Assert.Equal(flying + 1, Cast<Visionmissile>().Length);
+        Assert.Equal(6.9 - 7 * 0.98, player.CurrentMP, 6);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void Cooldowns_start_from_the_level_each_cast_and_are_cut_by_a_kill_a_blow_taken_and_the_last_warrior()
+    {
+        var player = Boot();
+        Arm(player);
+        LevelTo(player, 25);
+        OpenTree();
+        Learn("Roarofberserker", 3);
+        Learn("Guardian");
+        Learn("Chainofjustice");
+        Learn("Guardian", 2);
+        Learn("Areaofprotection", 3);
+        Learn("Cleansingzone");
+        Learn("Greatsacrifice");
+        Learn("Assaultpoise", 3);
+        Learn("Danceofdeath");
+        Learn("Lastwarrior");
+        Equip(0, "Roarofberserker");
+        Equip(1, "Chainofjustice");
+        Equip(2, "Greatsacrifice");
+        CloseTree();
+        var cool = player.mSkillManager.SkillCoolTime;
+
+        // Roar at level 3: 40 - 2 s, the same on every cast (the skill's data keeps its 40).
+        Assert.True(Touch(0));
+        Assert.Equal(38f, player.mSkillManager.SkillMaxCoolTime["Roarofberserker"]);
+        World.Until(() => cool["Roarofberserker"] == 0f, 39f, "roar cooldown");
+        EngineHost.Step(1);
+        Assert.True(Touch(0));
+        Assert.Equal(38f, player.mSkillManager.SkillMaxCoolTime["Roarofberserker"]);
+        Assert.Equal(40f, player.mSkillManager.SkillInfoList["Roarofberserker"].CoolTime);
+        UntilIdle();
+
+        // A monster leaving play takes 7 s off the slotted chain; a blow taken, 3 s off the sacrifice.
+        var dummy = Dummy(4f);
+        Assert.True(Touch(1));
+        UntilIdle();
+        float chain = cool["Chainofjustice"];
+        ObjectManager.instance.AddDestroyObject(dummy.transform);
+        Assert.Equal(chain - 7f, cool["Chainofjustice"], 3);
+        dummy = Dummy(4f);
+        EngineHost.RunSeconds(6f);
+        Assert.True(Touch(2));
+        UntilIdle();
+        float sacrifice = cool["Greatsacrifice"];
+        player.GetComponent<MoveColliderChecker>().Hit(10, 100, 0, 1000, dummy.GetComponent<MonsterMoveColliderChecker>());
+        Assert.Equal(sacrifice - 3f, cool["Greatsacrifice"], 3);
+
+        // The slotted last warrior takes 0.5 s off every cooldown at each basic hit.
+        OpenTree();
+        Equip(4, "Lastwarrior");
+        CloseTree();
+        EngineHost.RunSeconds(1f);
+        player.transform.position = dummy.transform.position - new Vector3(1.2f, 0, 0);
+        EngineHost.Step(1);
+        var attack = EngineHost.Find("Btn_Attack").GetComponent<EventTrigger>();
+        double hp = dummy.MonsterStats.HP;
+        float before = cool["Greatsacrifice"], time = Time.time;
+        attack.OnPointerDown(new PointerEventData(EventSystem.current));
+        World.Until(() => dummy.MonsterStats.HP < hp, 1f, "the basic attack lands");
+        attack.OnPointerUp(new PointerEventData(EventSystem.current));
+        Assert.Equal(0.5f, before - cool["Greatsacrifice"] - (Time.time - time), 2);   // beyond the time that passed
+        Assert.Empty(EngineHost.Errors);
+    }
 }
