@@ -227,10 +227,9 @@ public class SaveDataManager : MonoBehaviour
     // '유저 스킬 슬롯'
     public void SetSkillSlot(int slot, string skillName)
     {
-        // The value saved comes from the on-screen skill button at that index, so the skillName
-        // argument has no effect on what is stored.
-        TorusPrefs.SetString(KeySet(string.Format("SkillSlot_{0}", slot)),
-            SkillUIManager.instance.MainUISkillBtn[slot].GetCurrentSkillName());
+        // The skill's own name is saved, not the button's: the missile's button reads "Visionbow"
+        // while its modifier is slotted, and saving that brought the slot back under the bow's name.
+        TorusPrefs.SetString(KeySet(string.Format("SkillSlot_{0}", slot)), skillName);
         TorusPrefs.Save(false);
     }
 

@@ -673,6 +673,32 @@ public class SkillTests
     }
 
     [Fact]
+    public void The_bows_slot_is_kept_as_the_missile_so_after_a_restart_the_missile_still_moves_between_slots()
+    {
+        string data = Directory.CreateTempSubdirectory("gamedata").FullName;
+        var player = Boot(data);
+        LevelTo(player, 10);
+        OpenTree();
+        Learn("Visionmissile", 3);
+        Learn("Explosivevisionmissile");
+        Equip(1, "Explosivevisionmissile");
+        Equip(0, "Visionmissile");   // put on after its modifier: the button shows the bow at once
+        Assert.Equal("Visionbow", Hud(0).GetCurrentSkillName());
+        CloseTree();
+        EngineHost.SendApplicationPause(true);
+
+        player = Boot(data);
+        Assert.Equal("Visionbow", Hud(0).GetCurrentSkillName());
+        Assert.Equal(0, (int)player.mSkillManager.SkillSlots["Visionmissile"]);
+        OpenTree();
+        Equip(1, "Visionmissile");   // replaces the explosive missile and leaves slot 0
+        Assert.Equal("Visionmissile", Hud(1).GetCurrentSkillName());
+        Assert.Equal("#blank", Hud(0).GetCurrentSkillName());
+        Assert.Equal("#blank", SaveDataManager.instance.GetSkillSlot(0));
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
     public void MP_cost_grows_with_the_level_a_short_purse_greys_the_button_and_the_vision_shaping_cuts_the_cost_once()
     {
         var player = Boot();
