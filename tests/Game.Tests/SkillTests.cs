@@ -129,10 +129,20 @@ public class SkillTests
         return hp - dummy.MonsterStats.HP;
     }
 
-    /// <summary>Magic damage on the level-1 dummy (magic DEF 10) from a level-20 player: -1 %, then a 90–100 % roll.</summary>
+    /// <summary>What a hit keeps past the level-1 dummy's defence: DEF / (half the player's level) percent off.</summary>
+    static double Kept(double def) { return 1 - def / ((double)PlayerManager.getInstance().GetLevel() * 0.5) * 0.01; }
+
+    /// <summary>Magic damage on the dummy (magic DEF 10): its cut, then a 90–100 % roll.</summary>
     static void AssertMagic(double raw, double loss, int hits = 1)
     {
-        Assert.InRange(loss, raw * hits * 0.99 * 0.9 - 1e-6, raw * hits * 0.99 + 1e-6);
+        Assert.InRange(loss, raw * hits * Kept(10) * 0.9 - 1e-6, raw * hits * Kept(10) + 1e-6);
+    }
+
+    /// <summary>Physical hits on the dummy (DEF 20, or less under a condition): its cut, a 90–100 % roll, maybe a crit.</summary>
+    static void AssertPhysical(double raw, double loss, int hits = 1, double def = 20)
+    {
+        double crit = 1 + PlayerManager.getInstance().TotalCriticalDamage * 0.01;
+        Assert.InRange(loss, raw * hits * Kept(def) * 0.9 - 1e-6, raw * hits * Kept(def) * crit + 1e-6);
     }
 
     [Fact]
@@ -233,58 +243,7 @@ public class SkillTests
         Assert.Equal(0f, Hud(0).transform.Find("Cool").GetComponent<Image>().fillAmount);
         Assert.Empty(EngineHost.Errors);
     }
-    [Fact]
-    public void J29_passives_raise_the_totals_when_the_tree_closes_and_the_slotted_ones_while_slotted()
-    {
-        var player = Boot();
-        Arm(player);
-        LevelTo(player, 25);
-        OpenTree();
-        foreach (var skill in new[] { "Vitality", "Magician", "Improvisation", "Persistent", "Rockskin", "Visionresistance", "Endurance" }) Learn(skill);
-        Learn("Weaknesswatch", 3);
-        Learn("Confidencestrike");
-        double vit = player.TotalVIT, mp = player.TotalMP, eva = player.TotalEVA, acc = player.TotalACC, def = player.TotalDEF, mdef = player.TotalMagicDEF;
-        double crit = player.TotalCriticalChance, critDmg = player.TotalCriticalDamage, move = player.TotalMoveSpeedRate, sp = player.TotalRecoverySP;
-        Assert.False(Node("Vitality").Find("Icon").GetComponent<Image>().material != null, "learned icons lose the grey");
-        CloseTree();
 
-        Assert.Equal(vit * 1.02, player.TotalVIT, 6);
-        Assert.Equal(mp * 1.02, player.TotalMP, 6);
-        Assert.Equal(eva * 1.02, player.TotalEVA, 6);
-        Assert.Equal(acc * 1.02, player.TotalACC, 6);
-        Assert.Equal(def * 1.01, player.TotalDEF, 6);
-        Assert.Equal(mdef * 1.02, player.TotalMagicDEF, 6);
-        Assert.Equal(crit + 6, player.TotalCriticalChance, 6);
-        Assert.Equal(critDmg + 4, player.TotalCriticalDamage, 6);
-        Assert.Equal(move + 10, player.TotalMoveSpeedRate, 6);
-        Assert.True(player.TotalRecoverySP > sp);
-
-        // Slotted-only passives: Visualizationofvision (MP +10, MP cost -2 %) and Lastwarrior.
-        OpenTree();
-        Learn("Magician", 2);
-        Learn("Visualizationofvision");
-        Learn("Roarofberserker");
-        Learn("Assaultpoise", 3);
-        Learn("Danceofdeath");
-        Learn("Lastwarrior");
-        CloseTree();
-        mp = player.TotalMP;
-        double atkSpeed = player.TotalATKSpeed;
-        crit = player.TotalCriticalChance;
-        Assert.Equal(0, (double)player.TotalReduceUseMP_Rate);
-        OpenTree();
-        Equip(3, "Visualizationofvision");
-        Equip(4, "Lastwarrior");
-        CloseTree();
-        Assert.True(Hud(3).transform.Find("PassiveEffect").gameObject.activeSelf, "a slotted passive glows");
-        Assert.Equal(mp + 10, player.TotalMP, 6);
-        Assert.Equal(2, (double)player.TotalReduceUseMP_Rate, 6);
-        Assert.Equal(atkSpeed * 1.1, player.TotalATKSpeed, 6);
-        Assert.Equal(crit + 10 + 5 * 0.2, player.TotalCriticalChance, 6);   // crit +10, DEX +5 (0.2 crit each)
-        Assert.True(Touch(3));
-        Assert.Equal(0, ObjectManager.instance.SkillObjects_Retain.childCount + ObjectManager.instance.SkillObjects_Destroy.childCount);
-        Assert.Empty(EngineHost.Errors);
-    }
     [Fact]
     public void J25_vision_missile_bow_heavy_rain_and_extinction_hit_the_dummy_by_total_MP()
     {
@@ -313,9 +272,10 @@ public class SkillTests
         Assert.Equal("Visionbow", Hud(0).GetCurrentSkillName());
         CloseTree();
         EngineHost.RunSeconds(1f);
+        player.AddMP(player.TotalMP);   // full, so no 5 s regeneration tick lands during the cast
+        EngineHost.Step(1);
         double mp = player.CurrentMP;
-        AssertMagic(vm * 3, Loss(dummy, () => { Assert.True(Touch(0)); Assert.Single(Cast<Visionbow>()); }, 1.5f));
-        Assert.Equal(mp - 12, player.CurrentMP, 0);
+        AssertMagic(vm * 3, Loss(dummy, () => { Assert.True(Touch(0)); Assert.Single(Cast<Visionbow>()); Assert.Equal(mp - 12, player.CurrentMP, 6); }, 1.5f));
         Assert.Empty(Cast<Visionbow>());
         Assert.Empty(Object.FindObjectsOfType<Visionbow_arrow>());
         UntilIdle();
@@ -329,12 +289,6 @@ public class SkillTests
         AssertMagic(vm * 2, Loss(dummy, () => Assert.True(Touch(2)), 1f), 6);
         Assert.Empty(Cast<Extinctionexplosion>());
         Assert.Empty(EngineHost.Errors);
-    }
-    /// <summary>A physical hit on the level-1 dummy (DEF 20) from a level-20 player: -2 %, a 90–100 % roll, maybe a crit.</summary>
-    static void AssertPhysical(double raw, double loss, int hits = 1)
-    {
-        var player = PlayerManager.getInstance();
-        Assert.InRange(loss, raw * hits * 0.98 * 0.9 - 1e-6, raw * hits * 0.98 * (1 + player.TotalCriticalDamage * 0.01) + 1e-6);
     }
 
     [Fact]
@@ -381,7 +335,7 @@ public class SkillTests
         World.Until(() => dummy.ConditionCheck(MONSTERCONTIDION.정의의사슬방어력감소), 1f, "the chain reaches the dummy");
         EngineHost.RunSeconds(0.6f);
         Assert.InRange(dummy.transform.position.x - player.transform.position.x, 0.5f, 1.5f);
-        AssertPhysical(player.TotalDEF * 0.15, hp - dummy.MonsterStats.HP, 3);
+        AssertPhysical(player.TotalDEF * 0.15, hp - dummy.MonsterStats.HP, 3, 20 * 0.8);   // its DEF down 20 % first
         EngineHost.RunSeconds(5.5f);
         Assert.Empty(Cast<Chainofjustice>());
         Assert.False(dummy.ConditionCheck(MONSTERCONTIDION.정의의사슬방어력감소));
@@ -410,6 +364,7 @@ public class SkillTests
         Assert.Equal(0, MainSystem.instance.ActPassiveIcons.childCount);
         Assert.Empty(EngineHost.Errors);
     }
+
     [Fact]
     public void J27_shouts_stun_and_strike_the_dummy_and_their_buffs_raise_the_totals_while_they_last()
     {
@@ -495,6 +450,7 @@ public class SkillTests
         Assert.Equal(eva, player.TotalEVA, 6);
         Assert.Empty(EngineHost.Errors);
     }
+
     [Fact]
     public void J28_the_guard_halves_blows_and_strikes_back_and_the_zones_buff_heal_and_burn_while_inside()
     {
@@ -568,6 +524,60 @@ public class SkillTests
         Assert.Equal(0, MainSystem.instance.ActPassiveIcons.childCount);
         Assert.Empty(EngineHost.Errors);
     }
+
+    [Fact]
+    public void J29_passives_raise_the_totals_when_the_tree_closes_and_the_slotted_ones_while_slotted()
+    {
+        var player = Boot();
+        Arm(player);
+        LevelTo(player, 25);
+        OpenTree();
+        foreach (var skill in new[] { "Vitality", "Magician", "Improvisation", "Persistent", "Rockskin", "Visionresistance", "Endurance" }) Learn(skill);
+        Learn("Weaknesswatch", 3);
+        Learn("Confidencestrike");
+        double vit = player.TotalVIT, mp = player.TotalMP, eva = player.TotalEVA, acc = player.TotalACC, def = player.TotalDEF, mdef = player.TotalMagicDEF;
+        double crit = player.TotalCriticalChance, critDmg = player.TotalCriticalDamage, move = player.TotalMoveSpeedRate, sp = player.TotalRecoverySP;
+        Assert.Null(Node("Vitality").Find("Icon").GetComponent<Image>().material);   // learned: no longer grey
+        CloseTree();
+
+        Assert.Equal(vit * 1.02, player.TotalVIT, 6);
+        Assert.Equal(mp * 1.02, player.TotalMP, 6);
+        Assert.Equal(eva * 1.02, player.TotalEVA, 6);
+        Assert.Equal(acc * 1.02, player.TotalACC, 6);
+        Assert.Equal(def * 1.01, player.TotalDEF, 6);
+        Assert.Equal(mdef * 1.02, player.TotalMagicDEF, 6);
+        Assert.Equal(crit + 6, player.TotalCriticalChance, 6);
+        Assert.Equal(critDmg + 4, player.TotalCriticalDamage, 6);
+        Assert.Equal(move + 10, player.TotalMoveSpeedRate, 6);
+        Assert.True(player.TotalRecoverySP > sp);
+
+        // Slotted-only passives: Visualizationofvision (MP +10, MP cost -2 %) and Lastwarrior.
+        OpenTree();
+        Learn("Magician", 2);
+        Learn("Visualizationofvision");
+        Learn("Roarofberserker");
+        Learn("Assaultpoise", 3);
+        Learn("Danceofdeath");
+        Learn("Lastwarrior");
+        CloseTree();
+        mp = player.TotalMP;
+        double atkSpeed = player.TotalATKSpeed;
+        crit = player.TotalCriticalChance;
+        Assert.Equal(0, (double)player.TotalReduceUseMP_Rate);
+        OpenTree();
+        Equip(3, "Visualizationofvision");
+        Equip(4, "Lastwarrior");
+        CloseTree();
+        Assert.True(Hud(3).transform.Find("PassiveEffect").gameObject.activeSelf, "a slotted passive glows");
+        Assert.Equal(mp + 10, player.TotalMP, 6);
+        Assert.Equal(2, (double)player.TotalReduceUseMP_Rate, 6);
+        Assert.Equal(atkSpeed * 1.1, player.TotalATKSpeed, 6);
+        Assert.Equal(crit + 10 + 5 * 0.2, player.TotalCriticalChance, 6);   // crit +10, DEX +5 (0.2 crit each)
+        Assert.True(Touch(3));
+        Assert.Equal(0, ObjectManager.instance.SkillObjects_Retain.childCount + ObjectManager.instance.SkillObjects_Destroy.childCount);
+        Assert.Empty(EngineHost.Errors);
+    }
+
     [Fact]
     public void Points_are_refused_without_any_below_the_level_before_the_prerequisite_at_the_max_and_from_a_stale_plus()
     {
