@@ -74,9 +74,11 @@ namespace UnityEngine
     {
         public Collider2D collider { get; internal set; }
         public Collider2D otherCollider { get; internal set; }
-        /// <summary>As in Unity: the other side's rigidbody object when it has one, else its collider's.</summary>
-        public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider.gameObject;
-        public Transform transform => gameObject.transform;
+        /// <summary>The other collider's own object. (Unity gives its rigidbody's object, and its layer collision
+        /// matrix keeps a body's helper colliders apart; the stand-in has no matrix, so the game's data keeps each
+        /// body's hit collider on its root and this stays the collider's object.)</summary>
+        public GameObject gameObject => collider.gameObject;
+        public Transform transform => collider.transform;
         public Rigidbody2D rigidbody => collider.attachedRigidbody;
         public ContactPoint2D[] contacts { get; internal set; }
     }
