@@ -1,8 +1,10 @@
 // MainSystem: the town's NPC canvases that TownManager opens (mine entrance, potion shop, general
 // store, blacksmith, quest board, training school). They start hidden; the blacksmith canvas is the
 // smithy (SmithCanvasUI): its menu buttons open the shop, the reinforce (강화) and the upgrade (단)
-// screens, whose inventory holders are InventoryParents[2] and [1].
+// screens, whose inventory holders are InventoryParents[2] and [1]. The potion shop lists the HP and MP
+// potions as product tiles; the training school and mine entrances are wired by the NPCs in the town map.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -18,7 +20,19 @@ public static partial class GameScenes
         town.mQuestBoardUI = Cnv("QuestBoardUI", false);
         town.mTrainingSchoolEntranceUI = Cnv("TrainingSchoolEntranceUI", false);
 
-        Screen<PotionShopUICanvas>(town.mPotionShopUI.gameObject);
+        var potions = Screen<PotionShopUICanvas>(town.mPotionShopUI.gameObject);
+        potions.mContent = Obj("Content", potions.transform).transform;
+        foreach (var item in Potions("HP").Concat(Potions("MP")))
+        {
+            var tile = Obj(item.ItemName, potions.mContent).AddComponent<NormalProduct>();
+            tile.mProductItem = item;
+            tile.Panel = Add<Image>("Panel", tile.transform);
+            tile.Icon = ImgBtn("Icon", tile.transform);
+        }
+        PurchaseSounds(potions.gameObject, "PotionShop");
+        PurchaseSounds(Screen<RandomStoreUI>(town.mRandomStoreUI.gameObject).gameObject, "RandomStore");
+        town.mTrainingSchoolEntranceUI.gameObject.AddComponent<TrainingSchoolEntranceUI>();
+        town.mMineEntranceUI.gameObject.AddComponent<MineEntranceUI>();
 
         var smith = town.mBlacksmithUI.transform;
         var smithy = smith.gameObject.AddComponent<SmithCanvasUI>();
@@ -52,6 +66,16 @@ public static partial class GameScenes
         reinforce.mAntiClick = Obj("AntiClick", reinforce.transform, false);
         Voices(reinforce.gameObject, "BlackSmithReinforce");
         s_Inventories.InventoryParents[2] = Obj("InventoryParent", reinforce.transform).transform;
+    }
+
+    /// <summary>A town shop's purchase sound (SFX_List[TownAudioClipDefine.PurchaseSFX]) and the merchant's line ("{name}_Purchase").</summary>
+    static void PurchaseSounds(GameObject shop, string name)
+    {
+        shop.GetComponent<SoundClipBehaviour>().SFX_List = new[] { new AudioClip { name = "purchase" } };
+        var voice = shop.AddComponent<VoiceTrigger>();
+        voice.mTriggerName = name + "_Purchase";
+        voice.mType = VOICETRIGGERTYPE.외부트리거;
+        voice.mRepeatAudioClips = new[] { new AudioClip { name = name + "_Purchase" } };
     }
 
     /// <summary>The smith's glow-and-fill effect (three glows, one fill) that rolls the outcome at its end.</summary>
