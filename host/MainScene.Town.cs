@@ -16,6 +16,7 @@ public static partial class GameScenes
         town.mRandomStoreUI = Cnv("RandomStoreUI", false);
         town.mBlacksmithUI = Cnv("BlacksmithUI", false);
         town.mQuestBoardUI = Cnv("QuestBoardUI", false);
+        QuestBoard(town.mQuestBoardUI.transform);
         town.mTrainingSchoolEntranceUI = Cnv("TrainingSchoolEntranceUI", false);
 
         Screen<PotionShopUICanvas>(town.mPotionShopUI.gameObject);
@@ -52,6 +53,23 @@ public static partial class GameScenes
         reinforce.mAntiClick = Obj("AntiClick", reinforce.transform, false);
         Voices(reinforce.gameObject, "BlackSmithReinforce");
         s_Inventories.InventoryParents[2] = Obj("InventoryParent", reinforce.transform).transform;
+    }
+
+    /// <summary>The quest board's rows (QuestManager's order: attendance, monster hunt, boss hunt) and its close button.</summary>
+    static void QuestBoard(Transform board)
+    {
+        var rows = EngineHost.Find("QuestManager").GetComponent<QuestManager>().mQuestInfoList = new List<QuestInfo>();
+        for (int i = 0; i < 3; i++)
+        {
+            var row = Obj("Quest_" + i, board).AddComponent<QuestInfo>();
+            row.mQuestIndex = Txt("Index", row.transform);
+            row.mQuestDescription = Txt("Description", row.transform);
+            row.mRewardDescription = Txt("Reward", row.transform);
+            row.mQuestMonster = Add<Image>("Monster", row.transform, false);
+            row.mStamp = Add<Image>("Stamp", row.transform, false);
+            rows.Add(row);
+        }
+        Btn("Btn_Close", board).onClick.AddListener(() => board.gameObject.SetActive(false));
     }
 
     /// <summary>The smith's glow-and-fill effect (three glows, one fill) that rolls the outcome at its end.</summary>
