@@ -77,7 +77,13 @@ public static partial class GameScenes
         ui.Inventory.소울스톤들 = new List<ReinforceSoulStoneItemInfo>(Resources.LoadAll<ReinforceSoulStoneItemInfo>("SoulStone"));
         ui.Inventory.아바타들 = new List<EquipItemInfo>(Resources.LoadAll<EquipItemInfo>("EquipItemsPrefab/Avatar"));
         ui.PotionUI = s_PotionUI;
-        Txt("Text", (ui.Detail_Action = Btn("Detail_Action", ui.transform)).transform);   // the detail panel's action button and its label
+        ui.DetailPanel = Obj("DetailPanel", ui.transform, false);
+        ui.hlg = ui.DetailPanel.AddComponent<VerticalLayoutGroup>();
+        var spec = Obj("Spec", ui.DetailPanel.transform).transform;   // the two stat columns, hidden together for an item without stats
+        ui.Detail_ItemLeftSpec = Txt("LeftSpec", spec);
+        ui.Detail_ItemRightSpec = Txt("RightSpec", spec);
+        Txt("Text", (ui.Detail_Action = Btn("Detail_Action", ui.DetailPanel.transform)).transform);   // the detail panel's action button and its label
+        ui.mSlotMoveObject = (RectTransform)Obj("SlotMoveObject", ui.transform, false).transform;   // the dragged item's icon, shown while a long press drags it
 
         ui.EquipPanel = Obj("EquipPanel", ui.transform, false);
         var equip = ui.EquipPanel.AddComponent<InventoryEquipments>();

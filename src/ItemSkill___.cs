@@ -33,8 +33,6 @@ public class ItemSkill_일섬 : MonoBehaviour, IColliderListener
     {
         if (MainSystem.instance.GamePaused == true) { return; }
         mElapsedTime += Time.deltaTime;
-        // mElapsedTime is never reset here, so after the first delay the animation moves one frame
-        // every physics step.
         if (mElapsedTime > mDelay)
         {
             mAnimIndex++;
@@ -44,6 +42,7 @@ public class ItemSkill_일섬 : MonoBehaviour, IColliderListener
                 mAnimIndex--;
             }
             mRenderer.sprite = mSprites[mAnimIndex];
+            mElapsedTime = 0;
         }
     }
 

@@ -423,6 +423,11 @@ public class MoveColliderChecker : MonoBehaviour
                             GameObject.Instantiate(AssetsLoader.getInstance().LoadAsset<ItemSkill_제사장반지>("ItemSkill/제사장반지/ItemSkill_제사장반지"));
                         }
 
+                        if (LegendOptionManager.instance.isLegendOption("#공포의 반지"))
+                        {
+                            GameObject.Instantiate(AssetsLoader.getInstance().LoadAsset<ItemSkill_공포의반지>("ItemSkill/공포의반지/ItemSkill_공포의반지"));
+                        }
+
                         if (LegendOptionManager.instance.GetLegendConditionAdded("#힘의 구현_검기", true, false))
                         {
                             GameObject.Instantiate(AssetsLoader.getInstance().LoadAsset<ItemSkill_힘의구현>("ItemSkill/힘의구현/ItemSkill_힘의구현"));
@@ -471,6 +476,11 @@ public class MoveColliderChecker : MonoBehaviour
                         if (LegendOptionManager.instance.isLegendOption("#제사장 반지"))
                         {
                             GameObject.Instantiate(AssetsLoader.getInstance().LoadAsset<ItemSkill_제사장반지>("ItemSkill/제사장반지/ItemSkill_제사장반지"));
+                        }
+
+                        if (LegendOptionManager.instance.isLegendOption("#공포의 반지"))
+                        {
+                            GameObject.Instantiate(AssetsLoader.getInstance().LoadAsset<ItemSkill_공포의반지>("ItemSkill/공포의반지/ItemSkill_공포의반지"));
                         }
 
                         if (LegendOptionManager.instance.GetLegendConditionAdded("#힘의 구현_검기", true, false))

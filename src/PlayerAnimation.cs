@@ -579,7 +579,7 @@ public class PlayerAnimation : MonoBehaviour
             StaticsSettings.ATTACKRANGE = 2f;
         }
 
-        else if (LegendOptionManager.instance.isLegendOption("#특공대의 전투복장"))
+        else if (LegendOptionManager.instance.isLegendOption("#특공대의 황금 전투복장"))
         {
             StaticsSettings.SkinPath = "아바타3";
             StaticsSettings.ATTACKRANGE = 2f;

@@ -816,6 +816,8 @@ public class PlayerManager : MonoBehaviour
 			{
 				SaveDataManager.instance.SetExpendabilityBuffItem(key, new DateTime());
 				mExpendabilityBuffDic.Remove(key);
+				// Its icon ends with it, also when the clock jumps (a server resync after time away).
+				if (mExpendabilityBuffIconDic.ContainsKey(key)) mExpendabilityBuffIconDic[key].mRemainTime = 0;
 			}
 		}
 	}
