@@ -128,9 +128,10 @@ public class PotionUIBehaviour : MonoBehaviour
             Debug.Log("USE HP POTION");
             // The last slot is used first, so earlier slots stay filled as long as possible.
             int LastPotion = mHPPotionList[mSelectHPPotion].Count - 1;
-            mHPPotionList[mSelectHPPotion][LastPotion].UseItem();
-            // Each use starts a fixed 3-second cooldown.
+            // Each use starts a fixed 3-second cooldown, set before the heal so that a heal still
+            // short of 0 HP does not drink the next potion from inside this one.
             HPRecovery_CoolTime = 3;
+            mHPPotionList[mSelectHPPotion][LastPotion].UseItem();
             if (mHPPotionList[mSelectHPPotion][LastPotion].GetisEmpty() == true)
             {
                 // An emptied slot is dropped so the next use reaches the slot before it.
