@@ -356,7 +356,7 @@ public class InventoryTests
     }
 
     [Fact]
-    public void J30_a_legend_option_worn_counts_once_the_inventory_closes_and_the_ring_of_fear_stuns_the_screen_on_attacks()
+    public void J30_a_legend_option_worn_counts_once_the_inventory_closes_and_attacks_spawn_the_ring_of_fears_item_skill_over_the_screen()
     {
         Boot();
         Wear(GiveEquip(Sword));
@@ -384,6 +384,21 @@ public class InventoryTests
     }
 
     // ---- the rules the jobs rest on ----
+
+    [Fact]
+    public void A_hit_past_what_one_potion_heals_drinks_just_that_one_and_the_player_falls()
+    {
+        var player = Boot();
+        Give(HPSmall, 2);
+        OpenInventory();
+        CloseInventory();
+        player.AddHP(-(player.CurrentHP + 200));
+        Assert.True(player.isDead);
+        Assert.Equal(0d, (double)player.CurrentHP);
+        Assert.Equal(1, Count(HPSmall));
+        Assert.True(PotionUIBehaviour.instance.HPPotionImage.gameObject.activeSelf);
+        Assert.Empty(EngineHost.Errors);
+    }
 
     [Fact]
     public void Equipment_stats_follow_dan_reinforce_and_rolled_rates_and_the_players_totals_follow_what_is_worn()
