@@ -15,7 +15,7 @@ public class InventoryTests
 {
     const string Sword = "EquipItemsPrefab/Normal/무기/롱소드", Armour = "EquipItemsPrefab/Normal/갑옷류/가죽갑옷상의";
     const string HPSmall = "ExpendabilityItem/HP 물약(소)", HPLarge = "ExpendabilityItem/HP 물약(대)", MPSmall = "ExpendabilityItem/MP 물약(소)";
-    const string Magnet = "ExpendabilityBuffItem/Normal/골드 자석", Rings = "EquipItemsPrefab/Unique/Drop_Ring/";
+    const string Magnet = "ExpendabilityBuffItem/Normal/골드 자석", Rings = "EquipItemsPrefab/Unique/Drop_Ring/", FearRing = "EquipItemsPrefab/Unique/Cash/공포의 반지";
 
     /// <summary>A fresh run (or a restart on a data folder) with the first tutorials seen; returns once the player stands in the town and the clock has the server's time.</summary>
     static PlayerManager Boot(string data = null)
@@ -360,7 +360,7 @@ public class InventoryTests
     {
         Boot();
         Wear(GiveEquip(Sword));
-        var ring = GiveEquip(Rings + "공포의 반지", EQUIPITEMTYPE.반지아이템);
+        var ring = GiveEquip(FearRing, EQUIPITEMTYPE.반지아이템);
         var worn = Item(ring);
         OpenInventory();
         Click(ring);
@@ -394,7 +394,7 @@ public class InventoryTests
         CloseInventory();
         player.AddHP(-(player.CurrentHP + 200));
         Assert.True(player.isDead);
-        Assert.Equal(0d, (double)player.CurrentHP);
+        Assert.True(MainSystem.instance.mYouDiedCanvas.gameObject.activeSelf);
         Assert.Equal(1, Count(HPSmall));
         Assert.True(PotionUIBehaviour.instance.HPPotionImage.gameObject.activeSelf);
         Assert.Empty(EngineHost.Errors);
@@ -470,9 +470,9 @@ public class InventoryTests
         Assert.Same(lightSword, Worn(EQUIPPARTS.무기)[0]);
         Assert.Contains(Inventory.m_SlotsList, s => s.GetItem() == heavySword);
 
-        foreach (var name in new[] { "수제자의 반지", "제사장 반지", "공포의 반지" })
+        foreach (var path in new[] { Rings + "수제자의 반지", Rings + "제사장 반지", FearRing })
         {
-            Click(GiveEquip(Rings + name, EQUIPITEMTYPE.반지아이템));
+            Click(GiveEquip(path, EQUIPITEMTYPE.반지아이템));
             Click(UI.Detail_Action);
         }
         Assert.Equal(new[] { "발터의 거짓말", "수제자의 반지", "제사장 반지", "공포의 반지" }, Worn(EQUIPPARTS.반지).Select(r => r.ItemName));
