@@ -230,10 +230,25 @@ namespace UnityEngine
             }
         }
 
+        static readonly Dictionary<string, Dictionary<Type, Action<MonoBehaviour>>> s_Frames = new Dictionary<string, Dictionary<Type, Action<MonoBehaviour>>>();
+
+        /// <summary>Calls a per-frame message on every started, enabled and active behaviour that has it.</summary>
         static void ForEach(string message)
         {
+            if (!s_Frames.TryGetValue(message, out var byType)) s_Frames[message] = byType = new Dictionary<Type, Action<MonoBehaviour>>();
             foreach (var mb in s_Behaviours.ToArray())
-                if (mb.m_Started && !mb.m_Destroyed && mb.enabled && mb.gameObject.m_ActiveInHierarchy) Call(mb, message);
+            {
+                if (!mb.m_Started || mb.m_Destroyed || !mb.enabled || !mb.gameObject.m_ActiveInHierarchy) continue;
+                var type = mb.GetType();
+                if (!byType.TryGetValue(type, out var call))
+                {
+                    var m = FindMethod(type, message);
+                    byType[type] = call = m == null || m.GetParameters().Length > 0 ? null : (Action<MonoBehaviour>)(b => m.Invoke(b, null));
+                }
+                if (call == null) continue;
+                try { call(mb); }
+                catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
+            }
         }
 
         internal static void Broadcast(string message, params object[] args)
