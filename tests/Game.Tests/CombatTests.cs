@@ -15,7 +15,7 @@ public class CombatTests
     const string Field = "MapPrefab/고블린 숲";
 
     /// <summary>Boots MainSystem into the field (the saved last map) with the first tutorial seen.</summary>
-    static PlayerManager InField(float x, double savedExp = 0)
+    internal static PlayerManager InField(float x, double savedExp = 0)
     {
         GameServer.Shared.Edit(d => d["server"]["state"] = 1);
         World.Start(GameScenes.Main);
@@ -38,12 +38,12 @@ public class CombatTests
         player.GetComponent<PlayerAnimation>().InitAnimation();
     }
 
-    static MonsterInfo Monster(string name) { return ObjectManager.instance.EnemyObjects.GetComponentsInChildren<MonsterInfo>().First(m => m.MonsterName == name); }
-    static MonsterMoveColliderChecker Ai(MonsterInfo m) { return m.GetComponent<MonsterMoveColliderChecker>(); }
-    static void Sturdy(MonsterInfo m) { m.MaxHP = 1000; m.MonsterStats.HP = 1000; }
+    internal static MonsterInfo Monster(string name) { return ObjectManager.instance.EnemyObjects.GetComponentsInChildren<MonsterInfo>().First(m => m.MonsterName == name); }
+    internal static MonsterMoveColliderChecker Ai(MonsterInfo m) { return m.GetComponent<MonsterMoveColliderChecker>(); }
+    internal static void Sturdy(MonsterInfo m) { m.MaxHP = 1000; m.MonsterStats.HP = 1000; }
 
     /// <summary>Stands the player gap units left of the monster, facing it.</summary>
-    static void Face(PlayerManager player, MonsterInfo monster, float gap = 1f)
+    internal static void Face(PlayerManager player, MonsterInfo monster, float gap = 1f)
     {
         player.transform.position = monster.transform.position - new Vector3(gap, 0, 0);
         player.GetComponent<PlayerAnimation>().mRenderingArrow = new Vector2(1, 1);
@@ -65,7 +65,7 @@ public class CombatTests
 
     static string[] Numbers() { return GameObject.Find("DamageNumberCanvas").GetComponentsInChildren<Text>(true).Select(t => t.text).ToArray(); }
     static T[] Others<T>() where T : Component { return ObjectManager.instance.OtherObjects.GetComponentsInChildren<T>(true); }
-    static double Lost(MonsterInfo m, ref double hp) { double lost = hp - m.MonsterStats.HP; hp = m.MonsterStats.HP; return lost; }
+    internal static double Lost(MonsterInfo m, ref double hp) { double lost = hp - m.MonsterStats.HP; hp = m.MonsterStats.HP; return lost; }
 
     [Fact]
     public void J9_the_pad_and_keys_walk_turn_and_jump_the_player_on_the_ground_and_a_wall_stops_it()

@@ -1,7 +1,8 @@
 // J14 and J30-J36: the inventory and what a player does with items, through the main scene host/ builds. The
 // pause menu's inventory button opens it (expired items go first); a slot click opens the detail panel, whose
 // buttons equip, sell and use; the equipment panel's slots unequip; a long press drags an item onto another slot;
-// the HUD's potion buttons drink the strongest potion; attacks spawn the item skills of the legend options worn.
+// the HUD's potion buttons drink the strongest potion; attacks spawn the item skills of the legend options worn,
+// which hurt a goblin of the field 고블린 숲 they reach.
 // Items come as a drop gives them (InventorySystem.ObtainItem / ObtainEquipItem); restarts on the same data
 // folder check what is saved.
 using System;
@@ -91,6 +92,34 @@ public class InventoryTests
     static Newtonsoft.Json.Linq.JArray Saved(string key) => Newtonsoft.Json.Linq.JArray.Parse(TorusPrefs.GetString(SaveDataManager.instance.KeySet(key), ""));
     static EquipItemInfo Item(InventorySlot slot) => (EquipItemInfo)slot.GetItem();
     static int Count(string path) => Inventory.FindItem(Resources.Load<BaseItem>(path).ItemGUID)?.Sum(s => s.GetItemCount()) ?? 0;
+
+    /// <summary>Presses the attack key once the player stands idle.</summary>
+    static void Attack()
+    {
+        var look = PlayerManager.getInstance().GetComponent<PlayerAnimation>();
+        World.Until(() => look.mCurrentState == PLAYERSTATE.STATE_IDLE, 3f, "standing");
+        Input.Press(KeyCode.C);
+    }
+
+    static T Spawned<T>(string what) where T : UnityEngine.Object
+    {
+        World.Until(() => UnityEngine.Object.FindObjectOfType<T>() != null, 2f, what);
+        return UnityEngine.Object.FindObjectOfType<T>();
+    }
+
+    /// <summary>The field 고블린 숲 with the player at x and the goblin made sturdy and easy to hit; crits are off so hits give their plain damage.</summary>
+    static MonsterInfo InFieldWithGoblin(float x)
+    {
+        CombatTests.InField(x);
+        SaveDataManager.instance.SetTutorial("일시정지메뉴설명");
+        var goblin = CombatTests.Monster("고블린");
+        goblin.MaxHP = 1000000;
+        goblin.MonsterStats.HP = 1000000;
+        goblin.MonsterStats.EVA = 1;
+        return goblin;
+    }
+
+    static void NoCrits() { PlayerManager.getInstance().CalcedCriticalChance = -100; }
 
     /// <summary>Opens the inventory, equips the item in the slot from its detail panel and closes the inventory (stats and skin are recalculated on closing).</summary>
     static EquipItemInfo Wear(InventorySlot slot)
@@ -615,16 +644,20 @@ public class InventoryTests
     }
 
     [Fact]
-    public void The_legend_weapons_item_skills_spawn_on_the_attack_their_skill_armed_and_run_their_course()
+    public void The_legend_weapons_item_skills_spawn_on_the_attack_their_skill_armed_run_their_course_and_damage_the_goblin_they_reach()
     {
-        var player = Boot();
+        var goblin = InFieldWithGoblin(20f);
+        var player = PlayerManager.getInstance();
         var look = player.GetComponent<PlayerAnimation>();
-        void Attack() { World.Until(() => look.mCurrentState == PLAYERSTATE.STATE_IDLE, 3f, "standing"); Input.Press(KeyCode.C); }
-        T Spawned<T>(string what) where T : UnityEngine.Object { World.Until(() => UnityEngine.Object.FindObjectOfType<T>() != null, 2f, what); return UnityEngine.Object.FindObjectOfType<T>(); }
         var others = GameObject.FindGameObjectWithTag("OtherObjects").transform;
+        double hp = goblin.MonsterStats.HP;
 
-        // 왕국의 심장: the Guardian skill arms "#왕국의 심장_폭발"; the next attack brings the explosion, shown from the swing's hit frame.
+        // 왕국의 심장: the Guardian skill arms "#왕국의 심장_폭발"; the next attack brings the explosion, shown from the swing's hit
+        // frame, its magic the player's DEF (the leather armour's) less the goblin's MagicDEF 10 at level 1 (20 %).
+        Wear(GiveEquip(Armour));
         Wear(GiveEquip("EquipItemsPrefab/Unique/Cash/왕국의 심장", EQUIPITEMTYPE.레전드아이템));
+        goblin.MonsterStats.EVA = 1000000;                                       // the sword misses: only the explosion hurts
+        CombatTests.Face(player, goblin, 1.5f);
         LegendOptionManager.instance.AddLegendConditionAdded("#왕국의 심장_폭발");
         Attack();
         var heart = Spawned<ItemSkill_왕국의심장>("the explosion");
@@ -633,12 +666,20 @@ public class InventoryTests
         World.Until(() => heart.GetComponent<SpriteRenderer>().enabled, 1f, "the hit frame");
         Assert.True(heart.GetComponent<BoxCollider2D>().enabled);
         World.Until(() => heart == null, 1f, "the explosion's frames");
+        double def = player.TotalDEF * 0.8;
+        Assert.True(def > 0);
+        Assert.InRange(CombatTests.Lost(goblin, ref hp), def * 0.9, def);
         Attack();
         EngineHost.Step(10);
         Assert.Null(UnityEngine.Object.FindObjectOfType<ItemSkill_왕국의심장>());   // one explosion an arming
 
-        // 일섬: Roarofberserker arms "#일섬"; the attack becomes the second swing, which slashes at its first frame.
+        // 일섬: Roarofberserker arms "#일섬"; the attack becomes the second swing, which slashes at its first frame, 5 ahead (past
+        // the sword's reach) for ATK x 35 less the goblin's DEF 20 at level 1 (40 %).
         Wear(GiveEquip("EquipItemsPrefab/Unique/Cash/일섬", EQUIPITEMTYPE.레전드아이템));
+        NoCrits();
+        goblin.MonsterStats.EVA = 1;
+        double atk = player.TotalATK * 0.6;
+        CombatTests.Face(player, goblin, 3.5f);
         LegendOptionManager.instance.AddLegendConditionAdded("#일섬");
         Attack();
         var slash = Spawned<ItemSkill_일섬>("the slash");
@@ -648,8 +689,11 @@ public class InventoryTests
         EngineHost.RunSeconds(0.2f);
         Assert.True(slash != null, "one frame per 0.05 s");
         World.Until(() => slash == null, 1f, "the slash's frames");
+        Assert.InRange(CombatTests.Lost(goblin, ref hp), atk * 35 * 0.9, atk * 35);
 
-        // 힘의 구현: Cryofdetermination arms "#힘의 구현_검기"; the swing's hit frame sends a shockwave ahead.
+        // 힘의 구현: Cryofdetermination arms "#힘의 구현_검기"; the swing's hit frame sends a shockwave ahead, which hits the goblin
+        // 4 ahead for ATK x 1.2 to 1.5 and shows its hit effect there; sent the other way it meets nothing and shows none.
+        CombatTests.Face(player, goblin, 4f);
         LegendOptionManager.instance.AddLegendConditionAdded("#힘의 구현_검기");
         Attack();
         var wave = Spawned<ItemSkill_힘의구현>("the shockwave");
@@ -658,7 +702,68 @@ public class InventoryTests
         Assert.Equal(player.transform.position.y + 0.25f, wave.transform.position.y, 3);
         EngineHost.Step(6);
         Assert.Equal(x + ahead * 12 * 6 / 60f, wave.transform.position.x, 3);
+        var hit = Spawned<ItemSkill_힘의구현_effect>("the shockwave's hit effect");
+        Assert.Equal(goblin.transform.position.x, hit.transform.position.x, 3);
+        Assert.InRange(CombatTests.Lost(goblin, ref hp), atk * 1.2 * 0.9, atk * 1.5);
+        World.Until(() => wave == null && hit == null, 1f, "the shockwave's 6 units");
+        look.mRenderingArrow = new Vector2(-1, 1);
+        LegendOptionManager.instance.AddLegendConditionAdded("#힘의 구현_검기");
+        Attack();
+        wave = Spawned<ItemSkill_힘의구현>("the shockwave");
         World.Until(() => wave == null, 1f, "the shockwave's 6 units");
+        Assert.Null(UnityEngine.Object.FindObjectOfType<ItemSkill_힘의구현_effect>());
+        Assert.Equal(0d, CombatTests.Lost(goblin, ref hp));
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void The_rings_item_skills_hit_the_goblin_in_view_the_priests_for_30_MP_and_the_fears_for_twice_ATK_then_five_times_on_a_2_5_s_stun()
+    {
+        var goblin = InFieldWithGoblin(20f);
+        var player = PlayerManager.getInstance();
+        var ai = CombatTests.Ai(goblin);
+        Wear(GiveEquip(Sword));
+
+        // 제사장 반지: 30 MP an attack for magic of the player's MP, +2 % a Visionmissile level past the first (x 1.2 at 11), less
+        // the goblin's MagicDEF 10 at level 1 (20 %), with its effect on the goblin; with nothing in view the MP goes, no effect shows.
+        Wear(GiveEquip(Rings + "제사장 반지", EQUIPITEMTYPE.반지아이템));
+        player.mSkillManager.AddSkillLevel("Visionmissile", 11);
+        CombatTests.Face(player, goblin, 4f);                                      // in view, past the sword's reach
+        double mp = player.CurrentMP, hp = goblin.MonsterStats.HP, magic = player.TotalMP * 1.2 * 0.8;
+        Attack();
+        Spawned<ItemSkill_제사장반지>("the priest's ring");
+        Assert.Equal(mp - 30, (double)player.CurrentMP, 6);
+        var effect = Spawned<ItemSkill_제사장반지_effect>("its hit effect");
+        Assert.Equal(goblin.transform.position.x, effect.transform.position.x, 3);
+        Assert.InRange(CombatTests.Lost(goblin, ref hp), magic * 0.9, magic);
+        World.Until(() => effect == null, 1f, "the effect's frames");
+        player.transform.position = goblin.transform.position - new Vector3(15, 0, 0);
+        mp = player.CurrentMP = player.TotalMP;                                   // 50 at level 1: 20 were left
+        Attack();
+        Spawned<ItemSkill_제사장반지>("the priest's ring");
+        EngineHost.Step(6);
+        Assert.Equal(mp - 30, (double)player.CurrentMP, 6);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<ItemSkill_제사장반지_effect>());
+        Assert.Equal(0d, CombatTests.Lost(goblin, ref hp));
+
+        // 공포의 반지 beside it, with no MP left for the priest's ring: ATK x 2 on the goblin in view, then the stun held 2.5 s with
+        // its ATK x 5 hit, both less the goblin's DEF 20 at level 1 (40 %).
+        Wear(GiveEquip(FearRing, EQUIPITEMTYPE.반지아이템));
+        NoCrits();
+        player.CurrentMP = 0;
+        double atk = player.TotalATK * 0.6;
+        CombatTests.Face(player, goblin, 4f);
+        Attack();
+        var fear = Spawned<ItemSkill_공포의반지>("the ring of fear");
+        World.Until(() => goblin.MonsterStats.HP < hp, 0.5f, "its hit");
+        Assert.InRange(CombatTests.Lost(goblin, ref hp), atk * 2 * 0.9, atk * 2);
+        World.Until(() => ai.Pattern == MonsterMoveColliderChecker.MONSTERPATTERN.PATTERN_STUMBLED, 0.2f, "the stun");
+        Assert.InRange(CombatTests.Lost(goblin, ref hp), atk * 5 * 0.9, atk * 5);
+        EngineHost.RunSeconds(2.3f);
+        Assert.Equal(MonsterMoveColliderChecker.MONSTERPATTERN.PATTERN_STUMBLED, ai.Pattern);
+        Assert.Equal(0d, CombatTests.Lost(goblin, ref hp));
+        World.Until(() => fear == null && ai.Pattern == MonsterMoveColliderChecker.MONSTERPATTERN.PATTERN_CATCH, 0.5f, "the goblin free at the ring's end");
+        Assert.Null(UnityEngine.Object.FindObjectOfType<ItemSkill_제사장반지_effect>());
         Assert.Empty(EngineHost.Errors);
     }
 }
