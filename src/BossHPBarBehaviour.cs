@@ -68,9 +68,9 @@ public class BossHPBarBehaviour : MonoBehaviour {
 			renderer.sortingOrder = 3 + i;
 
 			HPRendererList.Add(renderer);
-			// After the loop mfHpChoice is the last full index, so 12 layers leave it at 11, not
-			// 12.
-			mfHpChoice = i;
+			// After the loop mfHpChoice is the number of full layers, 12 for 1250 HP (it held the last
+			// index, 11, which left the top layer empty at full HP and gave the part layer its colour).
+			mfHpChoice = i + 1;
 		}
 
 		if (hpsubunit > 0)
@@ -82,7 +82,7 @@ public class BossHPBarBehaviour : MonoBehaviour {
 			renderer.material = HPMaterial;
 			renderer.sortingOrder = 3 + (int)mfHpChoice + 1;
 
-			// Example: 11 + 0.5 gives 11.5, which becomes mHpChoiceMax.
+			// Example: 12 + 0.5 gives 12.5, which becomes mHpChoiceMax.
 			mfHpChoice += ((float)hpsubunit / 100.0f);
 			renderer.material.SetFloat("_FillX", mfHpChoice);
 
@@ -92,7 +92,7 @@ public class BossHPBarBehaviour : MonoBehaviour {
 		
 
 		HPTextCanvas.sortingOrder = 3 + (int)mfHpChoice + 2;
-		// Shows the rounded-up layer count, e.g. 11.5 shows "X12".
+		// Shows the rounded-up layer count, e.g. 12.5 shows "X13".
 		HPText.text = string.Format("X{0}", Mathf.CeilToInt(mfHpChoice));
 		mHpChoiceMax = mfHpChoice;
 		mnHpChoice = (int)mfHpChoice;
@@ -127,7 +127,7 @@ public class BossHPBarBehaviour : MonoBehaviour {
 			if (mPrevHpRatio != mHpRatio)
 			{
 				mPrevHpRatio = mHpRatio;
-				// Example: half health of a 11.5 max gives 5.75; layer i gets fill 5.75 - i, so
+				// Example: half health of a 12.5 max gives 6.25; layer i gets fill 6.25 - i, so
 				// layers above are empty and those below are full.
 				mfHpChoice = mHpRatio * mHpChoiceMax;
 

@@ -52,6 +52,10 @@ public class BossMoveBehaviour_난도질문건우 : MonsterMoveColliderChecker
     /// </summary>
     protected override bool ExtendAction_Hit(double realdamage, double realmagicdamage, double _level, double _damage, double _magicdamage, double _stumble, double _acc, bool isNormalAttack = false, int multihit = 1, int delayedHit = 0)
     {
+        // Each part reads its own value back, so a part not cut below passes as it came (left unwritten, it
+        // kept an earlier hit's cut value: a body-only hit took the last cut magic damage again).
+        realdamageExtend = realdamage;
+        realmagicdamageExtend = realmagicdamage;
         // The roll covers whole numbers 0 to 99, so the damage reduction happens on 30% of hits.
         float ExtendVal = Random.Range(0, 100);
         if(ExtendVal < 30)
@@ -63,7 +67,7 @@ public class BossMoveBehaviour_난도질문건우 : MonsterMoveColliderChecker
                 realdamageExtend = realdamage - realdamage * 0.99;
                 mSoundclipBehaviour.PlaySFX(5);
             }
-            // A zero or negative part is skipped and its Extend field is not written, so only the
+            // A zero or negative part is skipped and keeps the Extend value set above, so only the
             // positive damage parts are reduced and play the sound.
             if (realmagicdamage > 0)
             {

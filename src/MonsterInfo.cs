@@ -22,7 +22,7 @@ public class MonsterInfo : MonoBehaviour
 
     /// <summary>
     /// Level-based stats made by Init from StaticMonsterStats. ATKSpeed has no shared value there, so
-    /// the prefab's own BaseMonsterStats.ATKSpeed is kept.
+    /// the prefab's own BaseMonsterStats.ATKSpeed is kept (and a boss's HP).
     /// </summary>
     public BaseMonsterStats BaseMonsterStats = new BaseMonsterStats();
     // 현재 능력치 (HP, StumbleHP 가 전투 중 줄어든다)
@@ -71,6 +71,8 @@ public class MonsterInfo : MonoBehaviour
 
         BaseMonsterStats stats = new BaseMonsterStats();
         stats.HP = AtLevel(StaticMonsterStats.MonsterBaseStat_HP, StaticMonsterStats.MonsterBaseStat_UP_HP, lv);
+        // A boss keeps the prefab's HP: BossHPBarBehaviour counts its 100-HP layers from it in Awake.
+        if (MonsterType == MONSTERBASETYPE.보스) stats.HP = BaseMonsterStats.HP;
         stats.ATK = AtLevel(StaticMonsterStats.MonsterBaseStat_ATK, StaticMonsterStats.MonsterBaseStat_UP_ATK, lv);
         stats.MagicATK = AtLevel(StaticMonsterStats.MonsterBaseStat_MagicATK, StaticMonsterStats.MonsterBaseStat_UP_MagicATK, lv);
         stats.StumbleHP = AtLevel(StaticMonsterStats.MonsterBaseStat_StumbleHP, StaticMonsterStats.MonsterBaseStat_UP_StumbleHP, lv);
