@@ -1,7 +1,6 @@
 // J47 the quest board of 브라이튼 마을 and J58's new day, through the MainSystem scene host/ builds: a touch on the
 // board opens it; its rows (attendance, a monster hunt, a boss hunt) are the day's quests, opening it claims what
-// is done, kills count where they belong, and a new server day brings a new board. No boss prefab exists in this
-// branch, so a clone of 스켈레톤 병사 typed 보스 stands in as the boss the board picks and whose kill is reported.
+// is done, kills count where they belong, and a new server day brings a new board.
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
@@ -24,7 +23,7 @@ public class QuestTests
     static JArray Saved => JArray.Parse(TorusPrefs.GetString(SaveDataManager.instance.KeySet("QuestBoardList"), "[]"));
     static void Click(string name) { EngineHost.Step(); EngineHost.Find(name).GetComponent<Button>().onClick.Invoke(); }
 
-    /// <summary>A fresh run (on the given save, in the given map or the town) with the tutorials seen and the test boss known.</summary>
+    /// <summary>A fresh run (on the given save, in the given map or the town) with the tutorials seen.</summary>
     static PlayerManager Boot(string data = null, string map = Town)
     {
         GameServer.Shared.Edit(d => d["server"]["state"] = 1);
@@ -33,8 +32,6 @@ public class QuestTests
         save.SetTutorial("기본UI설명과마을사람");
         save.SetTutorial("일시정지메뉴설명");
         if (map != Town) save.SetLastMap(Resources.Load<MapData>("MapPrefab/" + map), new Vector2(20f, 3.2f), 1f);
-        EngineHost.Step();                  // MonsterDataManager has indexed the monsters; the map is still fading in
-        AddBoss();
         // The server's time comes before the clock's first tick, as in a full start where the logo scene fetched it.
         for (int i = 0; i < 50 && TorusTimeManager.instance.mCurrentTime.Year == 1; i++) { Thread.Sleep(20); EngineHost.Step(); }
         World.Until(() => PlayerManager.getInstance() != null && SceneManager.instance.GetCurrentMap() != null
@@ -42,22 +39,6 @@ public class QuestTests
         // The villagers' idle chatter draws random numbers on its own clock; the seeded refreshes keep it out.
         foreach (var chatter in Object.FindObjectsOfType<NPCtextbox>()) chatter.gameObject.SetActive(false);
         return PlayerManager.getInstance();
-    }
-
-    static void AddBoss()
-    {
-        MonsterInfo boss = null;
-        EngineHost.Build(() =>
-        {
-            var holder = new GameObject("TestBoss");
-            holder.SetActive(false);
-            boss = Object.Instantiate(Resources.Load<MonsterInfo>("MonsterPrefab/스켈레톤 병사"));
-            boss.transform.SetParent(holder.transform);
-        });
-        boss.MonsterType = MONSTERBASETYPE.보스;
-        boss.MonsterGUID = "test-boss";
-        MonsterDataManager.instance.mMonsterInfoDic.Add(boss.MonsterGUID, boss);
-        MonsterDataManager.instance.mMonsterLevelInfoDic[boss.Level].Add(boss);
     }
 
     static void OpenBoard(int? seed = null)
@@ -92,7 +73,9 @@ public class QuestTests
         Assert.Equal("\"고블린\" 토벌 임무\r\n고블린  0 / 30 마리 처치하십시오.", Rows[1].mQuestDescription.text);
         Assert.Equal("보상\r\n1000 골드", Rows[1].mRewardDescription.text);
         Assert.True(Rows[1].mQuestMonster.gameObject.activeSelf);
-        Assert.Equal("\"스켈레톤 병사\" 토벌 임무\r\n스켈레톤 병사  0 / 1 마리 처치하십시오.", Rows[2].mQuestDescription.text);
+        var boss = MonsterDataManager.instance.GetMonsterInfo(Rows[2].Quest_MonsterGUID);
+        Assert.Equal(MONSTERBASETYPE.보스, boss.MonsterType);
+        Assert.Equal(string.Format("\"{0}\" 토벌 임무\r\n{0}  0 / 1 마리 처치하십시오.", boss.MonsterName), Rows[2].mQuestDescription.text);
         Assert.Equal(string.Format("보상\r\n리미티드 {0} (1일)", QuestManager.instance.EquipItemData[Rows[2].LimitRewardItemIndex].ItemName), Rows[2].mRewardDescription.text);
         AssertStamped(1, false);
         CloseBoard();
