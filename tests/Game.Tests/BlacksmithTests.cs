@@ -16,7 +16,7 @@ public class BlacksmithTests
     {
         World.Start(GameScenes.Main);
         SaveDataManager.instance.SetTutorial("기본UI설명과마을사람");
-        World.Until(() => PlayerManager.getInstance() != null && SceneManager.instance.GetCurrentMap() != null && !MainSystem.instance.ChangingMap, 10f, "player in the town");
+        World.UntilPlayerInMap("player in the town");
         // The villagers' idle chatter draws random numbers on its own clock; the seeded rolls here keep it out.
         foreach (var chatter in Object.FindObjectsOfType<NPCtextbox>()) chatter.gameObject.SetActive(false);
         return PlayerManager.getInstance();

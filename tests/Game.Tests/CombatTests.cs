@@ -23,7 +23,7 @@ public class CombatTests
         save.SetTutorial("기본UI설명과마을사람");
         save.SetLastMap(Resources.Load<MapData>(Field), new Vector2(x, 3.2f), 1f);
         TorusPrefs.SetDouble(save.KeySet("PlayerCurrentEXP"), savedExp);
-        World.Until(() => PlayerManager.getInstance() != null && SceneManager.instance.GetCurrentMap() != null && !MainSystem.instance.ChangingMap, 10f, "player in the field");
+        World.UntilPlayerInMap("player in the field");
         return PlayerManager.getInstance();
     }
 

@@ -10,14 +10,6 @@ public class MainSceneTests
 {
     const string Town = "브라이튼 마을";
 
-    /// <summary>Steps until the first map change is over: the player stands in a map, the fade is done.</summary>
-    static PlayerManager UntilPlayerInMap()
-    {
-        World.Until(() => EngineHost.CurrentScene == GameScenes.Main && PlayerManager.getInstance() != null
-            && SceneManager.instance.GetCurrentMap() != null && !MainSystem.instance.ChangingMap, 10f, "player in a map");
-        return PlayerManager.getInstance();
-    }
-
     static void AssertStandsInTown(PlayerManager player, Vector2 at)
     {
         Assert.Equal(Town, SceneManager.instance.GetCurrentMap().mMapName);
@@ -39,7 +31,7 @@ public class MainSceneTests
         EngineHost.RunSeconds(0.5f);
         Input.Tap(Vector3.zero);
         World.Until(() => EngineHost.CurrentScene == GameScenes.Loading, 5f, "loading scene");
-        var player = UntilPlayerInMap();
+        var player = World.UntilPlayerInMap();
 
         AssertStandsInTown(player, new Vector2(15.2f, 3.2f));
         Assert.Equal(50d, (double)player.Gold);
@@ -58,14 +50,14 @@ public class MainSceneTests
     {
         string data = Directory.CreateTempSubdirectory("gamedata").FullName;
         World.Start(GameScenes.Main, dataDir: data);
-        var player = UntilPlayerInMap();
+        var player = World.UntilPlayerInMap();
         player.Gold = 1234;
         SaveDataManager.instance.SetGold();
         SaveDataManager.instance.SetLastMap(SceneManager.instance.GetCurrentMap(), new Vector2(20f, 3.2f), -1f);
         EngineHost.SendApplicationPause(true);   // the app going to the background flushes the save
 
         World.Start(GameScenes.Main, dataDir: data);
-        player = UntilPlayerInMap();
+        player = World.UntilPlayerInMap();
         AssertStandsInTown(player, new Vector2(20f, 3.2f));
         Assert.Equal(1234d, (double)player.Gold);
         Assert.Equal(-1f, player.transform.localScale.x);

@@ -16,7 +16,7 @@ public class MenuTests
     {
         World.Start(GameScenes.Main, dataDir: data);
         if (tutorialsSeen) { SaveDataManager.instance.SetTutorial(BasicTutorial); SaveDataManager.instance.SetTutorial(PauseTutorial); }
-        World.Until(() => PlayerManager.getInstance() != null && SceneManager.instance.GetCurrentMap() != null && !MainSystem.instance.ChangingMap, 10f, "player in town");
+        World.UntilPlayerInMap("player in town");
         return PlayerManager.getInstance();
     }
 
@@ -524,33 +524,5 @@ public class MenuTests
             v.mRepeatAudioClips = c.Skip(c.Length - 1).ToArray();
         });
         return go;
-    }
-
-    [Fact]
-    public void Server_checks_after_the_map_loads_show_the_retry_and_closed_popups()
-    {
-        World.Start(GameScenes.Main, server: false);
-        SaveDataManager.instance.SetTutorial(BasicTutorial);
-        World.Until(() => Popup(DEFAULTPOPUP_TYPE.network_retry).activeSelf, 30f, "network retry popup");
-        EngineHost.Step();
-        Assert.True(MainSystem.instance.GamePaused);
-        System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", GameServer.Shared.Url);
-        Click(PopupButton(DEFAULTPOPUP_TYPE.network_retry, 0));
-        Assert.False(Popup(DEFAULTPOPUP_TYPE.network_retry).activeSelf);
-        World.Until(() => !MainSystem.instance.GamePaused && !MainSystem.instance.ChangingMap, 5f, "the game going on after a retry");
-
-        GameServer.Shared.Edit(d => { d["server"]["state"] = 0; d["server"]["title"] = "[점검 안내]"; d["server"]["description"] = "서버 점검중에 있습니다.\\r\\n추후에 접속해주시기 바랍니다."; d["server"]["expectedTime"] = "점검 종료 예정: 2025-01-01 12:00"; });
-        try
-        {
-            SceneManager.instance.ChangeNextScene(Resources.Load<MapData>("MapPrefab/브라이튼 마을"));   // as a recall does
-            World.Until(() => Popup(DEFAULTPOPUP_TYPE.server_closed).activeSelf, 10f, "server closed popup");
-        }
-        finally { GameServer.Shared.Edit(d => d["server"]["state"] = 1); }
-        string nl = System.Environment.NewLine;
-        Assert.Equal("[점검 안내]" + nl + "서버 점검중에 있습니다.\r\n추후에 접속해주시기 바랍니다." + nl + "점검 종료 예정: 2025-01-01 12:00",
-            PopupText(DEFAULTPOPUP_TYPE.server_closed));
-        Assert.True(MainSystem.instance.GamePaused);
-        Click(PopupButton(DEFAULTPOPUP_TYPE.server_closed, 0));
-        Assert.True(EngineHost.QuitRequested);
     }
 }

@@ -15,7 +15,7 @@ public class NpcTests
     {
         World.Start(GameScenes.Main);
         SaveDataManager.instance.SetTutorial("기본UI설명과마을사람");
-        World.Until(() => PlayerManager.getInstance() != null && SceneManager.instance.GetCurrentMap() != null && !MainSystem.instance.ChangingMap, 10f, "player in the town");
+        World.UntilPlayerInMap("player in the town");
         return PlayerManager.getInstance();
     }
 

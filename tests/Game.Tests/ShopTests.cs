@@ -21,7 +21,7 @@ public class ShopTests
         World.Start(GameScenes.Main, player + "-" + Guid.NewGuid().ToString("N"), server: server);
         SaveDataManager.instance.SetTutorial("기본UI설명과마을사람");
         SaveDataManager.instance.SetTutorial("일시정지메뉴설명");
-        World.Until(() => PlayerManager.getInstance() != null && SceneManager.instance.GetCurrentMap() != null && !MainSystem.instance.ChangingMap, 10f, "player in a map");
+        World.UntilPlayerInMap("player in a map");
         return PlayerManager.getInstance();
     }
 

@@ -15,7 +15,7 @@ public class SkillTests
         World.Start(GameScenes.Main, dataDir: data);
         SaveDataManager.instance.SetTutorial("기본UI설명과마을사람");
         SaveDataManager.instance.SetTutorial("일시정지메뉴설명");
-        World.Until(() => PlayerManager.getInstance() != null && SceneManager.instance.GetCurrentMap() != null && !MainSystem.instance.ChangingMap, 10f, "player in a map");
+        World.UntilPlayerInMap("player in a map");
         EngineHost.RunSeconds(0.5f);
         return PlayerManager.getInstance();
     }

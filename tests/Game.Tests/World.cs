@@ -60,6 +60,14 @@ public static class World
     public static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
     public static GameObject Go(string name) { return GameObject.Find(name); }
 
+    /// <summary>Steps until a map change is over: the player stands in a map and the fade is done.</summary>
+    public static PlayerManager UntilPlayerInMap(string what = "player in a map")
+    {
+        Until(() => EngineHost.CurrentScene == GameScenes.Main && PlayerManager.getInstance() != null
+            && SceneManager.instance.GetCurrentMap() != null && !MainSystem.instance.ChangingMap, 10f, what);
+        return PlayerManager.getInstance();
+    }
+
     /// <summary>Steps until the condition holds; fails the test with the scripts' own errors if it never does.</summary>
     public static void Until(Func<bool> condition, float seconds = 30f, string what = "condition")
     {
