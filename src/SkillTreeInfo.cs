@@ -80,6 +80,21 @@ public class SkillTreeInfo : MonoBehaviour
                 SkillUIManager.instance.ShowDetail(SkillName);//스킬 세부정보 확인                
             }
         });
+
+        // 아이콘을 스킬 슬롯으로 끌어다 놓는 이벤트 트리거
+        Icon_Trigger = Icon.gameObject.AddComponent<EventTrigger>();
+        EventTrigger.Entry pushTrigger = new EventTrigger.Entry();
+        pushTrigger.eventID = EventTriggerType.PointerDown;
+        pushTrigger.callback.AddListener((e) => IconTrigger_Push(e as PointerEventData));
+        Icon_Trigger.triggers.Add(pushTrigger);
+        EventTrigger.Entry popTrigger = new EventTrigger.Entry();
+        popTrigger.eventID = EventTriggerType.PointerUp;
+        popTrigger.callback.AddListener((e) => IconTrigger_Pop(e as PointerEventData));
+        Icon_Trigger.triggers.Add(popTrigger);
+        EventTrigger.Entry moveTrigger = new EventTrigger.Entry();
+        moveTrigger.eventID = EventTriggerType.Drag;
+        moveTrigger.callback.AddListener((e) => IconTrigger_Move(e as PointerEventData));
+        Icon_Trigger.triggers.Add(moveTrigger);
     }
 
     private void IconTrigger_Move(PointerEventData e)

@@ -647,7 +647,7 @@ public class SkillTests
         Equip(2, "Cleansingzone");   // not learned
         Assert.Equal("#blank", Hud(2).GetCurrentSkillName());
         Assert.Single(slots);
-        tree.mSkillSlots[2].onClick.Invoke();   // clear the pending choice
+        tree.mSkillSlots[2].onClick.Invoke();   // chooses slot 2 for a click again
 
         // Drag from slot 1 onto slot 3 moves it; dragged off every slot, it comes off.
         var drag = tree.mSkillSlots[1].GetComponent<EventTrigger>();
@@ -667,6 +667,23 @@ public class SkillTests
         Assert.Equal("#blank", Hud(3).GetCurrentSkillName());
         Assert.Empty(slots);
         Assert.Equal("#blank", SaveDataManager.instance.GetSkillSlot(3));
+
+        // A learned skill's icon in the tree dragged onto a slot goes there (once the click choice on slot 2 is closed).
+        tree.mSkillSlots[2].onClick.Invoke();
+        Assert.Equal(-1, tree.mSkillAddByClick);
+        var icon = tree.transform.GetComponentsInChildren<SkillTreeInfo>(true).First(n => n.SkillName == "Rush").transform.Find("SkillIconFrame/Icon").GetComponent<EventTrigger>();
+        icon.OnPointerDown(new PointerEventData(EventSystem.current) { position = new Vector2(700, 300) });
+        icon.OnDrag(new PointerEventData(EventSystem.current) { position = new Vector2(240, 10) });
+        EngineHost.Step(1);
+        Assert.Equal(2, tree.mSnapIndex);
+        icon.OnPointerUp(new PointerEventData(EventSystem.current));
+        Assert.Equal("Rush", Hud(2).GetCurrentSkillName());
+        Assert.Equal(2, (int)slots["Rush"]);
+        drag = tree.mSkillSlots[2].GetComponent<EventTrigger>();
+        drag.OnPointerDown(new PointerEventData(EventSystem.current) { position = new Vector2(240, 0) });
+        drag.OnDrag(new PointerEventData(EventSystem.current) { position = new Vector2(900, 600) });
+        EngineHost.Step(1);
+        drag.OnPointerUp(new PointerEventData(EventSystem.current));
 
         // The explosive missile turns the missile's button into the bow, and back when it comes off.
         Equip(0, "Visionmissile");
