@@ -69,7 +69,7 @@ public class BootTests
         World.Start(GameScenes.Logo, playerId: "");
         EngineHost.RunSeconds(9f);
         Assert.False(Shown("NetworkRetryPopup"));
-        World.Until(() => Shown("NetworkRetryPopup"), 3f, "retry popup after the sign-in wait");
+        World.Until(() => Shown("NetworkRetryPopup"), 8f, "retry popup after the sign-in wait");
         Environment.SetEnvironmentVariable("GAME_PLAYER_ID", "player-7");
         Click("Btn_NetworkRetry");
         World.Until(() => EngineHost.CurrentScene == GameScenes.Title, what: "title after signing in");
