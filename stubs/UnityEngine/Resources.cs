@@ -279,7 +279,7 @@ namespace UnityEngine
                 {
                     var tr = path == "." ? root.transform : root.transform.Find(path.Substring(2));
                     if (tr == null) throw new InvalidDataException("No object '" + path + "' in prefab " + root.name);
-                    set(t == typeof(GameObject) ? tr.gameObject : typeof(Transform).IsAssignableFrom(t) ? tr : (object)tr.gameObject.GetComponent(t));
+                    set(As(tr, t));
                 });
                 return null;
             }
@@ -292,7 +292,7 @@ namespace UnityEngine
                     s_Deferred.Add(() =>
                     {
                         var tr = Resources.Load<GameObject>(prefab)?.transform.Find(child);
-                        object v = tr == null ? null : t == typeof(GameObject) ? tr.gameObject : typeof(Transform).IsAssignableFrom(t) ? tr : (object)tr.gameObject.GetComponent(t);
+                        object v = tr == null ? null : As(tr, t);
                         if (v == null) throw new InvalidDataException("Missing resource '" + path + "' (" + t.Name + ")");
                         set(v);
                     });
@@ -301,5 +301,8 @@ namespace UnityEngine
             if (o == null) throw new InvalidDataException("Missing resource '" + path + "' (" + t.Name + ")");
             return o;
         }
+
+        /// <summary>What a reference to an object means for a field of type t: the GameObject, its Transform or its t component.</summary>
+        static object As(Transform tr, Type t) { return t == typeof(GameObject) ? tr.gameObject : typeof(Transform).IsAssignableFrom(t) ? tr : (object)tr.gameObject.GetComponent(t); }
     }
 }

@@ -14,12 +14,9 @@ public class BlacksmithTests
 
     static PlayerManager Boot()
     {
-        World.Start(GameScenes.Main);
-        SaveDataManager.instance.SetTutorial("기본UI설명과마을사람");
-        World.UntilPlayerInMap("player in the town");
-        // The villagers' idle chatter draws random numbers on its own clock; the seeded rolls here keep it out.
-        foreach (var chatter in Object.FindObjectsOfType<NPCtextbox>()) chatter.gameObject.SetActive(false);
-        return PlayerManager.getInstance();
+        var player = World.Boot();
+        World.HushVillagers();
+        return player;
     }
 
     static InventorySystem Inventory => InventorySystemManager.instance.mPlayerInventory;

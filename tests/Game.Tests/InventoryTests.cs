@@ -21,12 +21,9 @@ public class InventoryTests
     /// <summary>A fresh run (or a restart on a data folder) with the first tutorials seen; returns once the player stands in the town and the clock has the server's time.</summary>
     static PlayerManager Boot(string data = null)
     {
-        World.Start(GameScenes.Main, dataDir: data);
-        SaveDataManager.instance.SetTutorial("기본UI설명과마을사람");
-        SaveDataManager.instance.SetTutorial("일시정지메뉴설명");
-        World.Until(() => PlayerManager.getInstance() != null && SceneManager.instance.GetCurrentMap() != null && !MainSystem.instance.ChangingMap
-            && TorusTimeManager.instance.mCurrentTime.Year > 1, 10f, "player in the town");
-        return PlayerManager.getInstance();
+        var player = World.Boot(data);
+        World.Until(() => TorusTimeManager.instance.mCurrentTime.Year > 1, 10f, "the server's time");
+        return player;
     }
 
     static InventorySystem Inventory => InventorySystemManager.instance.mPlayerInventory;

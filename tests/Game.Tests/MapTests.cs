@@ -13,9 +13,7 @@ public class MapTests
     /// <summary>A fresh run in the main scene with the first tutorials seen; returns once the player stands in the town.</summary>
     public static PlayerManager Boot(string data = null, string map = Town)
     {
-        World.Start(GameScenes.Main, dataDir: data);
-        SaveDataManager.instance.SetTutorial("기본UI설명과마을사람");
-        SaveDataManager.instance.SetTutorial("일시정지메뉴설명");
+        World.Boot(data);
         return UntilIn(map);
     }
 

@@ -14,10 +14,9 @@ public class MenuTests
     /// <summary>A run of the main scene until the player stands in the town (tutorials marked seen unless a test shows them).</summary>
     static PlayerManager Boot(string data = null, bool tutorialsSeen = true)
     {
+        if (tutorialsSeen) return World.Boot(data);
         World.Start(GameScenes.Main, dataDir: data);
-        if (tutorialsSeen) { SaveDataManager.instance.SetTutorial(BasicTutorial); SaveDataManager.instance.SetTutorial(PauseTutorial); }
-        World.UntilPlayerInMap("player in town");
-        return PlayerManager.getInstance();
+        return World.UntilPlayerInMap("player in town");
     }
 
     static string NewData() { return Directory.CreateTempSubdirectory("gamedata").FullName; }

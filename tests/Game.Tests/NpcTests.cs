@@ -13,10 +13,7 @@ public class NpcTests
 
     static PlayerManager Boot()
     {
-        World.Start(GameScenes.Main);
-        SaveDataManager.instance.SetTutorial("기본UI설명과마을사람");
-        World.UntilPlayerInMap("player in the town");
-        return PlayerManager.getInstance();
+        return World.Boot();
     }
 
     static InventorySystem Inventory => InventorySystemManager.instance.mPlayerInventory;

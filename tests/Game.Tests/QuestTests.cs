@@ -36,8 +36,7 @@ public class QuestTests
         for (int i = 0; i < 50 && TorusTimeManager.instance.mCurrentTime.Year == 1; i++) { Thread.Sleep(20); EngineHost.Step(); }
         World.Until(() => PlayerManager.getInstance() != null && SceneManager.instance.GetCurrentMap() != null
             && SceneManager.instance.GetCurrentMap().mMapName == map && !MainSystem.instance.ChangingMap, 10f, "standing in " + map);
-        // The villagers' idle chatter draws random numbers on its own clock; the seeded refreshes keep it out.
-        foreach (var chatter in Object.FindObjectsOfType<NPCtextbox>()) chatter.gameObject.SetActive(false);
+        World.HushVillagers();
         return PlayerManager.getInstance();
     }
 

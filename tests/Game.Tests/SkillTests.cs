@@ -12,12 +12,9 @@ public class SkillTests
 {
     static PlayerManager Boot(string data = null)
     {
-        World.Start(GameScenes.Main, dataDir: data);
-        SaveDataManager.instance.SetTutorial("기본UI설명과마을사람");
-        SaveDataManager.instance.SetTutorial("일시정지메뉴설명");
-        World.UntilPlayerInMap("player in a map");
+        var player = World.Boot(data);
         EngineHost.RunSeconds(0.5f);
-        return PlayerManager.getInstance();
+        return player;
     }
 
     /// <summary>Experience up to the level; each level-up gives one skill point.</summary>

@@ -60,6 +60,21 @@ public static class World
     public static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
     public static GameObject Go(string name) { return GameObject.Find(name); }
 
+    /// <summary>A fresh run of the main scene with the first tutorials seen, stepped until the player stands in a map.</summary>
+    public static PlayerManager Boot(string dataDir = null)
+    {
+        Start(GameScenes.Main, dataDir: dataDir);
+        SaveDataManager.instance.SetTutorial("기본UI설명과마을사람");
+        SaveDataManager.instance.SetTutorial("일시정지메뉴설명");
+        return UntilPlayerInMap();
+    }
+
+    /// <summary>The villagers' idle chatter draws random numbers on its own clock; tests that seed a roll keep it out.</summary>
+    public static void HushVillagers()
+    {
+        foreach (var chatter in UnityEngine.Object.FindObjectsOfType<NPCtextbox>()) chatter.gameObject.SetActive(false);
+    }
+
     /// <summary>Steps until a map change is over: the player stands in a map and the fade is done.</summary>
     public static PlayerManager UntilPlayerInMap(string what = "player in a map")
     {
