@@ -105,8 +105,9 @@ public static partial class GameScenes
         var content = Obj("Content", ui.mScrollRect.transform).transform;
         ui.mScrollRect.content = (RectTransform)content;
         s_Inventories.InventoryParents[0] = content;
-        main.InventorySystem = Obj("InventorySystem", content, false);
-        ui.Inventory = main.InventorySystem.AddComponent<InventorySystem>();
+        main.InventorySystem = s_PlayerInventory.gameObject;
+        main.InventorySystem.transform.SetParent(content);
+        ui.Inventory = s_PlayerInventory;
         ui.Inventory.mRings = new List<EquipItemInfo>(Resources.LoadAll<EquipItemInfo>("EquipItemsPrefab/Unique/Drop_Ring"));
         ui.Inventory.물약들 = new List<BaseItem>(Resources.LoadAll<BaseItem>("ExpendabilityItem"));
         ui.Inventory.크리스탈들 = new List<UpgradeDanCrystalItemInfo>(Resources.LoadAll<UpgradeDanCrystalItemInfo>("Crystal"));

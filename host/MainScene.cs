@@ -15,6 +15,7 @@ public static partial class GameScenes
     static readonly List<GameObject> s_PlayerDependent = new List<GameObject>();
     /// <summary>The inventory manager being built: its InventoryParents are the inventory, upgrade and reinforce screens.</summary>
     static InventorySystemManager s_Inventories;
+    static InventorySystem s_PlayerInventory;
 
     static void BuildMainSystem()
     {
@@ -49,6 +50,9 @@ public static partial class GameScenes
         inv.m_ItemPanelSprites = Art("ui_itempanel_", System.Enum.GetValues(typeof(EQUIPITEMTYPE)).Length);
         inv.m_ItemReinforceSprites = Art("ui_reinforce_", 10);
         inv.InventoryParents = new Transform[3];
+        // The player's inventory, added before the HUD's potion buttons so that its Start loads the saved slots
+        // before theirs reads them; the inventory screen takes it into its slot list.
+        s_PlayerInventory = Obj("InventorySystem", null, false).AddComponent<InventorySystem>();
     }
 
     /// <summary>The four potions of a kind ("HP"/"MP") in tier order 소, 중, 대, 특대.</summary>

@@ -412,6 +412,24 @@ public class InventoryTests
     // ---- the rules the jobs rest on ----
 
     [Fact]
+    public void After_a_restart_the_HUD_shows_the_saved_potions_and_drinks_one_at_0_HP()
+    {
+        string data = System.IO.Directory.CreateTempSubdirectory("gamedata").FullName;
+        Boot(data);
+        Give(HPSmall, 2);
+        EngineHost.RunSeconds(1.1f);   // the periodic flush, then the app is killed
+
+        var player = Boot(data);
+        var hud = PotionUIBehaviour.instance;
+        Assert.True(hud.HPPotionImage.gameObject.activeSelf);
+        Assert.Same(Resources.Load<BaseItem>(HPSmall).ItemImage, hud.HPPotionImage.sprite);
+        player.AddHP(-player.CurrentHP);
+        Assert.False(player.isDead);
+        Assert.Equal(1, Count(HPSmall));
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
     public void A_hit_past_what_one_potion_heals_drinks_just_that_one_and_the_player_falls()
     {
         var player = Boot();
