@@ -132,6 +132,8 @@ namespace UnityEngine
         public static void Press(KeyCode k) { Hold(k); Wait(); Release(k); }
         /// <summary>Stand-in only: the inputs set after this take effect one frame later.</summary>
         public static void Wait() { s_Next.Add(null); }
+        /// <summary>Stand-in only: runs an action when the inputs set before it take effect (a device's UI events).</summary>
+        public static void Do(Action a) { s_Next.Add(a); }
         /// <summary>Stand-in only: moves the mouse (world and screen coincide here).</summary>
         public static void SetMousePosition(Vector3 p) { s_Next.Add(() => mousePosition = p); }
         public static void SetMouseButton(int b, bool down)

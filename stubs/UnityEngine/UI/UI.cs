@@ -1,5 +1,6 @@
 // Stand-in for Unity's UI (UnityEngine.UI): widgets that hold their state. Nothing is drawn; a Button's
-// onClick.Invoke() is a click, a Toggle's isOn change fires onValueChanged, as in Unity.
+// onClick.Invoke() is a click, a Toggle's isOn change fires onValueChanged, as in Unity; a pointer's click
+// (OnPointerClick) clicks a Button and flips a Toggle.
 using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -43,14 +44,17 @@ namespace UnityEngine.UI
         public Graphic targetGraphic { get; set; }
     }
 
-    public class Button : Selectable
+    public class Button : Selectable, IPointerClickHandler
     {
         public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+        public virtual void OnPointerClick(PointerEventData eventData) { if (isActiveAndEnabled && interactable) onClick.Invoke(); }
     }
 
-    public class Toggle : Selectable
+    public class Toggle : Selectable, IPointerClickHandler
     {
+        /// <summary>A tap flips it, except the one that is on in its group (Unity's group allows no switch-off).</summary>
+        public virtual void OnPointerClick(PointerEventData eventData) { if (isActiveAndEnabled && interactable && !(isOn && group != null)) isOn = !isOn; }
         public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
         public ToggleGroup group { get; set; }
