@@ -34,6 +34,7 @@ public static partial class GameScenes
             Obj("Choice", slot, false);
         }
         var tree = Obj("SkillTree", skills.transform).transform;
+        tree.localPosition = new Vector3(700, 300, 0);   // clear of the slots: a finger on a node's icon is no drop on a slot
         foreach (var skill in Resources.LoadAll<SkillBase>("Skills/")) if (!skill.isExtentionSkill) SkillNode(skill.name, tree);
         skills.AddComponent<SkillUIManager>().MainUISkillBtn = s_SkillButtons;
         s_PlayerDependent.Add(skills);

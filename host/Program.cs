@@ -1,6 +1,7 @@
 // The start of the game here: registers the game's scenes with the engine stand-in, loads scene 0 (or the
 // scene named by the one argument, e.g. "SlotSelect") and runs frames in real time until Application.Quit.
-// Standard input drives the device, one line an input: "tap [x y]", "key <KeyCode> [frames]", "click <name>".
+// Standard input drives the device (HostInput), one line an input: "tap [x y]", "key <KeyCode> [frames]",
+// "click <control>", "hold <control> <frames>", "drag <control> <control>", "type <control> <text>", "texts", "buttons".
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
