@@ -1,6 +1,6 @@
 // J22–J29 through the MainSystem scene host/ builds: the pause menu opens the skill tree, whose nodes'
 // plus buttons spend the points level-ups give; a slot click then an icon click equips a HUD button;
-// a touch on that button casts; each skill family runs on the training dummy ObjectManager spawns.
+// a touch on that button casts; each skill family runs on a goblin ObjectManager spawns, held still as a dummy.
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -98,15 +98,17 @@ public class SkillTests
 
     static T[] Cast<T>() where T : SkillBase { return Object.FindObjectsOfType<T>(); }
 
-    /// <summary>The training dummy spawned as the game spawns monsters, a few units ahead of the player; it does
-    /// not move, and its HP is made large so no test kills it.</summary>
+    /// <summary>A goblin spawned as the game spawns monsters, a few units ahead of the player, as a dummy: it does not
+    /// walk, its catch collider is out of the player's reach so it never strikes, and its HP is made large so no test kills it.</summary>
     static MonsterInfo Dummy(float ahead)
     {
         var at = PlayerManager.getInstance().transform.position + new Vector3(ahead, 0, 0);
-        ObjectManager.instance.AddMonster(Resources.Load<MonsterInfo>("MonsterPrefab/허수아비"), at);
+        ObjectManager.instance.AddMonster(Resources.Load<MonsterInfo>("MonsterPrefab/고블린"), at);
         var enemies = ObjectManager.instance.EnemyObjects;
         var dummy = enemies.GetChild(enemies.childCount - 1).GetComponent<MonsterInfo>();
         dummy.MonsterStats.HP = 100000;
+        dummy.MoveSpeed = 0;
+        dummy.transform.Find("AttackCatchCollider").localPosition = new Vector3(0, 3, 0);
         EngineHost.Step(1);
         return dummy;
     }
