@@ -1,7 +1,9 @@
-// J18 bosses, with J16's boss spawn wait and J20's boss rewards, in the MainSystem scene host/ builds: 고블린 숲's
-// east link leads to 고블린 버키's room (고블린 숲 깊은 곳), whose exit to 던켈 던전 입구 opens once 버키 falls; every
-// other boss has a room of its own (MapPrefab/*, one boss RespawnPoint each). Then the specials that change a rule
-// (damage cut, regeneration, slow, grab) and the volleys, dashes and missiles, each through its boss's own override.
+// J18 bosses, with J16's boss spawn wait and J20's boss rewards, in the MainSystem scene host/ builds: 브라이튼 마을's
+// west link leads to 고블린 숲, whose east link leads to 고블린 버키's room (고블린 숲 깊은 곳), whose exit to 던켈 던전 입구
+// opens once 버키 falls; every other boss has a room of its own (MapPrefab/*, one boss RespawnPoint each), reached from
+// 던켈 던전 입구 or 엘리블루 마을 through the rooms in level order, each entry locked below its room's level. Then the
+// specials that change a rule (damage cut, regeneration, slow, grab) and the volleys, dashes and missiles, each through
+// its boss's own override.
 // Random: the seeds below are reseeded every frame while a roll is awaited, so each roll sees the same first draws.
 using System;
 using System.Collections.Generic;
@@ -99,10 +101,12 @@ public class BossTests
     [Fact]
     public void J18_Bucky_waits_in_his_room_with_a_layered_HP_bar_and_his_death_saves_his_timer_story_and_drops_and_opens_the_way_on()
     {
-        var player = InRoom("고블린 숲", 3, Mid);
+        InRoom(MapTests.Town, 3, Mid);
+        MapTests.UntilIn(MapTests.Town);
+        MapTests.StandAt(0.8f);                                           // the town's west link
         MapTests.UntilIn("고블린 숲");
         MapTests.StandAt(39.2f);                                          // the forest's east link
-        player = MapTests.UntilIn(Deep);
+        var player = MapTests.UntilIn(Deep);
         Assert.Equal(1f, player.transform.position.x, 3);
         var bucky = Bosses().Single();
         Assert.Equal("고블린 버키", bucky.MonsterName);

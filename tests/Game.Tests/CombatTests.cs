@@ -98,6 +98,7 @@ public class CombatTests
         Assert.Equal(MoveColliderChecker.JUMPSTATE.JUMP_NONE, move.mJumpState);
         Assert.Equal(PLAYERSTATE.STATE_IDLE, move.mAnimation.mCurrentState);
 
+        SceneManager.instance.GetCurrentMap().mLinkPointArr[1].gameObject.SetActive(false);   // the west end's link to town
         Input.Hold(KeyCode.A);
         EngineHost.RunSeconds(2f);
         Assert.Equal(0.1f, player.transform.position.x, 3);            // 0.1 short of the left wall (x 0)

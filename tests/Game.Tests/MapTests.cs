@@ -1,5 +1,6 @@
 // J6 map change, J7 portals (and each lock rule of LinkPoint), J8 recall, J15 death and respawn, through the
-// MainSystem scene host/ builds: 브라이튼 마을 ↔ 브라이튼 외곽 (field) ↔ 엘리블루 마을, the last link locked below level 2.
+// MainSystem scene host/ builds: 브라이튼 마을 ↔ 브라이튼 외곽 (field, two goblins and a goblin archer) ↔ 엘리블루 마을, the
+// last link locked below level 2.
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -83,6 +84,23 @@ public class MapTests
     }
 
     [Fact]
+    public void From_a_fresh_start_the_player_walks_out_of_town_into_the_field_and_meets_its_goblins()
+    {
+        var player = Boot();
+        Assert.Equal(15.2f, player.transform.position.x, 3);             // a new player stands at the town's recall point
+        Input.Hold(KeyCode.D);
+        World.Until(() => SceneManager.instance.GetCurrentMap().mMapName == Field && !MainSystem.instance.ChangingMap, 20f, "walking into the field");
+        var goblins = ObjectManager.instance.EnemyObjects.GetComponentsInChildren<MonsterInfo>();
+        Assert.Equal(new[] { "고블린", "고블린 궁수", "고블린" }, System.Array.ConvertAll(goblins, m => m.MonsterName));
+        Assert.All(goblins, m => Assert.Equal(2, (int)m.Level));        // the field's level
+        var first = goblins[0].GetComponent<MonsterMoveColliderChecker>();
+        World.Until(() => first.Pattern >= MonsterMoveColliderChecker.MONSTERPATTERN.PATTERN_CATCH, 10f, "the first goblin catching the player");
+        Input.Release(KeyCode.D);
+        World.Until(() => player.CurrentHP < player.TotalHP, 5f, "its blow");
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
     public void A_portal_sets_the_player_beside_its_pair_and_a_level_lock_holds_until_the_level_is_reached()
     {
         var player = Boot();
@@ -143,14 +161,6 @@ public class MapTests
         var link = LockFieldExit(LOCKCONDITION.레벨제한 | LOCKCONDITION.현재맵의모든몬스터제거);
         link.LimitLevel = 2;
         StandAt(TownToField);
-        World.Until(() => SceneManager.instance.GetCurrentMap().mMapName == Field, 2f, "the field map");
-        GameObject monster = null;
-        EngineHost.Build(() =>                                           // standing there from the map's first frame
-        {
-            monster = new GameObject("monster");
-            monster.AddComponent<MonsterInfo>();
-            monster.transform.SetParent(GameObject.FindGameObjectWithTag("EnemyObjects").transform);
-        });
         UntilIn(Field);
         StandAt(FieldToTown2);
         World.Until(() => Banner.text == "2레벨 이상부터 입장 가능합니다.", 6f, "the level message");
@@ -160,9 +170,9 @@ public class MapTests
         StandAt(50f);
         StandAt(FieldToTown2);
         EngineHost.RunSeconds(1f);
-        Assert.Equal(Field, SceneManager.instance.GetCurrentMap().mMapName);   // the monster still stands
+        Assert.Equal(Field, SceneManager.instance.GetCurrentMap().mMapName);   // the field's goblins still stand
 
-        Object.Destroy(monster);
+        ObjectManager.instance.RemoveMonsterObjects();
         EngineHost.RunSeconds(1f);
         StandAt(50f);
         StandAt(FieldToTown2);
