@@ -356,6 +356,7 @@ public class CombatTests
         Sturdy(goblin);
         double hp = goblin.MonsterStats.HP;
         player.TotalCriticalChance = 0;
+        player.CalcedCriticalChance = -100;                             // no crits after the step either (FixedUpdate sums the total again)
         ai.Hit(0.4, 30, 0, 0, 1000);                                    // DEF 20 over 0.2: all of it
         Assert.Equal(0d, Lost(goblin, ref hp));
         EngineHost.Step();
