@@ -143,12 +143,13 @@ public static partial class GameScenes
         ItemTool(Screen<Inventory_재구성주문서>(Obj("Inventory_재구성주문서", tools)));
     }
 
-    /// <summary>An item-tool window: always active (its Awake registers it), its panel mChild hidden.</summary>
+    /// <summary>An item-tool window: always active (its Awake registers it), its panel mChild, with its two buttons, hidden.</summary>
     static void ItemTool(MonoBehaviour tool)
     {
         var child = Obj("Panel", tool.transform, false);
         tool.GetType().GetField("mChild").SetValue(tool, child);
         tool.GetType().GetField("mItemListParent").SetValue(tool, Obj("ItemList", child.transform).transform);
+        foreach (var name in new[] { "mTransducerButton", "mCloseBtn" }) tool.GetType().GetField(name).SetValue(tool, Btn(name, child.transform));   // shown with the panel only
     }
 
     /// <summary>The tutorial canvas: one panel per TUTORIALLIST entry; the basic-UI tutorial opens 2.8 s after a first boot.</summary>
