@@ -23,7 +23,7 @@ public class BossTests
     const string Deep = "고블린 숲 깊은 곳";
 
     /// <summary>Boots MainSystem into the map (the saved last map) with the player at the level given.</summary>
-    static PlayerManager InRoom(string map, int level, int seed = Low, float x = 5f)
+    internal static PlayerManager InRoom(string map, int level, int seed = Low, float x = 5f)
     {
         GameServer.Shared.Edit(d => d["server"]["state"] = 1);
         World.Start(GameScenes.Main);

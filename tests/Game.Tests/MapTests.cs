@@ -155,28 +155,25 @@ public class MapTests
     }
 
     [Fact]
-    public void A_level_and_clear_the_map_lock_shows_both_messages_and_each_condition_clears_on_its_own()
+    public void The_dungeon_entrances_way_on_holds_for_its_level_and_its_living_boss_and_each_condition_clears_on_its_own()
     {
-        var player = Boot();
-        var link = LockFieldExit(LOCKCONDITION.레벨제한 | LOCKCONDITION.현재맵의모든몬스터제거);
-        link.LimitLevel = 2;
-        StandAt(TownToField);
-        UntilIn(Field);
-        StandAt(FieldToTown2);
-        World.Until(() => Banner.text == "2레벨 이상부터 입장 가능합니다.", 6f, "the level message");
+        var player = BossTests.InRoom("던켈 던전 입구", 5);
+        var ducky = ObjectManager.instance.EnemyObjects.GetComponentInChildren<MonsterInfo>();
+        StandAt(29.2f);
+        World.Until(() => Banner.text == "6레벨 이상부터 입장 가능합니다.", 6f, "the level message");
         World.Until(() => Banner.text == "모든 몬스터를 처치해야 입장 가능합니다.", 6f, "the monsters message");
 
         LevelUp(player);
-        StandAt(50f);
-        StandAt(FieldToTown2);
+        StandAt(25f);
+        StandAt(29.2f);
         EngineHost.RunSeconds(1f);
-        Assert.Equal(Field, SceneManager.instance.GetCurrentMap().mMapName);   // the field's goblins still stand
+        Assert.Equal("던켈 던전 입구", SceneManager.instance.GetCurrentMap().mMapName);   // 더키 still stands
 
-        ObjectManager.instance.RemoveMonsterObjects();
+        Assert.True(ducky.GetComponent<MonsterMoveColliderChecker>().Hit(5, 1e7, 0, 0, 1e6));
         EngineHost.RunSeconds(1f);
-        StandAt(50f);
-        StandAt(FieldToTown2);
-        UntilIn(Town2);
+        StandAt(25f);
+        StandAt(29.2f);
+        UntilIn("던켈 던전 갱도");
         Assert.Empty(EngineHost.Errors);
     }
 
