@@ -193,16 +193,19 @@ public static partial class GameScenes
     }
 
     /// <summary>The cash shop's products: category, store product id, name, description, price (won), gold, ';'-separated triggers.
-    /// Category 0 (equipment) and the chests' items wait for the item catalogue.</summary>
+    /// Category 0 (equipment) tiles give their item (EquipItemsPrefab/Unique/Cash, by name); the chests give slots.</summary>
     static readonly (int cat, string id, string name, string desc, int cost, double gold, string trigger)[] s_CashProducts =
     {
         (1, "gold_10000", "골드 10,000", "골드 10,000을 지급합니다.", 1200, 10000, ""),
         (1, "gold_60000", "골드 60,000", "골드 60,000을 지급합니다.", 5900, 60000, ""),
         (2, "inventory_10", "인벤토리 확장 10칸", "인벤토리를 10칸 늘립니다. (최대 200칸)", 2500, 0, "#inventory$10"),
         (2, "skillreset", "스킬 초기화", "배운 스킬을 모두 지우고 스킬 포인트를 돌려받습니다.", 3300, 0, "#skillreset"),
-        (3, "chest_visionmage", "지배자의 보물상자 - 비전술사", "비전술사 장비와 인벤토리 50칸 (최대 200칸)", 33000, 0, "#지배자의 보물상자 - 비전술사"),
-        (3, "chest_berserker", "지배자의 보물상자 - 광전사", "광전사 장비와 인벤토리 50칸 (최대 200칸)", 33000, 0, "#지배자의 보물상자 - 광전사"),
-        (3, "chest_guardian", "지배자의 보물상자 - 수호자", "수호자 장비와 인벤토리 50칸 (최대 200칸)", 33000, 0, "#지배자의 보물상자 - 수호자"),
+        (3, "chest_visionmage", "지배자의 보물상자 - 비전술사", "인벤토리를 50칸 늘립니다. (최대 200칸)", 33000, 0, "#지배자의 보물상자 - 비전술사"),
+        (3, "chest_berserker", "지배자의 보물상자 - 광전사", "인벤토리를 50칸 늘립니다. (최대 200칸)", 33000, 0, "#지배자의 보물상자 - 광전사"),
+        (3, "chest_guardian", "지배자의 보물상자 - 수호자", "인벤토리를 50칸 늘립니다. (최대 200칸)", 33000, 0, "#지배자의 보물상자 - 수호자"),
+        (0, "equip_fear_ring", "공포의 반지", "공포의 반지 1개를 지급합니다.", 12000, 0, ""),
+        (0, "equip_kingdom_heart", "왕국의 심장", "왕국의 심장 1개를 지급합니다.", 12000, 0, ""),
+        (0, "equip_ilseom", "일섬", "일섬 1개를 지급합니다.", 12000, 0, ""),
     };
 
     /// <summary>The cash shop: category buttons (0 = equipment), the equipment and normal views holding one product scroll
@@ -232,6 +235,11 @@ public static partial class GameScenes
             typeof(CashProduct).GetField("ProductCost", flags).SetValue(tile, (CodeStage.AntiCheat.ObscuredTypes.ObscuredInt)p.cost);
             tile.mGiveGold = p.gold;
             tile.mExtraTrigger = p.trigger;
+            if (tile.isEquipments = p.cat == 0)
+            {
+                tile.mGiveItemList = new List<BaseItem> { Resources.Load<BaseItem>("EquipItemsPrefab/Unique/Cash/" + p.name) };
+                tile.mGiveItemList_Count = new List<int> { 1 };
+            }
         }
         shop.mPurchasingPopupObject = Obj("PurchasingPopup", shop.transform, false);
         shop.mPurchasingPopupObject.AddComponent<PurchasingPopup>();

@@ -2,7 +2,8 @@
 // store, blacksmith, quest board, training school). They start hidden; the blacksmith canvas is the
 // smithy (SmithCanvasUI): its menu buttons open the shop, the reinforce (강화) and the upgrade (단)
 // screens, whose inventory holders are InventoryParents[2] and [1]. The potion shop lists the HP and MP
-// potions as product tiles; the training school and mine entrances are wired by the NPCs in the town map.
+// potions as product tiles, its count and buy controls in one group (shown once a potion is chosen); the
+// training school and mine entrances are wired by the NPCs in the town map.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -30,6 +31,12 @@ public static partial class GameScenes
             tile.Panel = Add<Image>("Panel", tile.transform);
             tile.Icon = ImgBtn("Icon", tile.transform);
         }
+        var purchase = potions.mPurchaseCountObjects = Obj("PurchaseCountObjects", potions.transform, false).transform;
+        potions.mPurchaseCountText = Txt("mPurchaseCountText", purchase);
+        potions.mPurchaseCountUp = Btn("mPurchaseCountUp", purchase);
+        potions.mPurchaseCountDown = Btn("mPurchaseCountDown", purchase);
+        potions.mPurchaseButton = Btn("mPurchaseButton", purchase);
+        potions.mPurchaseButtonText = Txt("mPurchaseButtonText", potions.mPurchaseButton.transform);
         PurchaseSounds(potions.gameObject, "PotionShop");
         PurchaseSounds(Screen<RandomStoreUI>(town.mRandomStoreUI.gameObject).gameObject, "RandomStore");
         town.mTrainingSchoolEntranceUI.gameObject.AddComponent<TrainingSchoolEntranceUI>();

@@ -28,6 +28,7 @@ public static partial class GameScenes
     }
     public static T Add<T>(string name, Transform parent = null, bool active = true) where T : Component { return Obj(name, parent, active).AddComponent<T>(); }
     public static Button Btn(string name, Transform parent) { var b = Add<Button>(name, parent); b.gameObject.AddComponent<Image>(); return b; }
+    public static Button Btn(string name, Transform parent, string label) { var b = Btn(name, parent); Txt("Text", b.transform).text = label; return b; }
     public static Text Txt(string name, Transform parent) { return Add<Text>(name, parent); }
     public static Sprite Art(string name) { return new Sprite { name = name }; }
     public static Sprite[] Art(string prefix, int count) { var a = new Sprite[count]; for (int i = 0; i < count; i++) a[i] = Art(prefix + i); return a; }
@@ -50,8 +51,9 @@ public static partial class GameScenes
         logo.mUpdateAvailablePopup_Description = Txt("Description", logo.mUpdateAvailablePopup.transform);
         logo.mUpdateAvailablePopup_Btn_Yes = Btn("Btn_GotoMarket", logo.mUpdateAvailablePopup.transform);
         logo.mNetworkRetryPopup = Obj("NetworkRetryPopup", canvas, false);
-        logo.mNetworkRetryPopup_Btn_Yes = Btn("Btn_NetworkRetry", logo.mNetworkRetryPopup.transform);
-        logo.mNetworkRetryPopup_Btn_No = Btn("Btn_ExitApp", logo.mNetworkRetryPopup.transform);
+        Txt("Description", logo.mNetworkRetryPopup.transform).text = NetworkRetryWords;
+        logo.mNetworkRetryPopup_Btn_Yes = Btn("Btn_NetworkRetry", logo.mNetworkRetryPopup.transform, "다시 시도");
+        logo.mNetworkRetryPopup_Btn_No = Btn("Btn_ExitApp", logo.mNetworkRetryPopup.transform, "종료");
         logo.mServerClosedPopup = Obj("ServerClosedPopup", canvas, false);
         logo.mServerClosedPopup_Description = Txt("Description", logo.mServerClosedPopup.transform);
         logo.mServerClosedPopup_Btn_Yes = Btn("Btn_ServerClosed", logo.mServerClosedPopup.transform);

@@ -73,7 +73,9 @@ public class NpcTests
         Assert.True(TownManager.instance.mPotionShopUI.gameObject.activeSelf, "the potion shop opens on a touch");
         var shop = PotionShopUICanvas.instance;
         EngineHost.Step(2);
+        Assert.False(shop.mPurchaseCountObjects.gameObject.activeInHierarchy, "no count or buy controls before a choice");
         Click(shop.mContent.GetComponentsInChildren<NormalProduct>().Single(p => p.mProductItem.ItemName == potion).Icon.GetComponent<Button>());
+        Assert.True(shop.mPurchaseCountObjects.gameObject.activeInHierarchy);
         return shop;
     }
 

@@ -107,7 +107,7 @@ public class ShopTests
         Assert.Empty(EngineHost.Errors);
     }
 
-    /// <summary>Fills every inventory slot with a one-per-slot item (the item catalogue isn't in this branch).</summary>
+    /// <summary>Fills every inventory slot with a one-per-slot item.</summary>
     static void FillInventory()
     {
         var item = new GameObject("시험용 잡템").AddComponent<BaseItem>();
@@ -168,31 +168,24 @@ public class ShopTests
     }
 
     [Fact]
-    public void A_product_with_items_is_refused_before_billing_while_the_inventory_is_full()
+    public void An_equipment_tile_previews_its_item_is_refused_while_the_inventory_is_full_and_once_paid_gives_the_item()
     {
-        var player = Boot("shop-full");
-        // The chest's equipment comes from the item catalogue; a plain item stands in for it here.
-        var chest = EngineHost.Find("chest_guardian").GetComponent<CashProduct>();
-        var item = new GameObject("보물상자 시험 아이템").AddComponent<BaseItem>();
-        item.ItemGUID = "chest-item";
-        item.ItemMaxCount = 1;
-        chest.mGiveItemList.Add(item);
-        chest.mGiveItemList_Count.Add(1);
+        var player = Boot("shop-equipment");
         FillInventory();
-
         StandInBilling.MarkNextPurchasePaid();
-        Purchase(3, "chest_guardian");
+        var shop = Purchase(0, "equip_fear_ring");
+        Assert.Equal("<color=\"#ef9a06\">공포의 반지</color>", shop.mItemTitle.text);
+        Assert.NotEqual("", shop.mLeftDescription.text);
         World.Until(() => InfoShows("인벤토리 공간이 부족하여 구매할 수 없습니다."), 5f, "no room notice");
         Assert.Equal(20, Slots);
         Assert.False(PopupShows(Delivered));
 
         // The paid mark was never taken: once the inventory has room the same purchase goes through.
         InventorySystemManager.instance.mPlayerInventory.AddSlot(1);
-        CashShopUIManager.instance.mBtnPurchase.onClick.Invoke();
+        shop.mBtnPurchase.onClick.Invoke();
         World.Until(() => PopupShows(Delivered), 5f, "delivered popup");
-        Assert.Equal(21 + 50, Slots);
-        Assert.Equal("chest-item", InventorySystemManager.instance.mPlayerInventory.GetSlot(20).GetItemHashkey());
-        Assert.Equal(50, InventorySystemManager.instance.mPlayerInventory.FindBlankSlotCount());
+        Assert.Equal("공포의 반지", InventorySystemManager.instance.mPlayerInventory.GetSlot(20).GetItem().ItemName);
+        Assert.Equal(0, InventorySystemManager.instance.mPlayerInventory.FindBlankSlotCount());
         Assert.Equal(50d, (double)player.Gold);
         Assert.Empty(EngineHost.Errors);
     }
