@@ -57,8 +57,14 @@ public static class HostInput
                 shown = Shown();
                 Console.WriteLine(string.Join(", ", shown.Where(s => Handlers<IEventSystemHandler>(s.gameObject).Any() || s.GetComponent<InputField>() != null).Select(s => Label(s, shown))));
                 break;
+            case "world":   // what the world view shows: the player and the monsters, where they stand and their HP
+                var player = PlayerManager.getInstance();
+                if (player != null) Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "player x {0:F1} y {1:F1} HP {2:F0}/{3:F0}", player.transform.position.x, player.transform.position.y, (double)player.CurrentHP, (double)player.TotalHP));
+                foreach (var m in UnityEngine.Object.FindObjectsOfType<MonsterInfo>())
+                    Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} x {1:F1} y {2:F1} HP {3:F0}", m.MonsterName, m.transform.position.x, m.transform.position.y, (double)m.MonsterStats.HP));
+                break;
             default:
-                Console.WriteLine("Inputs: tap [x y] | key <KeyCode> [frames] | click <control> | hold <control> <frames> | drag <control> <control> | type <control> <text> | texts | buttons");
+                Console.WriteLine("Inputs: tap [x y] | key <KeyCode> [frames] | click <control> | hold <control> <frames> | drag <control> <control> | type <control> <text> | texts | buttons | world");
                 break;
         }
     }
