@@ -163,7 +163,7 @@ public class BossMoveBehaviour_붉은날김희태 : MonsterMoveColliderChecker
 					// Forces the sprite to face the dash direction on every frame of movement.
 					mAnimation.mRenderingArrow.x = arrow;
 
-                    if (AttackCollider.gameObject.activeInHierarchy == false)
+                    if (AttackCollider.gameObject.activeInHierarchy == false && totalmove < maxmove && totalmove > -maxmove)
                     {
                         mSoundclipBehaviour.PlaySFX(5);
                         AttackCollider.gameObject.SetActive(true);
