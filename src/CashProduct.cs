@@ -134,10 +134,9 @@ public class CashProduct : MonoBehaviour
             {
                 for (int j = 0; j < mGiveItemList_Count[i]; j++)
                 {
-                    // Each pass clones the clone from the previous pass, not the asset in the
-                    // list. Every copy gets ObtainInit again, so later copies inherit whatever
-                    // earlier ones changed.
-                    tempinfo = Instantiate(tempinfo);
+                    // Each pass clones the asset in the list, so every copy gets ObtainInit and
+                    // its own roll from the same starting point.
+                    tempinfo = Instantiate(mGiveItemList[i]);
                     tempinfo.ObtainInit();
 
                     // This cast assumes every equipment-type BaseItem is an EquipItemInfo; any
