@@ -178,6 +178,7 @@ public class InventoryUIManager : MonoBehaviour
         }
 
         string itsname = tempitem.ItemName;
+        InventorySlot sellSlot = mCurrentSlot;
         // The gold is added before the item is removed, inside the confirm callback. Cancelling
         // the popup (null second action) leaves both gold and item unchanged.
         DefaultPopupManager.instance.ShowPopup_Btn2Style(String.Format("{0}\r\n{1}골드에 판매하시겠습니까?", itsname, sellcost), delegate ()
@@ -192,13 +193,12 @@ public class InventoryUIManager : MonoBehaviour
             }
             else
             {
-                // Non-equipped sales go through mCurrentSlot as it is when the popup is confirmed,
-                // not the slot that was open when Sell was pressed. Opening a different item while
-                // the popup is up changes which slot loses an item.
-                Inventory.ThrowItem(mCurrentSlot);
+                // Non-equipped sales go through the slot that was open when Sell was pressed,
+                // even if a different item is opened while the popup is up.
+                Inventory.ThrowItem(sellSlot);
                 // Stackable items keep the detail panel open while any count remains, so repeated
                 // sells work from one panel.
-                if (mCurrentSlot.GetItemCount() <= 0)
+                if (sellSlot.GetItemCount() <= 0 && mCurrentSlot == sellSlot)
                 {
                     CloseDetailPanel();
                 }
