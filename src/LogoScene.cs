@@ -120,7 +120,14 @@ public class LogoScene : MonoBehaviour
                 System.Text.StringBuilder strb = new System.Text.StringBuilder();
 
                 string jsonresult = www.downloadHandler.text;
-                JObject resultJson = JObject.Parse(jsonresult);
+                JObject resultJson = null;
+                try { resultJson = JObject.Parse(jsonresult); }
+                catch (Newtonsoft.Json.JsonException) { }
+                if (resultJson == null)
+                {
+                    mNetworkRetryPopup.SetActive(true);
+                    yield break;
+                }
 
                 // State 0 shows a server-supplied closure message, 1 means open and proceeds, and
                 // 2 shows the default closure message. Any other value does nothing and leaves no
@@ -213,7 +220,14 @@ public class LogoScene : MonoBehaviour
                 string currentAppVersion = Application.version;
                 Debug.Log("currentAppVersion : " + currentAppVersion);
                 www.Dispose();
-                JObject versionJson = JObject.Parse(jsonresult);
+                JObject versionJson = null;
+                try { versionJson = JObject.Parse(jsonresult); }
+                catch (Newtonsoft.Json.JsonException) { }
+                if (versionJson == null)
+                {
+                    mNetworkRetryPopup.SetActive(true);
+                    yield break;
+                }
 
                 string minversion_server = string.Empty;
                 string currentversion_server = string.Empty;
@@ -232,12 +246,9 @@ public class LogoScene : MonoBehaviour
                         yield break;
                     }
 
-                    // Versions are compared by stripping the dots, so 1.2.10 becomes 1210 and
-                    // 1.3.0 becomes 130. int.Parse throws on any non-digit characters.
-                    int currentVersion = int.Parse(currentAppVersion.Replace(".", string.Empty));
-                    int serverVersion = int.Parse(minversion_server.Replace(".", string.Empty));
-
-                    if (currentVersion < serverVersion) isUpdateNeed = true;
+                    // Versions are compared part by part as numbers, so 1.2.10 is older than
+                    // 1.3.0. int.Parse throws on any non-digit characters.
+                    if (CompareVersion(currentAppVersion, minversion_server) < 0) isUpdateNeed = true;
                 }
                 else
                 {
@@ -275,6 +286,19 @@ public class LogoScene : MonoBehaviour
                 }
             }
         }
+    }
+
+    private static int CompareVersion(string a, string b)
+    {
+        string[] pa = a.Split('.');
+        string[] pb = b.Split('.');
+        for (int i = 0; i < Mathf.Max(pa.Length, pb.Length); i++)
+        {
+            int va = i < pa.Length ? int.Parse(pa[i]) : 0;
+            int vb = i < pb.Length ? int.Parse(pb[i]) : 0;
+            if (va != vb) return va.CompareTo(vb);
+        }
+        return 0;
     }
 
     private IEnumerator GoogleLoginCheck()
@@ -328,7 +352,14 @@ public class LogoScene : MonoBehaviour
     private void GetCurrentTime_Result(UnityWebRequest www)
     {
         string jsonresult = www.downloadHandler.text;
-        JObject timejson = JObject.Parse(jsonresult);
+        JObject timejson = null;
+        try { timejson = JObject.Parse(jsonresult); }
+        catch (Newtonsoft.Json.JsonException) { }
+        if (timejson == null)
+        {
+            GetCurrentTime_Failed();
+            return;
+        }
 
         // Expects a "yyyy-MM-dd HH:mm:ss" string; a missing field or any other format throws,
         // leaving no popup.

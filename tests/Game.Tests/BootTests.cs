@@ -1,6 +1,7 @@
 // J1–J4: the logo's start-up checks, the title, the slot select and the loading scene, through the scenes host/ builds.
 using System;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -47,12 +48,25 @@ public class BootTests
         Click("Btn_GotoMarket");
         Assert.Equal("market://details?id=com.example.game", EngineHost.OpenedURLs.Single());
         Assert.True(EngineHost.QuitRequested);
+
+        // Parts compare as numbers: 1.2.10 is older than 1.3.0.
+        GameServer.Shared.Edit(d => d["version"]["minimum_version"] = "1.3.0");
+        Environment.SetEnvironmentVariable("GAME_VERSION", "1.2.10");
+        World.Start(GameScenes.Logo);
+        World.Until(() => Shown("UpdateAvailablePopup"), what: "update popup for 1.2.10");
+        Environment.SetEnvironmentVariable("GAME_VERSION", null);
         ServerOpen();
     }
 
     [Fact]
-    public void An_unreachable_server_offers_a_retry_that_resumes_the_checks()
+    public void An_unreachable_server_or_an_answer_that_is_no_JSON_object_offers_a_retry_that_resumes_the_checks()
     {
+        JToken state = null;
+        GameServer.Shared.Edit(d => { state = d["server"]; d["server"] = "점검 페이지"; });
+        World.Start(GameScenes.Logo);
+        World.Until(() => Shown("NetworkRetryPopup"), what: "retry popup for a page that is no JSON object");
+        GameServer.Shared.Edit(d => d["server"] = state);
+
         ServerOpen();
         World.Start(GameScenes.Logo, server: false);
         World.Until(() => Shown("NetworkRetryPopup"), what: "retry popup");
