@@ -214,7 +214,7 @@ public class MonsterMoveColliderChecker : MonoBehaviour
                     }
                     if (LegendOptionManager.instance.isLegendOption("#에스터크 - 다그바의 법칙") && isNormalAttack && Random.Range(0, 100) < 3)
                     {
-                        Hit(_level, (double)PlayerManager.getInstance().TotalDEF, 0, 0, 0, false, 1);
+                        Hit(_level, (double)PlayerManager.getInstance().TotalDEF, 0, 0, (double)PlayerManager.getInstance().TotalACC, false, 1);
                     }
                     if (LegendOptionManager.instance.isLegendOption("#브로드 소드 - 골든엣지") && isNormalAttack)
                     {
