@@ -1115,9 +1115,8 @@ public class MoveColliderChecker : MonoBehaviour
     IEnumerator DanceofdeathHit(MonsterMoveColliderChecker monster)
     {
         yield return new WaitForSeconds(0.2f);
-        // The follow-up hit 0.2s later deals 40% of ATK plus 0.05 for each skill level above 1,
-        // flat, not scaled.
-        monster.Hit((int)PlayerManager.getInstance().GetLevel(),(double) PlayerManager.getInstance().TotalATK * 0.4 + (PlayerManager.getInstance().mSkillManager.GetSkillLevel("Danceofdeath") - 1) * 0.05
+        // The follow-up hit 0.2s later deals 40% of ATK plus 5% of ATK for each skill level above 1.
+        monster.Hit((int)PlayerManager.getInstance().GetLevel(),(double) PlayerManager.getInstance().TotalATK * (0.4 + (PlayerManager.getInstance().mSkillManager.GetSkillLevel("Danceofdeath") - 1) * 0.05)
             , 0, (double)PlayerManager.getInstance().TotalStumblePower * 0.4, (double)PlayerManager.getInstance().TotalACC, false);
     }
 
