@@ -1125,7 +1125,7 @@ public class PlayerManager : MonoBehaviour
 
 		if (LegendOptionManager.instance.isLegendOption("#피의서약"))
 		{
-			tempRate += 0.15;
+			tempRate += 15;
 		}
 
 		// Example: ATK 100, STR 1.5 and a 20% skill rate give 150 * 1.2 = 180.
