@@ -72,6 +72,7 @@ public class ReinforceUI : MonoBehaviour
         mItemCount.text = string.Empty;
         mItemDescription.text = string.Empty;
         UpgradeButton.interactable = false;
+        mCurrentHelpItemSlot = null;
         mHelpItemImage.enabled = false;
         mHelpItemCountText.enabled = false;
     }
