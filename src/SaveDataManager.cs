@@ -140,10 +140,9 @@ public class SaveDataManager : MonoBehaviour
                 return true;
             }
 
-            // The string was written with DateTime.ToString and is read back with DateTime.Parse,
-            // both under the current culture, so a change of device culture between save and load
-            // can make this parse fail.
-            DateTime savedeventtime = DateTime.Parse(savearrtime);
+            // The string was written with DateTime.ToString under the culture of that time; one
+            // that no longer parses reads as DateTime.MinValue, a new day.
+            DateTime savedeventtime = ParseConnectTime(savearrtime);
             // Fields are compared one at a time, day first, then month, then year. For example 31
             // Jan followed by 1 Feb returns true through the month check, and the same day of the
             // same month a year later returns true through the year check.
@@ -166,7 +165,14 @@ public class SaveDataManager : MonoBehaviour
             // Returns DateTime.MinValue when nothing was stored yet.
             return new DateTime();
         }
-        return DateTime.Parse(savearrtime);
+        return ParseConnectTime(savearrtime);
+    }
+
+    private static DateTime ParseConnectTime(string text)
+    {
+        DateTime result;
+        DateTime.TryParse(text, out result);
+        return result;
     }
 
     // '유저 골드'
