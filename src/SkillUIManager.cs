@@ -446,12 +446,12 @@ public class SkillUIManager : MonoBehaviour
 
             mSnapIndex = -1;
 
-            // The first slot within 50 units wins and the loop stops there. Slots after it keep
-            // whatever Choice state they already had.
+            // The first unlocked slot within 50 units wins and the loop stops there. Slots after it
+            // keep whatever Choice state they already had.
             for (int i = 0; i < mSkillSlots.Length; i++)
             {
                 // 일정 거리이내에 도달 시
-                if (Vector2.Distance(mSkillSlots[i].transform.position, SkillIconDragObject.transform.position) < 50)
+                if (i < (int)PlayerManager.getInstance().mSkillManager.SkillSlot && Vector2.Distance(mSkillSlots[i].transform.position, SkillIconDragObject.transform.position) < 50)
                 {
                     mSnapIndex = i;
 
