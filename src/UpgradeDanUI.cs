@@ -20,6 +20,7 @@ public class UpgradeDanUI : MonoBehaviour
 	public void OnDisable()
 	{
 		mCurrentSlot = null;
+		mCurrentHelpItemSlot = null;
 		mItemImage.sprite = null;
 		mItemImage.enabled = false;
 		mItemImagePanel.sprite = null;
@@ -37,6 +38,7 @@ public class UpgradeDanUI : MonoBehaviour
 	public void OnEnable()
 	{
 		mCurrentSlot = null;
+		mCurrentHelpItemSlot = null;
 		mItemImage.sprite = null;
 		mItemImage.enabled = false;
 		mItemImagePanel.sprite = null;
