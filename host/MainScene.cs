@@ -1,6 +1,6 @@
 // "MainSystem": the main scene, where every job runs. Maps are prefabs swapped in by the game's
 // SceneManager; this builder creates the managers, canvases and HUD the scripts find or are wired to.
-// Wake order (jobs.md §1): the player is added in the first ChangeNextScene callback, so everything
+// Wake order: the player is added in the first ChangeNextScene callback, so everything
 // that reads the player in Awake/OnEnable/Start starts inactive: the InventorySystem object (which
 // ObjectManager.AddPlayer activates) and the objects in Initializer.InitActiveArr (PlayerDependent).
 // The areas are split over MainScene.*.cs: World (containers, cameras, loading, map title),

@@ -1,4 +1,4 @@
-// J37-J44: the blacksmith of 브라이튼 마을 and every item upgrade, through the main scene host/ builds: a touch
+// The blacksmith of 브라이튼 마을 and every item upgrade, through the main scene host/ builds: a touch
 // on the smith opens the smithy; its shop, reinforce (강화) and upgrade (단) screens and the four re-rollers are
 // driven by their buttons and by clicks on the inventory slots. Random outcomes are fixed by a 0 % or 100 %
 // rate or by seeding the engine's Random right before the roll.
@@ -78,7 +78,7 @@ public class BlacksmithTests
     }
 
     [Fact]
-    public void J37_a_touch_on_the_smith_opens_the_smithy_whose_screens_borrow_the_inventory_and_give_it_back()
+    public void A_touch_on_the_smith_opens_the_smithy_whose_screens_borrow_the_inventory_and_give_it_back()
     {
         Boot();
         Input.Tap(Smith + new Vector3(3f, 0f, 0f));
@@ -107,7 +107,7 @@ public class BlacksmithTests
     }
 
     [Fact]
-    public void J38_the_shop_lists_the_normal_gear_and_sells_it_free_at_level_1_at_the_players_dan()
+    public void The_shop_lists_the_normal_gear_and_sells_it_free_at_level_1_at_the_players_dan()
     {
         var player = Boot();
         OpenSmithy("Btn_Shop");
@@ -162,7 +162,7 @@ public class BlacksmithTests
     }
 
     [Fact]
-    public void J39_reinforce_with_a_soul_stone_and_gold_adds_one_and_saves_the_item()
+    public void Reinforce_with_a_soul_stone_and_gold_adds_one_and_saves_the_item()
     {
         var player = Boot();
         var slot = GiveEquip("EquipItemsPrefab/Normal/무기/롱소드", EQUIPITEMTYPE.일반아이템, 10);
@@ -253,7 +253,7 @@ public class BlacksmithTests
     }
 
     [Fact]
-    public void J40_upgrade_with_a_crystal_and_gold_raises_the_dan_by_one()
+    public void Upgrade_with_a_crystal_and_gold_raises_the_dan_by_one()
     {
         var player = Boot();
         var slot = GiveEquip("EquipItemsPrefab/Normal/갑옷류/판금갑옷머리", EQUIPITEMTYPE.일반아이템, 3);
@@ -350,7 +350,7 @@ public class BlacksmithTests
     }
 
     [Fact]
-    public void J41_the_base_option_re_roller_re_rolls_the_free_base_options_and_keeps_the_fixed_one()
+    public void The_base_option_re_roller_re_rolls_the_free_base_options_and_keeps_the_fixed_one()
     {
         Boot();
         var slot = GiveEquip("EquipItemsPrefab/Unique/Drop/롱소드 - 트윈벡터", EQUIPITEMTYPE.유니크아이템, 30);
@@ -372,7 +372,7 @@ public class BlacksmithTests
     }
 
     [Fact]
-    public void J42_the_special_option_re_roller_picks_new_special_and_legend_options()
+    public void The_special_option_re_roller_picks_new_special_and_legend_options()
     {
         Boot();
         var slot = GiveEquip("EquipItemsPrefab/Unique/Cash/일섬", EQUIPITEMTYPE.레전드아이템, 40);
@@ -408,7 +408,7 @@ public class BlacksmithTests
     }
 
     [Fact]
-    public void J43_the_kings_seal_sets_every_base_option_to_top_quality()
+    public void The_kings_seal_sets_every_base_option_to_top_quality()
     {
         Boot();
         var slot = GiveEquip("EquipItemsPrefab/Normal/갑옷류/판금갑옷상의", EQUIPITEMTYPE.일반아이템, 30);
@@ -429,7 +429,7 @@ public class BlacksmithTests
     }
 
     [Fact]
-    public void J44_the_reconstruction_scroll_turns_a_unique_into_a_legend_on_a_5_percent_roll()
+    public void The_reconstruction_scroll_turns_a_unique_into_a_legend_on_a_5_percent_roll()
     {
         Boot();
         var slot = GiveEquip("EquipItemsPrefab/Unique/Drop/롱소드 - 트윈벡터", EQUIPITEMTYPE.유니크아이템, 30);

@@ -1,4 +1,4 @@
-// J1–J4: the logo's start-up checks, the title, the slot select and the loading scene, through the scenes host/ builds.
+// The logo's start-up checks, the title, the slot select and the loading scene, through the scenes host/ builds.
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;

@@ -1,4 +1,4 @@
-// J18 bosses, with J16's boss spawn wait and J20's boss rewards, in the MainSystem scene host/ builds: 브라이튼 마을's
+// Bosses, with their spawn wait and their rewards, in the MainSystem scene host/ builds: 브라이튼 마을's
 // west link leads to 고블린 숲, whose east link leads to 고블린 버키's room (고블린 숲 깊은 곳), whose exit to 던켈 던전 입구
 // opens once 버키 falls; every other boss has a room of its own (MapPrefab/*, one boss RespawnPoint each), reached from
 // 던켈 던전 입구 or 엘리블루 마을 through the rooms in level order, each entry locked below its room's level. Then the
@@ -99,7 +99,7 @@ public class BossTests
     }
 
     [Fact]
-    public void J18_Bucky_waits_in_his_room_with_a_layered_HP_bar_and_his_death_saves_his_timer_story_and_drops_and_opens_the_way_on()
+    public void Bucky_waits_in_his_room_with_a_layered_HP_bar_and_his_death_saves_his_timer_story_and_drops_and_opens_the_way_on()
     {
         InRoom(MapTests.Town, 3, Mid);
         MapTests.UntilIn(MapTests.Town);

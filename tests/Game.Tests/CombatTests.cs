@@ -1,4 +1,4 @@
-// J9–J13, J16, J17, J19–J21: moving, fighting, monsters, rewards and pickups in the MainSystem scene that
+// Moving, fighting, monsters, rewards and pickups in the MainSystem scene that
 // host/ builds, on the field map 고블린 숲 (a goblin, a goblin archer and a half-EXP skeleton, one per
 // respawn point); then the hit rules on monsters and on the player, the attack's needs, and the
 // spawn and drop rules.
@@ -68,7 +68,7 @@ public class CombatTests
     internal static double Lost(MonsterInfo m, ref double hp) { double lost = hp - m.MonsterStats.HP; hp = m.MonsterStats.HP; return lost; }
 
     [Fact]
-    public void J9_the_pad_and_keys_walk_turn_and_jump_the_player_on_the_ground_and_a_wall_stops_it()
+    public void The_pad_and_keys_walk_turn_and_jump_the_player_on_the_ground_and_a_wall_stops_it()
     {
         var player = InField(5f);
         var move = player.GetComponent<MoveColliderChecker>();
@@ -106,7 +106,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void J10_the_attack_button_swings_the_sword_for_its_weight_in_stamina_and_the_goblin_loses_the_shown_damage()
+    public void The_attack_button_swings_the_sword_for_its_weight_in_stamina_and_the_goblin_loses_the_shown_damage()
     {
         var player = InField(20f);
         EquipSword(player);
@@ -125,7 +125,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void J11_a_goblin_the_player_bumps_into_swings_back_and_the_player_loses_the_shown_HP_in_red()
+    public void A_goblin_the_player_bumps_into_swings_back_and_the_player_loses_the_shown_HP_in_red()
     {
         var player = InField(20f);
         var goblin = Monster("고블린");
@@ -142,7 +142,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void J12_the_gauges_follow_the_player_and_SP_HP_and_MP_come_back_every_1_3_and_5_seconds()
+    public void The_gauges_follow_the_player_and_SP_HP_and_MP_come_back_every_1_3_and_5_seconds()
     {
         var player = InField(5f);
         Image Bar(string name) { return GameObject.FindGameObjectWithTag("MainUICanvas").transform.Find("PlayerStatus/" + name).GetComponent<Image>(); }
@@ -171,7 +171,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void J13_a_kill_that_fills_the_EXP_bar_levels_up_with_a_skill_point_a_full_heal_and_a_save()
+    public void A_kill_that_fills_the_EXP_bar_levels_up_with_a_skill_point_a_full_heal_and_a_save()
     {
         var player = InField(20f, savedExp: 95);
         EquipSword(player);
@@ -196,7 +196,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void J16_entering_the_field_spawns_each_points_monster_at_the_map_level_and_opens_the_goblin_story_page()
+    public void Entering_the_field_spawns_each_points_monster_at_the_map_level_and_opens_the_goblin_story_page()
     {
         InField(5f);
         var points = SceneManager.instance.GetCurrentMap().GetComponentsInChildren<RespawnPoint>();
@@ -219,7 +219,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void J17_the_archer_notices_a_touch_turns_to_face_the_player_and_shoots_an_arrow_that_hits()
+    public void The_archer_notices_a_touch_turns_to_face_the_player_and_shoots_an_arrow_that_hits()
     {
         var player = InField(20f);
         var archer = Monster("고블린 궁수");
@@ -242,7 +242,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void J19_sword_hits_show_their_numbers_fill_the_goblins_HP_bar_and_stumble_it_once_its_stumble_HP_runs_out()
+    public void Sword_hits_show_their_numbers_fill_the_goblins_HP_bar_and_stumble_it_once_its_stumble_HP_runs_out()
     {
         var player = InField(20f);
         EquipSword(player);
@@ -271,7 +271,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void J20_killing_the_goblin_gives_its_EXP_and_money_drops_what_its_chances_allow_and_leaves_fragments()
+    public void Killing_the_goblin_gives_its_EXP_and_money_drops_what_its_chances_allow_and_leaves_fragments()
     {
         var player = InField(20f);
         EquipSword(player);
@@ -297,7 +297,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void J21_walking_over_a_monsters_drops_picks_up_its_gold_and_items_into_the_inventory()
+    public void Walking_over_a_monsters_drops_picks_up_its_gold_and_items_into_the_inventory()
     {
         var player = InField(20f);
         var goblin = Monster("고블린");

@@ -1,4 +1,4 @@
-// J14 and J30-J36: the inventory and what a player does with items, through the main scene host/ builds. The
+// The inventory and what a player does with items, through the main scene host/ builds. The
 // pause menu's inventory button opens it (expired items go first); a slot click opens the detail panel, whose
 // buttons equip, sell and use; the equipment panel's slots unequip; a long press drags an item onto another slot;
 // the HUD's potion buttons drink the strongest potion; attacks spawn the item skills of the legend options worn,
@@ -131,7 +131,7 @@ public class InventoryTests
     }
 
     [Fact]
-    public void J31_the_inventory_lists_the_items_and_a_click_on_one_shows_its_full_description()
+    public void The_inventory_lists_the_items_and_a_click_on_one_shows_its_full_description()
     {
         Boot();
         var sword = GiveEquip(Sword, EQUIPITEMTYPE.레어아이템, 20, 2);
@@ -179,7 +179,7 @@ public class InventoryTests
     }
 
     [Fact]
-    public void J32_equipping_from_the_detail_panel_wears_the_item_and_the_equipment_panel_takes_it_off_and_both_are_saved()
+    public void Equipping_from_the_detail_panel_wears_the_item_and_the_equipment_panel_takes_it_off_and_both_are_saved()
     {
         string data = System.IO.Directory.CreateTempSubdirectory("gamedata").FullName;
         var player = Boot(data);
@@ -214,7 +214,7 @@ public class InventoryTests
     }
 
     [Fact]
-    public void J33_selling_asks_the_price_then_pays_it_and_the_item_is_gone()
+    public void Selling_asks_the_price_then_pays_it_and_the_item_is_gone()
     {
         var player = Boot();
         var sword = GiveEquip(Sword, EQUIPITEMTYPE.레어아이템, 20, 2);
@@ -232,7 +232,7 @@ public class InventoryTests
     }
 
     [Fact]
-    public void J34_a_potion_heals_and_a_buff_item_starts_a_timed_buff_with_its_icon_that_a_restart_restores_and_expiry_ends()
+    public void A_potion_heals_and_a_buff_item_starts_a_timed_buff_with_its_icon_that_a_restart_restores_and_expiry_ends()
     {
         string data = System.IO.Directory.CreateTempSubdirectory("gamedata").FullName;
         var player = Boot(data);
@@ -280,7 +280,7 @@ public class InventoryTests
     }
 
     [Fact]
-    public void J35_a_long_press_drags_an_item_onto_another_slot_and_the_swap_is_saved()
+    public void A_long_press_drags_an_item_onto_another_slot_and_the_swap_is_saved()
     {
         string data = System.IO.Directory.CreateTempSubdirectory("gamedata").FullName;
         Boot(data);
@@ -319,7 +319,7 @@ public class InventoryTests
     }
 
     [Fact]
-    public void J36_a_limited_item_is_thrown_away_with_a_notice_once_its_time_is_up_when_the_inventory_opens()
+    public void A_limited_item_is_thrown_away_with_a_notice_once_its_time_is_up_when_the_inventory_opens()
     {
         Boot();
         Assert.True(Inventory.ObtainEquipItem_Limit(Resources.Load<BaseItem>(Sword), EQUIPITEMTYPE.일반아이템, 1, 1));
@@ -337,7 +337,7 @@ public class InventoryTests
     }
 
     [Fact]
-    public void J14_the_HUD_potion_buttons_drink_the_strongest_potion_and_potions_are_drunk_by_themselves_at_0_HP_and_short_MP()
+    public void The_HUD_potion_buttons_drink_the_strongest_potion_and_potions_are_drunk_by_themselves_at_0_HP_and_short_MP()
     {
         var player = Boot();
         Give(HPSmall, 2);
@@ -382,7 +382,7 @@ public class InventoryTests
     }
 
     [Fact]
-    public void J30_a_legend_option_worn_counts_once_the_inventory_closes_and_attacks_spawn_the_ring_of_fears_item_skill_over_the_screen()
+    public void A_legend_option_worn_counts_once_the_inventory_closes_and_attacks_spawn_the_ring_of_fears_item_skill_over_the_screen()
     {
         Boot();
         Wear(GiveEquip(Sword));

@@ -1,4 +1,4 @@
-// J5: the boot into MainSystem through the scenes host/ builds — the title's tap loads the loading
+// The boot into MainSystem through the scenes host/ builds — the title's tap loads the loading
 // scene, which opens MainSystem; Initializer loads 브라이튼 마을 and the player with the HUD; and a
 // second run on the same data folder restores what the game's SaveDataManager saved.
 using System.IO;
@@ -25,7 +25,7 @@ public class MainSceneTests
     public void The_title_tap_boots_into_the_town_with_the_HUD_up_and_the_save_defaults()
     {
         World.Start(GameScenes.Title);
-        // Opening and data-loss warning already seen (their own tests are J2's), so the title waits for a touch.
+        // Opening and data-loss warning already seen (BootTests has their own test), so the title waits for a touch.
         SaveDataManager.instance.SetTutorial("오프닝");
         SaveDataManager.instance.SetTutorial("게임삭제주의팝업");
         EngineHost.RunSeconds(0.5f);

@@ -1,4 +1,4 @@
-// J6 map change, J7 portals (and each lock rule of LinkPoint), J8 recall, J15 death and respawn, through the
+// Map change, portals (and each lock rule of LinkPoint), recall, death and respawn, through the
 // MainSystem scene host/ builds: 브라이튼 마을 ↔ 브라이튼 외곽 (field, two goblins and a goblin archer) ↔ 엘리블루 마을, the
 // last link locked below level 2.
 using UnityEngine;

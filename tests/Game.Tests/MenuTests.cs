@@ -1,4 +1,4 @@
-// J50–J54, J59–J62 through the MainSystem scene host/ builds: the pause menu and its screens
+// Through the MainSystem scene host/ builds: the pause menu and its screens
 // (status, story book, settings), the tutorials, sound, the town's villagers (voices, bubble,
 // animation), the shared popups, banner and fade, and the debug hooks; then the rules they rest on.
 using System.IO;
@@ -36,7 +36,7 @@ public class MenuTests
     static Button PopupButton(DEFAULTPOPUP_TYPE type, int i) { return Popup(type).transform.Find("ResultPanel/Btn_" + i).GetComponent<Button>(); }
 
     [Fact]
-    public void J50_the_pause_button_pauses_saves_HP_MP_SP_opens_every_screen_and_exit_asks_first()
+    public void The_pause_button_pauses_saves_HP_MP_SP_opens_every_screen_and_exit_asks_first()
     {
         var player = Boot();
         player.AddHP(-40);
@@ -79,7 +79,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J51_status_shows_the_players_totals_when_opened_and_again_after_a_level_up()
+    public void Status_shows_the_players_totals_when_opened_and_again_after_a_level_up()
     {
         var player = Boot();
         player.AddExp(30);
@@ -103,7 +103,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J52_the_story_book_opens_on_the_first_page_and_turns_only_to_unlocked_pages()
+    public void The_story_book_opens_on_the_first_page_and_turns_only_to_unlocked_pages()
     {
         var player = Boot();
         var pause = OpenPause();
@@ -134,7 +134,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J53_the_first_start_shows_the_basic_and_villager_tutorials_then_the_first_pause_the_menu_tutorial()
+    public void The_first_start_shows_the_basic_and_villager_tutorials_then_the_first_pause_the_menu_tutorial()
     {
         Boot(tutorialsSeen: false);
         var main = MainSystem.instance;
@@ -175,7 +175,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J54_settings_sound_toggles_save_and_apply_and_the_community_link_opens()
+    public void Settings_sound_toggles_save_and_apply_and_the_community_link_opens()
     {
         Boot();
         var pause = OpenPause();
@@ -207,7 +207,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J59_the_town_music_loops_and_buttons_and_footsteps_play_on_the_effects_source()
+    public void The_town_music_loops_and_buttons_and_footsteps_play_on_the_effects_source()
     {
         Boot();
         Assert.Equal("브라이튼 마을", Source(0).clip.name);
@@ -226,7 +226,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J60_the_town_villagers_speak_when_tapped_or_neared_show_a_bubble_and_animate()
+    public void The_town_villagers_speak_when_tapped_or_neared_show_a_bubble_and_animate()
     {
         var player = Boot();
         var elder = EngineHost.Find("Villager_Elder");
@@ -261,7 +261,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J61_the_fade_covers_a_map_change_and_popups_and_the_banner_show_what_the_game_says()
+    public void The_fade_covers_a_map_change_and_popups_and_the_banner_show_what_the_game_says()
     {
         World.Start(GameScenes.Main);
         SaveDataManager.instance.SetTutorial(BasicTutorial);
@@ -296,7 +296,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J62_debug_keys_and_test_hooks_do_what_their_code_says()
+    public void Debug_keys_and_test_hooks_do_what_their_code_says()
     {
         var player = Boot();
         Input.Hold(KeyCode.L);

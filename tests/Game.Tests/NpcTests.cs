@@ -1,4 +1,4 @@
-// J45, J46, J48, J49: the potion merchant, the random store, the training school and the mining camp of 브라이튼 마을,
+// The potion merchant, the random store, the training school and the mining camp of 브라이튼 마을,
 // each reached by a touch on the NPC in the main scene host/ builds. Random outcomes are fixed by seeding the
 // engine's Random right before the roll (the mine: before every frame until its drop).
 using System.Linq;
@@ -80,7 +80,7 @@ public class NpcTests
     }
 
     [Fact]
-    public void J45_the_potion_merchant_sells_the_chosen_count_of_a_potion_for_gold()
+    public void The_potion_merchant_sells_the_chosen_count_of_a_potion_for_gold()
     {
         var player = Boot();
         player.Gold = 1000;
@@ -130,7 +130,7 @@ public class NpcTests
     static void Buy(RandomStoreUI store, int seed) { Random.InitState(seed); Click(store.mButton_Yes); }
 
     [Fact]
-    public void J46_the_random_store_takes_its_price_for_a_random_piece_of_gear()
+    public void The_random_store_takes_its_price_for_a_random_piece_of_gear()
     {
         var player = Boot();
         player.Gold = 5000;
@@ -177,7 +177,7 @@ public class NpcTests
     }
 
     [Fact]
-    public void J48_the_training_school_charges_gold_and_gives_exp_each_minute_until_the_player_leaves()
+    public void The_training_school_charges_gold_and_gives_exp_each_minute_until_the_player_leaves()
     {
         var player = Boot();
         player.Gold = 1000;
@@ -215,7 +215,7 @@ public class NpcTests
     }
 
     [Fact]
-    public void J49_the_mining_camp_charges_gold_each_minute_and_drops_something_every_ten_minutes_here_gold()
+    public void The_mining_camp_charges_gold_each_minute_and_drops_something_every_ten_minutes_here_gold()
     {
         var player = Boot();
         player.SetLevel(2);

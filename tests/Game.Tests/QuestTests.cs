@@ -1,4 +1,4 @@
-// J47 the quest board of 브라이튼 마을 and J58's new day, through the MainSystem scene host/ builds: a touch on the
+// The quest board of 브라이튼 마을 and the server's new day, through the MainSystem scene host/ builds: a touch on the
 // board opens it; its rows (attendance, a monster hunt, a boss hunt) are the day's quests, opening it claims what
 // is done, kills count where they belong, and a new server day brings a new board.
 using System.Collections.Generic;
@@ -58,7 +58,7 @@ public class QuestTests
     }
 
     [Fact]
-    public void J47_a_touch_opens_the_board_attendance_pays_potions_and_a_goblin_hunt_finished_in_the_forest_pays_gold()
+    public void A_touch_opens_the_board_attendance_pays_potions_and_a_goblin_hunt_finished_in_the_forest_pays_gold()
     {
         string data = System.IO.Directory.CreateTempSubdirectory("gamedata").FullName;
         Boot(data);
@@ -113,7 +113,7 @@ public class QuestTests
     }
 
     [Fact]
-    public void J58_a_new_server_day_brings_a_new_board_whose_attendance_waits_while_the_potions_are_full()
+    public void A_new_server_day_brings_a_new_board_whose_attendance_waits_while_the_potions_are_full()
     {
         Boot();
         OpenBoard(GoblinHunt);

@@ -1,4 +1,4 @@
-// J57 save and load: progress made in the MainSystem scene comes back in a new engine run on the same data
+// Save and load: progress made in the MainSystem scene comes back in a new engine run on the same data
 // folder; a key never saved gives the game's default; RemoveAll (TorusPrefs.DeleteAll) wipes the saved file.
 using System.IO;
 using UnityEngine;

@@ -1,5 +1,5 @@
-// J58 the server clock (from the server's time, one tick a second, a new day flags the quest refresh) and the
-// server check after each map change of J6 (maintenance popups, retry on no answer), through the MainSystem scene.
+// The server clock (from the server's time, one tick a second, a new day flags the quest refresh) and the
+// server check after each map change (maintenance popups, retry on no answer), through the MainSystem scene.
 using System;
 using UnityEngine;
 using UnityEngine.UI;

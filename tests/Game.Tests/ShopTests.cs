@@ -1,4 +1,4 @@
-// J55 coupons (Settings → coupon field → the game server stand-in's /coupon/use and /coupon/provide) and J56 the
+// Coupons (Settings → coupon field → the game server stand-in's /coupon/use and /coupon/provide) and the
 // cash shop (pause menu → shop → category → product tile → purchase → the billing stand-in, unpaid unless the
 // test marks the next purchase paid).
 using System;

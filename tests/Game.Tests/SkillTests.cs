@@ -1,4 +1,4 @@
-// J22–J29 through the MainSystem scene host/ builds: the pause menu opens the skill tree, whose nodes'
+// Through the MainSystem scene host/ builds: the pause menu opens the skill tree, whose nodes'
 // plus buttons spend the points level-ups give; a slot click then an icon click equips a HUD button;
 // a touch on that button casts; each skill family runs on a goblin ObjectManager spawns, held still as a dummy.
 using System.IO;
@@ -145,7 +145,7 @@ public class SkillTests
     }
 
     [Fact]
-    public void J22_the_tree_spends_points_on_a_skill_shows_its_detail_and_keeps_the_level()
+    public void The_tree_spends_points_on_a_skill_shows_its_detail_and_keeps_the_level()
     {
         string data = Directory.CreateTempSubdirectory("gamedata").FullName;
         var player = Boot(data);
@@ -181,7 +181,7 @@ public class SkillTests
     }
 
     [Fact]
-    public void J23_a_slot_click_then_an_icon_click_puts_the_skill_on_the_HUD_button_and_it_is_kept()
+    public void A_slot_click_then_an_icon_click_puts_the_skill_on_the_HUD_button_and_it_is_kept()
     {
         string data = Directory.CreateTempSubdirectory("gamedata").FullName;
         var player = Boot(data);
@@ -211,7 +211,7 @@ public class SkillTests
     }
 
     [Fact]
-    public void J24_a_touch_on_the_HUD_button_casts_spends_MP_and_starts_the_cooldown()
+    public void A_touch_on_the_HUD_button_casts_spends_MP_and_starts_the_cooldown()
     {
         var player = Boot();
         Arm(player);
@@ -244,7 +244,7 @@ public class SkillTests
     }
 
     [Fact]
-    public void J25_vision_missile_bow_heavy_rain_and_extinction_hit_the_dummy_by_total_MP()
+    public void Vision_missile_bow_heavy_rain_and_extinction_hit_the_dummy_by_total_MP()
     {
         var player = Boot();
         Arm(player);
@@ -291,7 +291,7 @@ public class SkillTests
     }
 
     [Fact]
-    public void J26_rush_drags_the_dummy_and_strikes_chain_pulls_it_in_and_the_dance_adds_a_hit_to_each_attack()
+    public void Rush_drags_the_dummy_and_strikes_chain_pulls_it_in_and_the_dance_adds_a_hit_to_each_attack()
     {
         var player = Boot();
         Arm(player);
@@ -365,7 +365,7 @@ public class SkillTests
     }
 
     [Fact]
-    public void J27_shouts_stun_and_strike_the_dummy_and_their_buffs_raise_the_totals_while_they_last()
+    public void Shouts_stun_and_strike_the_dummy_and_their_buffs_raise_the_totals_while_they_last()
     {
         var player = Boot();
         Arm(player);
@@ -451,7 +451,7 @@ public class SkillTests
     }
 
     [Fact]
-    public void J28_the_guard_halves_blows_and_strikes_back_and_the_zones_buff_heal_and_burn_while_inside()
+    public void The_guard_halves_blows_and_strikes_back_and_the_zones_buff_heal_and_burn_while_inside()
     {
         var player = Boot();
         Arm(player);
@@ -525,7 +525,7 @@ public class SkillTests
     }
 
     [Fact]
-    public void J29_passives_raise_the_totals_when_the_tree_closes_and_the_slotted_ones_while_slotted()
+    public void Passives_raise_the_totals_when_the_tree_closes_and_the_slotted_ones_while_slotted()
     {
         var player = Boot();
         Arm(player);
