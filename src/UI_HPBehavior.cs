@@ -43,8 +43,8 @@ public class UI_HPBehavior : MonoBehaviour
             ElapsedTime -= 3f;
             if(SceneManager.instance.GetCurrentMap().mMapType == MAPTYPE.TOWN)
             {
-                // Each tick in town adds 10% of maximum HP to the recovery amount itself, so it
-                // grows with every tick spent there.
+                // Each tick in town adds 10% of maximum HP to the recovery amount; PlayerManager's
+                // next TotalStatUpdate recomputes it, so the raise lasts for this tick only.
                 PlayerManager.getInstance().TotalRecoveryHP += PlayerManager.getInstance().TotalHP * 0.1;
             }
             PlayerManager.getInstance().AddHP(PlayerManager.getInstance().TotalRecoveryHP, false);

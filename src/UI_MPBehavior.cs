@@ -35,8 +35,8 @@ public class UI_MPBehavior : MonoBehaviour
             ElapsedTime -= 5f;
             if (SceneManager.instance.GetCurrentMap().mMapType == MAPTYPE.TOWN)
             {
-                // In town the recovery amount grows by 10% of maximum MP each tick and keeps that
-                // increase.
+                // In town the recovery amount grows by 10% of maximum MP for this tick; the next
+                // TotalStatUpdate recomputes it.
                 PlayerManager.getInstance().TotalRecoveryMP += PlayerManager.getInstance().TotalMP * 0.1;
             }
             PlayerManager.getInstance().AddMP(PlayerManager.getInstance().TotalRecoveryMP, false);

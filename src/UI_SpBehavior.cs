@@ -35,8 +35,8 @@ public class UI_SPBehavior : MonoBehaviour
             ElapsedTime -= 1f;
             if (SceneManager.instance.GetCurrentMap().mMapType == MAPTYPE.TOWN)
             {
-                // In town the recovery amount grows by 10% of maximum SP on every 1 s tick and
-                // keeps it.
+                // In town the recovery amount grows by 10% of maximum SP on every 1 s tick; the
+                // next TotalStatUpdate recomputes it.
                 PlayerManager.getInstance().TotalRecoverySP += PlayerManager.getInstance().TotalSP * 0.1;
             }
             PlayerManager.getInstance().AddSP(PlayerManager.getInstance().TotalRecoverySP, false);
