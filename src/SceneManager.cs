@@ -245,8 +245,10 @@ public class SceneManager : MonoBehaviour
             {
                 StringBuilder errormsg = new StringBuilder();
                 string json = www.downloadHandler.text;
-                JObject parsedResult = JObject.Parse(json);
-                JToken token = (JToken)parsedResult["state"];
+                JObject parsedResult = null;
+                try { parsedResult = JObject.Parse(json); }
+                catch (Newtonsoft.Json.JsonException) { }
+                JToken token = parsedResult == null ? null : (JToken)parsedResult["state"];
                 if (token != null)
                 {
                     int state = parsedResult["state"].Value<int>();
