@@ -120,9 +120,7 @@ public class LogoScene : MonoBehaviour
                 System.Text.StringBuilder strb = new System.Text.StringBuilder();
 
                 string jsonresult = www.downloadHandler.text;
-                JObject resultJson = null;
-                try { resultJson = JObject.Parse(jsonresult); }
-                catch (Newtonsoft.Json.JsonException) { }
+                JObject resultJson = ParseObject(jsonresult);
                 if (resultJson == null)
                 {
                     mNetworkRetryPopup.SetActive(true);
@@ -220,9 +218,7 @@ public class LogoScene : MonoBehaviour
                 string currentAppVersion = Application.version;
                 Debug.Log("currentAppVersion : " + currentAppVersion);
                 www.Dispose();
-                JObject versionJson = null;
-                try { versionJson = JObject.Parse(jsonresult); }
-                catch (Newtonsoft.Json.JsonException) { }
+                JObject versionJson = ParseObject(jsonresult);
                 if (versionJson == null)
                 {
                     mNetworkRetryPopup.SetActive(true);
@@ -286,6 +282,13 @@ public class LogoScene : MonoBehaviour
                 }
             }
         }
+    }
+
+    /// <summary>The server's answer as a JSON object; null when it is not one.</summary>
+    private static JObject ParseObject(string json)
+    {
+        try { return JObject.Parse(json); }
+        catch (Newtonsoft.Json.JsonException) { return null; }
     }
 
     private static int CompareVersion(string a, string b)
@@ -352,9 +355,7 @@ public class LogoScene : MonoBehaviour
     private void GetCurrentTime_Result(UnityWebRequest www)
     {
         string jsonresult = www.downloadHandler.text;
-        JObject timejson = null;
-        try { timejson = JObject.Parse(jsonresult); }
-        catch (Newtonsoft.Json.JsonException) { }
+        JObject timejson = ParseObject(jsonresult);
         if (timejson == null)
         {
             GetCurrentTime_Failed();
