@@ -57,9 +57,9 @@ public static class HostInput
                 shown = Shown();
                 Console.WriteLine(string.Join(", ", shown.Where(s => Handlers<IEventSystemHandler>(s.gameObject).Any() || s.GetComponent<InputField>() != null).Select(s => Label(s, shown))));
                 break;
-            case "world":   // what the world view shows: the player and the monsters, where they stand and their HP
+            case "world":   // what the world view shows: the player and the monsters, where they stand and their HP (and the player's MP)
                 var player = PlayerManager.getInstance();
-                if (player != null) Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "player x {0:F1} y {1:F1} HP {2:F0}/{3:F0}", player.transform.position.x, player.transform.position.y, (double)player.CurrentHP, (double)player.TotalHP));
+                if (player != null) Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "player x {0:F1} y {1:F1} HP {2:F0}/{3:F0} MP {4:F0}/{5:F0}", player.transform.position.x, player.transform.position.y, (double)player.CurrentHP, (double)player.TotalHP, (double)player.CurrentMP, (double)player.TotalMP));
                 foreach (var m in UnityEngine.Object.FindObjectsOfType<MonsterInfo>())
                     Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} x {1:F1} y {2:F1} HP {3:F0}", m.MonsterName, m.transform.position.x, m.transform.position.y, (double)m.MonsterStats.HP));
                 break;
