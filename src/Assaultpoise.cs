@@ -53,7 +53,7 @@ public class Assaultpoise : SkillBase
     {
         mSoundClipBehaviour = GetComponent<SoundClipBehaviour>();
 
-        SkillCancelCheck();     //시전중인 스킬 체크후 중복시 취소
+        if (SkillCancelCheck() == false) return;     //시전중인 스킬 체크후 중복시 취소
 
         PlayerManager.getInstance().AddMP(-NeedMp());
         transform.position = PlayerManager.getInstance().transform.position;

@@ -49,7 +49,7 @@ public class Cleansingzone : SkillBase, IColliderListener
     }
     void Start()
     {
-        SkillCancelCheck();
+        if (SkillCancelCheck() == false) return;
         BonusDamage = 1f;
         // At level 1 the damage ratio is 0.08 and healing is 1% of TotalHP; each level adds 0.008
         // and 0.2%, so level 5 gives 0.112 and 1.8%.

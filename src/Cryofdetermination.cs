@@ -59,7 +59,7 @@ public class Cryofdetermination : SkillBase, IColliderListener
     void Start()
     {
         mSoundClipBehaviour = GetComponent<SoundClipBehaviour>();
-        SkillCancelCheck();
+        if (SkillCancelCheck() == false) return;
         mHitList = new List<MonsterInfo>();
         transform.GetComponentInChildren<ColliderBridge>(true).InitChildCollision(this);
         PlayerManager.getInstance().AddMP(-NeedMp(), false);

@@ -80,7 +80,7 @@ public class Danceofdeath : SkillBase
     void Start()
     {
         mSoundClipBehaviour = GetComponent<SoundClipBehaviour>();
-        SkillCancelCheck();
+        if (SkillCancelCheck() == false) return;
 
         var skill_mp = NeedMp();
         PlayerManager.getInstance().AddMP(-skill_mp);

@@ -75,7 +75,7 @@ public class Extinctionexplosion : SkillBase
     void Start()
     {
         mSoundClipBehaviour = GetComponent<SoundClipBehaviour>();
-        SkillCancelCheck();
+        if (SkillCancelCheck() == false) return;
 
         var number_needMp = NeedMp();
         PlayerManager.getInstance().AddMP(-number_needMp);

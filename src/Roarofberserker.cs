@@ -73,7 +73,7 @@ public class Roarofberserker : SkillBase, IColliderListener
     void Start()
     {
         mSoundClipBehaviour = GetComponent<SoundClipBehaviour>();
-        SkillCancelCheck();
+        if (SkillCancelCheck() == false) return;
 
         mCollider.enabled = true;
 

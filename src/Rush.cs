@@ -88,9 +88,8 @@ public class Rush : SkillBase
     }
     void Start()
     {
-        // This can destroy the object when a repeat isn't allowed, but the MP cost below is still
-        // charged in the same frame.
-        SkillCancelCheck();
+        // A repeat that isn't allowed destroys this copy here, before the MP cost below is charged.
+        if (SkillCancelCheck() == false) return;
 
         mSoundClipBehaviour = GetComponent<SoundClipBehaviour>();
 

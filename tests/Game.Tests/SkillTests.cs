@@ -86,14 +86,24 @@ public class SkillTests
 
     /// <summary>A touch on a HUD skill button; like the event system it reaches the button only while its image
     /// takes touches. Returns whether it did.</summary>
-    static bool Touch(int slot)
+    static bool Touch(int slot, int frames = 2)
     {
         if (!Hud(slot).GetComponent<Image>().raycastTarget) return false;
         var trigger = Hud(slot).GetComponent<EventTrigger>();
         trigger.OnPointerDown(new PointerEventData(EventSystem.current));
-        EngineHost.Step(2);
+        EngineHost.Step(frames);
         trigger.OnPointerUp(new PointerEventData(EventSystem.current));
         return true;
+    }
+
+    /// <summary>A quick double tap, the second before the button greys: the copy it makes is cancelled, so one
+    /// copy runs and its MP is spent once.</summary>
+    static void DoubleTouch<T>(int slot) where T : SkillBase
+    {
+        double mp = PlayerManager.getInstance().CurrentMP;
+        Assert.True(Touch(slot, 1));
+        Assert.True(Touch(slot));
+        Assert.Equal(mp - Cast<T>().Single().NeedMp(), PlayerManager.getInstance().CurrentMP, 3);
     }
 
     static T[] Cast<T>() where T : SkillBase { return Object.FindObjectsOfType<T>(); }
@@ -285,7 +295,7 @@ public class SkillTests
         UntilIdle();
 
         // Extinction: 2x the missile's damage, six hits.
-        AssertMagic(vm * 2, Loss(dummy, () => Assert.True(Touch(2)), 1f), 6);
+        AssertMagic(vm * 2, Loss(dummy, () => DoubleTouch<Extinctionexplosion>(2), 1f), 6);
         Assert.Empty(Cast<Extinctionexplosion>());
         Assert.Empty(EngineHost.Errors);
     }
@@ -313,7 +323,7 @@ public class SkillTests
 
         // Rush: a 0.6 s dash that carries the dummy along, then the follow-up strike (Rushattack level 1: 0.8 ATK).
         double hp = dummy.MonsterStats.HP;
-        Assert.True(Touch(0));
+        DoubleTouch<Rush>(0);
         Assert.Equal(PLAYERSTATE.STATE_RUSH, player.GetComponent<PlayerAnimation>().mCurrentState);
         EngineHost.RunSeconds(0.5f);
         Assert.True(player.transform.position.x > start + 4f, "dashed forward");
@@ -341,7 +351,7 @@ public class SkillTests
         UntilIdle();
 
         // Dance of death: after its 15 frames a buff icon, afterimages, and each basic hit lands again 0.2 s later.
-        Assert.True(Touch(2));
+        DoubleTouch<Danceofdeath>(2);
         Assert.Equal(PLAYERSTATE.STATE_BUFF, player.GetComponent<PlayerAnimation>().mCurrentState);
         EngineHost.RunSeconds(0.8f);
         Assert.True(player.mSkillManager.ActPassiveList.ContainsKey("Danceofdeath"));
@@ -389,7 +399,7 @@ public class SkillTests
 
         // Cry of determination: a 2 s stun on screen, then SP +50 %, EVA and ACC +20 % for 30 s.
         double eva = player.TotalEVA, acc = player.TotalACC, sp = player.TotalSP;
-        Assert.True(Touch(0));
+        DoubleTouch<Cryofdetermination>(0);
         Assert.Equal(PLAYERSTATE.STATE_CRY, player.GetComponent<PlayerAnimation>().mCurrentState);
         EngineHost.RunSeconds(0.5f);
         Assert.Equal(MonsterMoveColliderChecker.MONSTERPATTERN.PATTERN_STUMBLED, checker.Pattern);
@@ -405,7 +415,7 @@ public class SkillTests
 
         // Roar of the berserker: 3x ATK on screen, then ATK +20 % for 30 s.
         double atk = player.TotalATK, hp = dummy.MonsterStats.HP;
-        Assert.True(Touch(1));
+        DoubleTouch<Roarofberserker>(1);
         EngineHost.RunSeconds(0.5f);
         AssertPhysical(atk * 3, hp - dummy.MonsterStats.HP);
         Assert.Equal(atk * 1.2, player.TotalATK, 6);
@@ -415,7 +425,7 @@ public class SkillTests
         // Assault poise: SP refilled, attack speed +40 % for 30 s.
         double speed = player.TotalATKSpeed;
         player.AddSP(-player.CurrentSP);
-        Assert.True(Touch(2));
+        DoubleTouch<Assaultpoise>(2);
         EngineHost.RunSeconds(0.5f);
         Assert.Equal((double)player.TotalSP, player.CurrentSP, 3);
         Assert.Equal(speed * 1.4, player.TotalATKSpeed, 6);
@@ -493,7 +503,7 @@ public class SkillTests
 
         // Area of protection (level 3): DEF and magic DEF +16 % while the player's hitbox is inside.
         double def = player.TotalDEF, mdef = player.TotalMagicDEF;
-        Assert.True(Touch(1));
+        DoubleTouch<Areaofprotection>(1);
         EngineHost.RunSeconds(0.2f);
         Assert.Equal(def * 1.16, player.TotalDEF, 6);
         Assert.Equal(mdef * 1.16, player.TotalMagicDEF, 6);
@@ -511,7 +521,7 @@ public class SkillTests
         hp = player.CurrentHP;
         dummyHp = dummy.MonsterStats.HP;
         double burn = player.TotalDEF * 0.08;
-        Assert.True(Touch(2));
+        DoubleTouch<Cleansingzone>(2);
         var heals = new System.Collections.Generic.List<double>();
         for (int i = 0; i < 125; i++, hp = player.CurrentHP) { EngineHost.Step(1); if (player.CurrentHP > hp) heals.Add(player.CurrentHP - hp); }
         Assert.Equal(2, heals.Count(h => System.Math.Abs(h - player.TotalHP * 0.01) < 1e-6));   // town regen ticks aside
